@@ -1,0 +1,121 @@
+using SydeBex.Wpf.Infrastructure.Services.PropertyFiltering;
+using SydeBex.Wpf.ViewModel.Filtering;
+using SydeBex.Wpf.ViewModelBase;
+using NPOI.SS.Formula.Functions;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using SydeBex.Wpf.ViewModel.VML;
+using SydeBex.Wpf.View.Flyouts;
+using SydeBex.Wpf.ViewModel.VML.BreadCrumb;
+using SydeBex.Wpf.Properties;
+using SydeBex.Wpf.Models;
+using System.Messaging;
+using SydeBex.Wpf.Infrastructure.Services.MessageQueueService;
+using SydeBex.Wpf.Enums;
+using SydeBex.Wpf.Mappers;
+using SydeBex.Wpf.Helpers;
+using SydeBex.DTO;
+using SydeBex.Wpf.View;
+using Microsoft.ApplicationInsights;
+using SydeBex.Wpf.ViewModel;
+using SydeBex.Wpf.Utils;
+using SydeBex.Wpf.Enums.Permissions.SubResources;
+
+namespace SydeBex.Wpf
+{
+    /// <summary>
+    /// Interaction logic for DoorsHeaderBar.xaml
+    /// </summary>
+    public partial class DoorsHeaderBar : BaseUserControl
+    {
+        public DoorsHeaderBar()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Picks the setup flyout from the field being edited; any field other than Status, HB or
+        /// DoorBundle falls through to the project code check.
+        /// </summary>
+        private async void btn1_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                //If we are on status field and clicking on change filter button then show the edit status flyout
+                if (DoorViewModel.EditingField == "Status")
+                {
+                    DoorStatusFlyout statuscontrol = new DoorStatusFlyout();
+                    FlyoutStateViewModel.ValidateAndShowFlyout(statuscontrol, AppStrings.StatusFieldSetup, false);
+
+                }//If we are on hardware bundle field and clicking on change filter button then show the edit hardware bundle flyout
+                else if (DoorViewModel.EditingField == "HB")
+                {
+                    // The hardware bundle flyout is the only one here that is given the main
+                    // window.
+                    BundlesFlyoutExtended bundleControl = new BundlesFlyoutExtended(MainWindow);
+                    FlyoutStateViewModel.ValidateAndShowExtendedFlyout(bundleControl, AppStrings.Hardware_Bundles_Flyout_Header);
+
+                } //If we are on door bundle field and clicking on change filter button then show the edit door package flyout
+                else if (DoorViewModel.EditingField == "DoorBundle")
+                {
+                    DoorPackageFlyoutExtended doorpackagecontrol = new DoorPackageFlyoutExtended();
+                    FlyoutStateViewModel.ValidateAndShowExtendedFlyout(doorpackagecontrol, AppStrings.DoorPackage);
+
+                } else
+                {
+                    // Read before the package and pivot flags are cleared below.
+                    bool codeFlag = ProjectCodeViewModel.IsSelectedFieldHasCode();
+                    // These flags are reset so the project code flyout is not treated as opened
+                    // from a package, bundle or pivot view.
+                    HardwareBundleViewModel.FromHardwarePackage = false;
+                    HardwareBundleViewModel.FromHardwarePackageAdd = false;
+                    DoorPackageViewModel.FromDoorPackage = false;
+                    DoorPivotFlyoutViewModel.FromDoorPivotView = false;
+                    DoorPackageAddFlyoutViewModel.FromDoorPackageAdd = false;
+
+                    //If we are on project code field and clicking on change filter button then show the edit project code flyout
+                    if (codeFlag)
+                    {
+                        ProjectCodesFlyout projectCodesFlyout = new ProjectCodesFlyout();
+                        FlyoutStateViewModel.ValidateAndShowExtendedFlyout(projectCodesFlyout, AppStrings.ProjectSystemCodeHeader);
+                    }
+
+                }
+            }
+            catch (Exception err)
+            {
+                // Errors are logged and raised as a project-level error instead of escaping the
+                // async void handler.
+                Logger.Error(err, nameof(btn1_Click));
+                ErrorViewModel.ProjectLevelError = true;
+            }
+        }
+
+        private void BtnRerender_Click(object sender, RoutedEventArgs e)
+        {
+            DoorViewModel.RerenderDoorsGrid();
+        }
+
+        /// <summary>
+        /// Remove all filters and sortings and refesh the module
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public async void ReloadButton_Click(object sender, RoutedEventArgs e)
+        {
+            FilterViewModel.RemoveFilters();
+            DoorViewModel.IsGridInEditMode = false;
+            DoorViewModel.Grouped = false;
+
+            DoorViewModel.ResetSorting();
+            // Needs a current project; a null CurrentProject throws here, and no catch is present
+            // in this handler.
+            await DoorViewModel.GetAllDoors(ProjectViewModel.CurrentProject.Id);
+
+            // Runs only after the fetch completes, so the grid redraws with the newly loaded
+            // doors.
+            DoorPage.DoorsGrid.Items.Refresh();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using SydeBex.Wpf.Models;
+
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SydeBex.Wpf.MBUserControls
+{
+    /// <summary>
+    /// Interaction logic for UserSettingHeader.xaml
+    /// </summary>
+    public partial class UserSettingHeader : UserControl
+    {
+        public UserSettingHeader()
+        {
+            InitializeComponent();
+        }
+         
+        private void MBFontAwsome_Click(object sender, RoutedEventArgs e)
+        {
+         
+        }
+    }
+}
