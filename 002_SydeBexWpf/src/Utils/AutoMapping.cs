@@ -15,6 +15,7 @@ using GalroVik.API.Dto.RequestModels;
 using Door = SydeBex.Wpf.Models.Door;
 using SydeBex.Wpf.Models.Proxy;
 using GalroVik.API.Dto.Models.Dto;
+using SystemCodeDetailDto = GalroVik.API.Dto.ProducerBackOffice.SystemCodeDetailViewDto;
 
 namespace SydeBex.Wpf.Utils
 {

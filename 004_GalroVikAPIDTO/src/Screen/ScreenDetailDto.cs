@@ -1,0 +1,13 @@
+namespace GalroVik.API.Dto.Screen
+{
+    /// <summary>
+    /// One column of a screen: its place, whether it shows and its width.
+    /// </summary>
+    public class ScreenDetailDto
+    {
+        public string FieldName { get; set; }
+        public int Index { get; set; }
+        public bool Visible { get; set; }
+        public int Width { get; set; }
+    }
+}
