@@ -48,5 +48,9 @@ namespace SydeBex.WpfControls.MBFontAwsome
         ban_circle,
         check_sign,
         unlocked_icon,
+        /// <summary>
+        /// The same icon as cog, under the name UserSettingHeader.xaml gives it.
+        /// </summary>
+        Solid_Cog,
     }
 }
