@@ -13,7 +13,6 @@ namespace SydeBex.Wpf
     using SydeBex.Wpf.ViewModel;
     using SydeBex.Wpf.ViewModel.Filtering;
     using static SydeBex.Wpf.ViewModel.VML;
-    using SydeBex.Wpf.UserControls;
     using System;
     using System.Collections.Generic;
     using System.Windows;

@@ -1,26 +1,18 @@
-using SydeBex.Wpf.Infrastructure.Services.PropertyFiltering;
 using SydeBex.Wpf.ViewModel.Filtering;
-using SydeBex.Wpf.ViewModelBase;
 using NPOI.SS.Formula.Functions;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.View.Flyouts;
-using SydeBex.Wpf.ViewModel.VML.BreadCrumb;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Models;
-using System.Messaging;
-using SydeBex.Wpf.Infrastructure.Services.MessageQueueService;
 using SydeBex.Wpf.Enums;
-using SydeBex.Wpf.Mappers;
 using SydeBex.Wpf.Helpers;
-using SydeBex.DTO;
 using SydeBex.Wpf.View;
 using Microsoft.ApplicationInsights;
 using SydeBex.Wpf.ViewModel;
 using SydeBex.Wpf.Utils;
-using SydeBex.Wpf.Enums.Permissions.SubResources;
 
 namespace SydeBex.Wpf
 {

@@ -1,11 +1,8 @@
-using SydeBex.DTO;
-using SydeBex.Wpf.Core;
 using SydeBex.Wpf.Enums;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Logging;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
-using SydeBex.Wpf.Services;
 using SydeBex.Wpf.View;
 using SydeBex.Wpf.View.DialogForms;
 using SydeBex.Wpf.ViewModel;

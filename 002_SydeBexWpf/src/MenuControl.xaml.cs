@@ -29,7 +29,7 @@ namespace SydeBex.Wpf
     using IdentityModel.OidcClient;
     using IdentityModel.Client;
     using MessageBox = System.Windows.MessageBox;
-    using DataGridColumn = SydeBex.WpfControls.MBDataGridExtended.DataGridColumn;
+    using DataGridColumn = System.Windows.Controls.DataGridColumn;
 
     public partial class MenuControl : BaseUserControl
     {

@@ -1,27 +1,18 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
-using SydeBex.Wpf.ViewModel.VML;
-using SydeBex.Wpf.ViewModel.VML.BreadCrumb;
+using static SydeBex.Wpf.ViewModel.VML;
+using SydeBex.Wpf.Enums;
 using SydeBex.Wpf.View.Flyouts;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using SydeBex.DTO.Project;
 using SydeBex.Wpf.ViewModel.Filtering;
-using SydeBex.Wpf.Utils.ExportExtensions;
-using System.ServiceModel.Syndication;
 using SydeBex.Wpf.Helpers;
-using SydeBex.Wpf.Infrastructure.Services.PropertyFiltering;
-using SydeBex.Wpf.ViewModelBase;
-using MBAST.DTO;
 using SydeBex.Wpf.View;
 using System.Windows.Threading;
 using SydeBex.Wpf.Utils;
-using SydeBex.Wpf.ViewModelBase.Sync.Aggregates.Types;
-using SydeBex.Wpf.ViewModelBase.Sync.Aggregates;
-using SydeBex.Wpf.Enums.Permissions.SubResources;
 
 namespace SydeBex.Wpf
 {

@@ -5,6 +5,8 @@ using System.Windows.Threading;
 
 namespace SydeBex.Wpf.Models
 {
+    public delegate void DoorPackageUpdateHandler(DoorPackage sender, EventArgs e);
+
     /// <summary>
     /// Keeps one handler on every non-null item it holds, so item property changes reach
     /// PropertyUpdateHandler. List changes are raised on each listener's own dispatcher.

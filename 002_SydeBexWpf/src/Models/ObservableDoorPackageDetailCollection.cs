@@ -5,6 +5,8 @@ using System.Windows.Threading;
 
 namespace SydeBex.Wpf.Models
 {
+    public delegate void DoorPackageDetailUpdateHandler(DoorPackageDetail sender, EventArgs e);
+
     /// <summary>
     /// Same scheme as the package list, for detail lines: item changes go to PropertyUpdateHandler,
     /// and list changes go to each listener on its own dispatcher.

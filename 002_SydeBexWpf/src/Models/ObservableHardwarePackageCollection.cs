@@ -9,7 +9,7 @@ namespace SydeBex.Wpf.Models
 {
     public delegate void UpdateHandler(HardwarePackage sender, EventArgs e);
 
-    public delegate void ContentChangedEventHandler(object sender, EventArgs e);
+    public delegate void ContentChangedEventHandler(Hardware sender, EventArgs e);
 
     /// <summary>
     /// Raises CollectionChanged on each subscriber's own dispatcher thread and forwards item

@@ -1,10 +1,7 @@
 using SydeBex.Wpf.Models;
 using System.Collections.Generic;
-using SydeBex.Wpf.Management;
 using System.Linq;
 using log4net;
-using SydeBex.Wpf.Common;
-using SydeBex.Wpf.Windows;
 using System.Windows.Documents;
 
 namespace SydeBex.Wpf.Utils

@@ -4,7 +4,6 @@ using SydeBex.Wpf.Models;
 using System.Windows;
 using System.Windows.Controls;
 using System.Linq.Expressions;
-using GalroVik.API.Enums;
 using System.Xml.Serialization;
 
 namespace SydeBex.Wpf.Utils

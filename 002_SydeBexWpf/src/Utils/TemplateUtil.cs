@@ -5,7 +5,7 @@ namespace SydeBex.Wpf.Utils
 {
     static class TemplateUtil
     {
-        public static DoorTemplateStructure GetStructureFromMasterStructure(MasterDoorTemplateStructure masterStructure, int languageId)
+        public static DoorTemplateStructure GetStructureFromMasterStructure(this MasterDoorTemplateStructure masterStructure, int languageId)
         {
             DoorTemplateStructure structure = new DoorTemplateStructure
             {

@@ -236,13 +236,13 @@ namespace SydeBex.Wpf.Validators
 
         /// <summary>
         /// Same checks as ValidateAllQty, but the rows to skip are decided by
-        /// ExcelImporterUtil.IsIgnoredRow against headerRow.
+        /// ExcelToDoorImportUtil.IsIgnoredRow against headerRow.
         /// </summary>
         private void ValidateAllQty2(IEnumerable<dynamic> objects, dynamic headerRow)
         {
             foreach (var obj in objects)
             {
-                if (ExcelImporterUtil.IsIgnoredRow(obj, headerRow))
+                if (ExcelToDoorImportUtil.IsIgnoredRow(obj, headerRow))
                 {
                     ObjectsWithErrors.Remove(obj);
                     ObjectsWithNoValues.Remove(obj);
@@ -350,7 +350,7 @@ namespace SydeBex.Wpf.Validators
 
             foreach (var obj in objects)
             {
-                if (ExcelImporterUtil.IsIgnoredRow(obj, headerRow))
+                if (ExcelToDoorImportUtil.IsIgnoredRow(obj, headerRow))
                 {
                     ObjectsWithErrors.Remove(obj);
                     ObjectsWithNoValues.Remove(obj);

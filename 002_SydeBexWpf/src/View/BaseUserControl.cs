@@ -1,6 +1,4 @@
-using SydeBex.API.Service;
 using SydeBex.Wpf.Logging;
-using SydeBex.Wpf.ViewModel.Base;
 
 namespace SydeBex.Wpf.View
 {

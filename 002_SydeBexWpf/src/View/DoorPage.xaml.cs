@@ -1,6 +1,5 @@
 using AutoMapper;
 using GalroVik.API.Dto;
-using SydeBex.Dto;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Utils;
@@ -21,8 +20,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using AttachedProjectDocumentDto = SydeBex.Dto.AttachedProjectDocumentDto;
-using BackElevationImage = SydeBex.Wpf.Models.BackElevationImage;
+using AttachedProjectDocumentDto = GalroVik.API.Dto.Door.AttachedProjectDocumentDto;
 using Screen = SydeBex.Wpf.Models.Screen;
 using SydeBex.Wpf.View.Converters;
 using SydeBex.Wpf.View.DialogForms;

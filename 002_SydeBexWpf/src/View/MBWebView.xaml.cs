@@ -1,4 +1,3 @@
-using Microsoft.Toolkit.Win32.UI.Controls.Interop.WinRT;
 using SydeBex.Wpf.Logging;
 using SydeBex.Wpf.ViewModel;
 using static SydeBex.Wpf.ViewModel.VML;

@@ -1,5 +1,4 @@
 using AutoMapper;
-using SydeBex.Wpf.Mapping;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.View.Flyouts;
 using SydeBex.Wpf.ViewModel;

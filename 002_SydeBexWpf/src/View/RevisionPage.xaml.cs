@@ -1,7 +1,7 @@
 using log4net;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -24,8 +24,6 @@ using System.Threading;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Models.Proxy;
 using System.Reflection;
-using GalroVik.API.Dto.Mdb;
-using SydeBex.Wpf.Comparer;
 using static System.Windows.MessageBox;
 
 namespace SydeBex.Wpf.ViewModel

@@ -1,6 +1,5 @@
 namespace SydeBex.Wpf.ViewModel
 {
-    using SydeBex.Wpf.Constants;
     using SydeBex.Wpf.Models;
     using Newtonsoft.Json;
     using System;

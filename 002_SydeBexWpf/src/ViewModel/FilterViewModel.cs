@@ -1,4 +1,3 @@
-using SydeBex.Wpf.DTO;
 using SydeBex.Wpf.Enums;
 using SydeBex.Wpf.Extension;
 using SydeBex.Wpf.Helpers;
@@ -6,10 +5,8 @@ using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Utils;
 using SydeBex.Wpf.View.Flyouts;
 using SydeBex.Wpf.ViewModel;
-using SydeBex.WPFBase;
 using SydeBex.WpfControls.MBDataGrid;
 using SydeBex.WpfControls.MBDataGridExtended;
-using SydeBex.WpfControls.MBMenu;
 using SydeBex.Wpf.UserControlHelpers;
 using System;
 using System.Collections.Generic;

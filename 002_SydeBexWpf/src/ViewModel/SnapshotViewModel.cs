@@ -1,4 +1,3 @@
-using MB.Shared.Extensions;
 using GalroVik.API.Dto;
 using SydeBex.Wpf.Extension;
 using SydeBex.Wpf.Models;

@@ -1,7 +1,6 @@
 using AutoMapper;
 using log4net;
 using GalroVik.API.Dto.User;
-using SydeBex.Wpf.Extensions;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.ViewModel.Filtering;

@@ -1,14 +1,6 @@
-using MB.Shared;
-using GalroVik.API.Dto.Team;
 using GalroVik.API.Dto.User;
-using SydeBex.Wpf.Auditing;
-using SydeBex.Wpf.Entities;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
-using SydeBex.Wpf.Ordering;
-using SydeBex.Wpf.ViewModel.Festos;
-using SydeBex.Wpf.ViewModel.Logging;
-using SydeBex.Wpf.Views.Windows;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -22,13 +14,10 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using VML = SydeBex.Wpf.ViewModel.VMLocator;
-using static MB.Shared.MBExceptions;
 using Config = SydeBex.Wpf.ViewModel.EnvironmentViewModel;
-using SydeBex.Wpf.Reporting;
 using System.Collections;
 using GalroVik.API.Dto.Project;
 using System.Windows.Controls;
-using GalroVik.API.Dto.TimeInMotion;
 
 namespace SydeBex.Wpf.ViewModel
 {

@@ -1,7 +1,6 @@
-using SydeBex.DTO;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Utils;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

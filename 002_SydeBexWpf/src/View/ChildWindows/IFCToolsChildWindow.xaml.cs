@@ -2,7 +2,7 @@ using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Logging;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -9,15 +9,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using log4net;
 using SydeBex.Wpf.Models.Searchables;
-using SydeBex.Wpf.Models.Trees;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.View.Flyouts;
 using static SydeBex.Wpf.ViewModel.VML;
 using VML = SydeBex.Wpf.ViewModel.VML;
 using SydeBex.WpfControls;
 using SydeBex.WpfControls.MBFlyout;
-using SydeBex.WpfControls.MBMsgWindow;
-using SydeBex.WpfControls.MBMultiSelectCombo;
 using SydeBex.Wpf.Models;
 
 namespace SydeBex.Wpf.View.ChildWindows

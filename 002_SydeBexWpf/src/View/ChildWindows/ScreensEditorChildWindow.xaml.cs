@@ -1,13 +1,10 @@
 using SydeBex.Wpf.Helpers;
-using SydeBex.Wpf.Implementations;
-using SydeBex.Wpf.Interfaces;
 using SydeBex.Wpf.Models;
-using SydeBex.Wpf.Models.ConstantsValuesList;
 using SydeBex.Wpf.Models.ScreensEditor;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Utils;
 using SydeBex.Wpf.View.DialogForms;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.WpfControls.MBDataGridExtended;
 using System;
 using System.Collections.Generic;

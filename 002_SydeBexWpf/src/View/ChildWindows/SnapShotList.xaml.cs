@@ -3,13 +3,11 @@ using SydeBex.Wpf.Models.Searchables;
 using SydeBex.Wpf.Properties;
 using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.WpfControls;
-using SydeBex.DTO;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SydeBex.WpfControls.MBCheckBox;
 
 namespace SydeBex.Wpf.View.ChildWindows
 {

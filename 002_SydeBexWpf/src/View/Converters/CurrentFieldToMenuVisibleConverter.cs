@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.Models;
 
 namespace SydeBex.Wpf.View.Converters

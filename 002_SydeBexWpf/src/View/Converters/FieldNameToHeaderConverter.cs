@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
 using global::SydeBex.Wpf.Models;
-using global::SydeBex.Wpf.ViewModel.VML;
+using static global::SydeBex.Wpf.ViewModel.VML;
 
 /// <summary>
 /// Maps a door field name to its header in the current project's door structure, trying the name

@@ -1,4 +1,4 @@
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.Utils;
 using System;
 using System.Globalization;

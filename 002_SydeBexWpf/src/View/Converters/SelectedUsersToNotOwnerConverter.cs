@@ -1,6 +1,6 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.Templates;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

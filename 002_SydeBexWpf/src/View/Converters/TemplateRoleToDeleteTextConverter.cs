@@ -1,5 +1,5 @@
 using SydeBex.Wpf.Models.Templates;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Globalization;
 using System.Linq;

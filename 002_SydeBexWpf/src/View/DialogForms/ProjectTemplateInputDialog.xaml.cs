@@ -1,8 +1,6 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.ScreensEditor;
-using SydeBex.Wpf.Services;
-using SydeBex.Wpf.Util;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,5 +1,3 @@
-using SydeBex.Wpf.Services;
-using SydeBex.Wpf.Util;
 using System.Windows;
 using System.Windows.Controls;
 

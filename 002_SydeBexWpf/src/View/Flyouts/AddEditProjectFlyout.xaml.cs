@@ -1,5 +1,5 @@
 using SydeBex.Wpf.ViewModel.Flyouts;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

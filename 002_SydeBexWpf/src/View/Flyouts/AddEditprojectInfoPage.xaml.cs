@@ -1,5 +1,5 @@
 using log4net;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Models;
 using System;
@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SydeBex.Wpf.Models.Reports;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.View.Flyouts.Popups;
 using System.Text.RegularExpressions;

@@ -7,8 +7,7 @@ using System.Windows.Controls;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.View.Flyouts.Popups;
-using SydeBex.Wpf.ViewModel.VML;
-using SydeBex.Wpf.Models.Reports;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.Properties;
 
 namespace SydeBex.Wpf.View.Flyouts

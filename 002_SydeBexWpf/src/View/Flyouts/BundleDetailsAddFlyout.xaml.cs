@@ -1,6 +1,6 @@
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using SydeBex.Wpf.Models;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.WpfControls.MBDataGrid;
 
 namespace SydeBex.Wpf.View.Flyouts

@@ -5,7 +5,7 @@ using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Utils;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 
 namespace SydeBex.Wpf.View.Flyouts
 {

@@ -1,7 +1,6 @@
-using SydeBex.Wpf.Interfaces;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.Helpers;
 using SydeBex.WpfControls.MBDataGrid;
 using System;

@@ -1,4 +1,4 @@
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Linq;
 using System.Windows;

@@ -7,8 +7,8 @@ using System.Windows.Input;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.ViewModel;
-using SydeBex.Wpf.ViewModel.VML;
-using Logger = SydeBex.Wpf.Helpers.Logger;
+using static SydeBex.Wpf.ViewModel.VML;
+using Logger = SydeBex.Wpf.Logging.Logger;
 
 namespace SydeBex.Wpf.View.Flyouts
 {

@@ -3,7 +3,7 @@ using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.Searchables;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Utils;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Linq;
 using System.Windows;

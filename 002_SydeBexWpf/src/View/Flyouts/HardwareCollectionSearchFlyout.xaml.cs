@@ -1,7 +1,7 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.Searchables;
 using SydeBex.Wpf.Utils;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Windows.Controls;
 
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 
 namespace SydeBex.Wpf.View.Flyouts
 {

@@ -2,7 +2,7 @@ using System.Windows;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 
 namespace SydeBex.Wpf.View.Flyouts
 {

@@ -1,6 +1,6 @@
 using SydeBex.Wpf.Models.Searchables;
 using SydeBex.Wpf.View.Templates.TemplateSharing;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System.Windows;
 using System.Windows.Controls;
 using System.Linq;

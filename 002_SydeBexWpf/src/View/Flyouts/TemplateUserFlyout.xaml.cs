@@ -6,7 +6,7 @@ using SydeBex.Wpf.Models.Templates;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Utils;
 using SydeBex.Wpf.View.Templates.TemplateSharing;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

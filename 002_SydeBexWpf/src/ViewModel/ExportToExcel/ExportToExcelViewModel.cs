@@ -1,4 +1,3 @@
-using SydeBex.DTO;
 using System;
 using System.Threading.Tasks;
 using log4net.Core;

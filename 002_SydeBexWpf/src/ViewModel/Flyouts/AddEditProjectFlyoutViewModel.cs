@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows;
 using SydeBex.Wpf.Models;
-using SydeBex.Wpf.View.Projects;
 using SydeBex.Wpf.Properties;
 using System.Windows.Input;
 

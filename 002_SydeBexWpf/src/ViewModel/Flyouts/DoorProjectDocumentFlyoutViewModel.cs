@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Data;
 using GalroVik.API.Dto.Door;
-using SydeBex.Wpf.Events;
-using SydeBex.Wpf.Services;
 using System.IO;
 using System;
 using System.Windows.Forms;

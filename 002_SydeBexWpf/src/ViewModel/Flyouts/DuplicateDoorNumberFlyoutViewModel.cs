@@ -1,12 +1,9 @@
-using SydeBex.DTO.ReferenceDataDTOs;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.ResultObjects;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using SydeBex.API.Dto;
 using System.Windows;
-using SydeBex.Wpf.Services;
 using System.Windows.Data;
 
 namespace SydeBex.Wpf.ViewModel.Flyouts

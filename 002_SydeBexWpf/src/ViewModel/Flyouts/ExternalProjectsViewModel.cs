@@ -70,7 +70,7 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             // ProjectsListGrid, so this method must run before it.
             ProjectsFlyout = new ProjectsFlyout();
             ProjectsListGrid = ProjectsFlyout.ProjectsList;
-            ClassicAppLoginDialog dialog = new(ClassicAppLoginContextEnum.GetProjectList);
+            ClassicAppLoginDialog dialog = new(ClassicAppLoginContextEnum.GetAllProjects);
             // ShowDialog blocks until the dialog closes, so the loader stays visible during the
             // whole login.
             dialog.ShowDialog(VML.MainWindow);

@@ -1,8 +1,6 @@
-using SydeBex.Wpf.Services;
 using System;
 using System.Linq;
 using System.Windows.Controls;
-using SydeBex.Wpf.Commands;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using SydeBex.Wpf.View.Flyouts;

@@ -1,5 +1,4 @@
 using SydeBex.Wpf.Enums;
-using SydeBex.Wpf.Interfaces;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.ResultObjects;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SydeBex.Wpf.Controls;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;

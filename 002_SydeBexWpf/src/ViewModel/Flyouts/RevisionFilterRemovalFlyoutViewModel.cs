@@ -1,6 +1,5 @@
 using SydeBex.Wpf.Enums;
 using SydeBex.Wpf.Models;
-using SydeBex.Wpf.Models.DoorFilters;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.ViewModel.Flyouts;
 using System;

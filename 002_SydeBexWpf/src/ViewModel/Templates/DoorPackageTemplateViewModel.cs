@@ -7,9 +7,6 @@ namespace SydeBex.Wpf.ViewModel.Templates
     using GalroVik.API.Dto.User;
     using SydeBex.Wpf.Extension;
     using SydeBex.Wpf.Models;
-    using SydeBex.Wpf.Models.BOM;
-    using SydeBex.Wpf.Models.Codes;
-    using SydeBex.Wpf.Models.Product;
     using SydeBex.Wpf.Models.ResultObjects;
     using SydeBex.Wpf.Models.Templates;
     using SydeBex.Wpf.Utils;

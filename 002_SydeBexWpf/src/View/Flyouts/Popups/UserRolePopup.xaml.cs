@@ -2,7 +2,7 @@ using log4net;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.View.ChildWindows;
-using SydeBex.Wpf.ViewModel.VML;
+using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Windows;
 using System.Windows.Controls;

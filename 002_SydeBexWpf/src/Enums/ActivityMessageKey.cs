@@ -1,0 +1,12 @@
+namespace SydeBex.Wpf.Enums
+{
+    /// <summary>
+    /// Loader keys, used through ToString().
+    /// </summary>
+    public enum ActivityMessageKey
+    {
+        LoadMessageLogin,
+        LoadingMessageProjects,
+        RenderingPage
+    }
+}

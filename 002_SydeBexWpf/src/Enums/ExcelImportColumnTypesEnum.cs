@@ -1,0 +1,8 @@
+namespace SydeBex.Wpf.Enums
+{
+    public enum ExcelImportColumnTypesEnum
+    {
+        Field,
+        QuantityField
+    }
+}

@@ -1,0 +1,51 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace SydeBex.Wpf.Extension
+{
+    public static class FrameworkElementExtensions
+    {
+        private const double ScrollZone = 20;
+
+        /// <summary>
+        /// Scrolls the element's ScrollViewer one line while a drag is within ScrollZone of its top
+        /// or bottom edge. topOffset widens the top zone, for example past a column header.
+        /// </summary>
+        public static void ScrollOnDragging(this FrameworkElement element, DragEventArgs e, int topOffset)
+        {
+            var scrollViewer = FindScrollViewer(element);
+            if (scrollViewer == null)
+            {
+                return;
+            }
+
+            double y = e.GetPosition(element).Y;
+            if (y < ScrollZone + topOffset)
+            {
+                scrollViewer.LineUp();
+            }
+            else if (y > element.ActualHeight - ScrollZone)
+            {
+                scrollViewer.LineDown();
+            }
+        }
+
+        private static ScrollViewer FindScrollViewer(DependencyObject parent)
+        {
+            if (parent is ScrollViewer scrollViewer)
+            {
+                return scrollViewer;
+            }
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                var found = FindScrollViewer(VisualTreeHelper.GetChild(parent, i));
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SydeBex.Wpf.Models
+{
+    /// <summary>
+    /// A door read from dRofus; its fields are read by name.
+    /// </summary>
+    public class DrofusDoor
+    {
+    }
+}

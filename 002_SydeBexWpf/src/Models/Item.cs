@@ -1,0 +1,10 @@
+namespace SydeBex.Wpf.Models
+{
+    /// <summary>
+    /// One line of release notes.
+    /// </summary>
+    public class Item
+    {
+        public string ReleaseItem { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SydeBex.Wpf.Models
+{
+    /// <summary>
+    /// Item of ObservableProjectCodeDetailChildCollection.
+    /// </summary>
+    public class ProjectCodeDetailChild : BaseDTO
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace SydeBex.Wpf.Models
+{
+    /// <summary>
+    /// A user row of the IFC and Revit tools, marked when the user is in the linked model project.
+    /// </summary>
+    public class UserWrapperForIfc
+    {
+        public bool IsInIfc { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace SydeBex.Wpf.ViewModel
+{
+    public delegate void EventRaisedEventHandler(EventArgs e);
+}
