@@ -92,9 +92,7 @@ namespace SydeBex.Wpf.Utils
             int maxColumnCount = 0;
             foreach (var row in rows)
             {
-                // This counts physically defined cells, not the last column index, so a sparse row
-                // can report fewer cells than its rightmost position.
-                int columnCount = row.Count();
+                int columnCount = row.LastCellNum;
                 if (columnCount > maxColumnCount)
                 {
                     maxColumnCount = columnCount;     
