@@ -1,7 +1,7 @@
 namespace SydeBex.Wpf.Models
 {
     /// <summary>
-    /// One door field of a screen. Header is filled on the client from the project structure.
+    /// One door field of a screen. In a screen template, Header carries the header the template gives it.
     /// </summary>
     public class ScreenDetail
     {

@@ -1,7 +1,8 @@
 namespace GalroVik.API.Dto.Screen
 {
     /// <summary>
-    /// One column of a screen: its place, whether it shows and its width.
+    /// One column of a screen: its place, whether it shows, its width and, in a screen template,
+    /// the header the template gives it.
     /// </summary>
     public class ScreenDetailDto
     {
@@ -9,5 +10,6 @@ namespace GalroVik.API.Dto.Screen
         public int Index { get; set; }
         public bool Visible { get; set; }
         public int Width { get; set; }
+        public string Header { get; set; }
     }
 }
