@@ -1,6 +1,6 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 
 namespace SydeBex.Wpf.Extension
 {
@@ -14,7 +14,8 @@ namespace SydeBex.Wpf.Extension
         /// </summary>
         public static void ScrollOnDragging(this FrameworkElement element, DragEventArgs e, int topOffset)
         {
-            var scrollViewer = FindScrollViewer(element);
+            var scrollViewer = element as ScrollViewer
+                ?? WpfControls.MBDataGrid.Helpers.FindVisualChildren<ScrollViewer>(element).FirstOrDefault();
             if (scrollViewer == null)
             {
                 return;
@@ -29,23 +30,6 @@ namespace SydeBex.Wpf.Extension
             {
                 scrollViewer.LineDown();
             }
-        }
-
-        private static ScrollViewer FindScrollViewer(DependencyObject parent)
-        {
-            if (parent is ScrollViewer scrollViewer)
-            {
-                return scrollViewer;
-            }
-            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
-            {
-                var found = FindScrollViewer(VisualTreeHelper.GetChild(parent, i));
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using System.Linq;
 
 namespace SydeBex.Wpf.Models
 {
@@ -19,18 +18,6 @@ namespace SydeBex.Wpf.Models
         public event UpdateEventHandler PropertyUpdatedEventHandler;
         public event ContentChangedEventHandler HardwareContentChanged;
         public event ContentChangedEventHandler AfterHardwareContentChanged;
-
-        /// <summary>
-        /// Puts door in the place of the first door that matches; without a match nothing changes.
-        /// </summary>
-        public void ReplaceItem(Func<Door, bool> match, Door door)
-        {
-            Door existing = this.FirstOrDefault(match);
-            if (existing != null)
-            {
-                this[IndexOf(existing)] = door;
-            }
-        }
 
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
