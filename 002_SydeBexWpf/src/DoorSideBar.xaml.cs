@@ -56,41 +56,41 @@ namespace SydeBex.Wpf
                 // Both flyout hosts are closed first so that no open flyout stays over the
                 // revision page.
                 FlyoutsExtendedViewModel.HideFlyout();
-                FlyoutsViewModel.HideFlyout();
+                VML.FlyoutsViewModel.HideFlyout();
 
                 var loaderKey = $"{GetType().Name}-(" + CommonHelper.GetCallerName() + ")-1";
                 // This loader covers only the API load. The numeric suffix (-1 here, -2 and -3 in
                 // the other handlers) keeps it apart from loaders that use the plain "_" key
                 // format.
-                LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.LoadRevision, ActivitySeverity.High);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.LoadRevision, ActivitySeverity.High);
                 // Filters are cached before the revision load starts. This keeps the door filters
                 // stored while the screen switches to the revision page.
-                DoorViewModel.CacheFilters();
+                VML.DoorViewModel.CacheFilters();
                 // load revision
-                await RevisionViewModel.LoadRevision(ProjectViewModel.CurrentProject.Id, true);
-                LoaderViewModel.Remove(loaderKey);
+                await VML.RevisionViewModel.LoadRevision(VML.ProjectViewModel.CurrentProject.Id, true);
+                VML.LoaderViewModel.Remove(loaderKey);
                 // The key is rebuilt to the same value as the first one. Because that loader was
                 // removed just above, the key can be reused for the second, rendering-stage
                 // loader.
                 loaderKey = $"{GetType().Name}-(" + CommonHelper.GetCallerName() + ")-1";
-                LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.LoadRevision, ActivitySeverity.High);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.LoadRevision, ActivitySeverity.High);
                 // Show Revision Page after that
                 var revisionPage = new RevisionPage();
-                NavigationViewModel.SetMainPage(BreadCrumbEnum.RevisionPage, revisionPage);
-                NavigationViewModel.LoadPage(BreadCrumbEnum.RevisionPage);
-                LoaderViewModel.Remove(loaderKey);
+                VML.NavigationViewModel.SetMainPage(BreadCrumbEnum.RevisionPage, revisionPage);
+                VML.NavigationViewModel.LoadPage(BreadCrumbEnum.RevisionPage);
+                VML.LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception ex)
             {
                 // Any failure in the revision flow is logged and marks a project-level error.
                 Logger.Error(ex, "OnRevisionClick");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
         public void SearchButton_Click(object sender, RoutedEventArgs e)
         {
-            DoorViewModel.SearchOnDoors();
+            VML.DoorViewModel.SearchOnDoors();
         }
 
         public void Button_Click_1(object sender, RoutedEventArgs e)
@@ -98,13 +98,13 @@ namespace SydeBex.Wpf
             try
             {
                 // The hardware bundles flyout is given MainWindow when it is built.
-                var view = new BundlesFlyoutExtended(MainWindow);
+                var view = new BundlesFlyoutExtended(VML.MainWindow);
                 FlyoutStateViewModel.ValidateAndShowExtendedFlyout(view, AppStrings.Hardware_Bundles_Flyout_Header);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "Button_Click_1");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -112,17 +112,17 @@ namespace SydeBex.Wpf
 
         private void BtnBack_Click(object sender, RoutedEventArgs e)
         {
-            FlyoutsViewModel.HideFlyout();
+            VML.FlyoutsViewModel.HideFlyout();
             FlyoutsExtendedViewModel.HideFlyout();
-            DoorPage.NavigateToProjects();
+            VML.DoorPage.NavigateToProjects();
             // The grid columns are cleared when leaving the project. The next door page then
             // builds its columns from scratch.
-            DoorPage.DoorsGrid.Columns.Clear();
+            VML.DoorPage.DoorsGrid.Columns.Clear();
             RemoveRevision();
             // Unregistering reads ProjectViewModel.CurrentProject.Id, so CurrentProject must still
             // be set when these two calls run.
-            ProjectHub.UnregisterFromProjectNotifications(ProjectViewModel.CurrentProject.Id);
-            DoorHub.UnregisterFromDoorNotifications(ProjectViewModel.CurrentProject.Id);
+            ProjectHub.UnregisterFromProjectNotifications(VML.ProjectViewModel.CurrentProject.Id);
+            DoorHub.UnregisterFromDoorNotifications(VML.ProjectViewModel.CurrentProject.Id);
         }
 
         public async void BtnFilter_Click(object sender, RoutedEventArgs e)
@@ -131,18 +131,18 @@ namespace SydeBex.Wpf
             {
                 // When the door view reports errors, the filter is not opened and no loader is
                 // added.
-                if (DoorViewModel.DoorViewHasErrors() == false)
+                if (VML.DoorViewModel.DoorViewHasErrors() == false)
                 {
                     var loaderKey = $"{GetType().Name}" + "_" + CommonHelper.GetCallerName();
-                    LoaderViewModel.Add(loaderKey, ActivityType.Rendering);
-                    await FilterViewModel.ShowFilter(CurrentFilterType.DOOR_GRID);
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Add(loaderKey, ActivityType.Rendering);
+                    await VML.FilterViewModel.ShowFilter(CurrentFilterType.DOOR_GRID);
+                    VML.LoaderViewModel.Remove(loaderKey);
                 }
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnFilter_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
         private void BtnNewDoor_Click(object sender, RoutedEventArgs e)
@@ -155,74 +155,74 @@ namespace SydeBex.Wpf
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnNewDoor_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
         private void GroupButton_Click(object sender, RoutedEventArgs e)
         {
             // Grouping is skipped entirely while the door view has errors.
-            if (DoorViewModel.DoorViewHasErrors() == false)
+            if (VML.DoorViewModel.DoorViewHasErrors() == false)
             {
                 var loaderKey = $"{GetType().Name}" + "_" + CommonHelper.GetCallerName();
-                LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.GroupMessage, ActivitySeverity.High);
-                DoorPage.GropBySelectedField();
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.GroupMessage, ActivitySeverity.High);
+                VML.DoorPage.GropBySelectedField();
 
                 // The loader is removed through the dispatcher at Render priority instead of
                 // straight away. This keeps the overlay visible until the regrouped grid has been
                 // queued for rendering.
-                MBWorker.BeginInvokeDispatcher(DispatcherPriority.Render, () => LoaderViewModel.Remove(loaderKey));
+                MBWorker.BeginInvokeDispatcher(DispatcherPriority.Render, () => VML.LoaderViewModel.Remove(loaderKey));
             }
         }
 
         private void ClearGroupingButton_Click(object sender, RoutedEventArgs e)
         {
-            if (DoorViewModel.DoorViewHasErrors() == false)
+            if (VML.DoorViewModel.DoorViewHasErrors() == false)
             {
                 var loaderKey = $"{GetType().Name}" + "_" + CommonHelper.GetCallerName();
-                LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.OverlayPleaseWait, ActivitySeverity.High);
-                DoorPage.ClearGrouping();
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.OverlayPleaseWait, ActivitySeverity.High);
+                VML.DoorPage.ClearGrouping();
 
-                MBWorker.BeginInvokeDispatcher(DispatcherPriority.Render, () => LoaderViewModel.Remove(loaderKey));
+                MBWorker.BeginInvokeDispatcher(DispatcherPriority.Render, () => VML.LoaderViewModel.Remove(loaderKey));
             }
         }
 
         private async void ResetScreenFilterButton_Click(object sender, RoutedEventArgs e)
         {
-            if (DoorViewModel.DoorViewHasErrors() == false)
+            if (VML.DoorViewModel.DoorViewHasErrors() == false)
             {
                 ScreensViewModel.ScreenApplied = false;
 
                 var loaderKey = $"{GetType().Name}-(" + CommonHelper.GetCallerName() + ")-2";
-                LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.OverlayResetScreens, ActivitySeverity.High);
-                var resetColumns = DoorViewModel.ResetScreen();
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.OverlayResetScreens, ActivitySeverity.High);
+                var resetColumns = VML.DoorViewModel.ResetScreen();
                 // The old columns are cleared before the reset set is added, so a column never
                 // appears in the grid twice.
-                DoorPage.DoorsGrid.Columns.Clear();
+                VML.DoorPage.DoorsGrid.Columns.Clear();
                 foreach (var coulmn in resetColumns)
                 {
                     // The reset columns get their width from the screen settings again, not from
                     // the width they last had.
                     coulmn.Width = (DataGridLength)UIUtil.GetColumnScreenWidth(coulmn);
-                    DoorPage.DoorsGrid.Columns.Add(coulmn);
+                    VML.DoorPage.DoorsGrid.Columns.Add(coulmn);
                 }
                 // As with grouping, the overlay is removed at Render priority so it lasts until
                 // the rebuilt columns are drawn.
-                MBWorker.BeginInvokeDispatcher(DispatcherPriority.Render, () => LoaderViewModel.Remove(loaderKey));
+                MBWorker.BeginInvokeDispatcher(DispatcherPriority.Render, () => VML.LoaderViewModel.Remove(loaderKey));
             }
         }
 
         public async void RemoveFilterButton_Click(object sender, RoutedEventArgs e)
         {
             // With no active door grid filters, the click does nothing and no loader is shown.
-            if (FilterViewModel.DoorGridFilterCount > 0)
+            if (VML.FilterViewModel.DoorGridFilterCount > 0)
             {
                 var loaderKey = $"{GetType().Name}" + "_" + CommonHelper.GetCallerName();
-                LoaderViewModel.Add(loaderKey, ActivityType.Rendering);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.Rendering);
 
                 try
                 {
-                    if (DoorViewModel.DoorViewHasErrors() == false)
+                    if (VML.DoorViewModel.DoorViewHasErrors() == false)
                     {
                         // The filter list is loaded through MBWorker.RunAsync. The flyout is built
                         // only after the await returns, so it starts with the loaded filters.
@@ -232,13 +232,13 @@ namespace SydeBex.Wpf
                         // The property always refers to the flyout opened most recently.
                         FilterRemovalFlyout = new DoorFilterFlyout();
                         DoorFilterFlyoutViewModel.ShowAllFilters(FilterRemovalFlyout, AppStrings.ViewFiltersFlyout);
-                        LoaderViewModel.Remove(loaderKey);
+                        VML.LoaderViewModel.Remove(loaderKey);
                     }
                 }
                 catch (Exception ex)
                 {
                     Logger.Error(ex, "RemoveFilterButton_Click");
-                    ErrorViewModel.ProjectLevelError = true;
+                    VML.ErrorViewModel.ProjectLevelError = true;
                 }
             }
         }
@@ -253,7 +253,7 @@ namespace SydeBex.Wpf
             catch (Exception ex)
             {
                 Logger.Error(ex, "DoorPackage_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -261,11 +261,11 @@ namespace SydeBex.Wpf
         {
 
             var loaderKey = $"{GetType().Name}-(" + CommonHelper.GetCallerName() + ")-3";
-            LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayExportReport);
+            VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayExportReport);
             // AttachedProjectDocumentList is passed in the exclusion list, so that column is left
             // out of the Excel export.
-            await ExportToExcelViewModel.ExportToExcel(DoorPage.DoorsGrid, new List<string>() { "AttachedProjectDocumentList" });
-            LoaderViewModel.Remove(loaderKey);
+            await ExportToExcelViewModel.ExportToExcel(VML.DoorPage.DoorsGrid, new List<string>() { "AttachedProjectDocumentList" });
+            VML.LoaderViewModel.Remove(loaderKey);
         }
 
         private void OnDoorPivotClick(object sender, RoutedEventArgs e)
@@ -279,20 +279,20 @@ namespace SydeBex.Wpf
             catch (Exception exception)
             {
                 Logger.Error(exception, "OnDoorPivotClick");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
         #endregion
         private void RemoveSortingButton_Click(object sender, RoutedEventArgs e)
         {
-            DoorViewModel.ResetSorting();
+            VML.DoorViewModel.ResetSorting();
         }
 
         private void btnShortcuts_Click(object sender, RoutedEventArgs e)
         {
             var window = new ShortcutsChildWindow();
             // The shortcuts window opens as a dialog owned by MainWindow, cast to MBWindow.
-            window.ShowDialog((MBWindow)MainWindow);
+            window.ShowDialog((MBWindow)VML.MainWindow);
         }
     }
 }

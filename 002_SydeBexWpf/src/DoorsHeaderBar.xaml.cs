@@ -35,21 +35,21 @@ namespace SydeBex.Wpf
             try
             {
                 //If we are on status field and clicking on change filter button then show the edit status flyout
-                if (DoorViewModel.EditingField == "Status")
+                if (VML.DoorViewModel.EditingField == "Status")
                 {
                     DoorStatusFlyout statuscontrol = new DoorStatusFlyout();
                     FlyoutStateViewModel.ValidateAndShowFlyout(statuscontrol, AppStrings.StatusFieldSetup, false);
 
                 }//If we are on hardware bundle field and clicking on change filter button then show the edit hardware bundle flyout
-                else if (DoorViewModel.EditingField == "HB")
+                else if (VML.DoorViewModel.EditingField == "HB")
                 {
                     // The hardware bundle flyout is the only one here that is given the main
                     // window.
-                    BundlesFlyoutExtended bundleControl = new BundlesFlyoutExtended(MainWindow);
+                    BundlesFlyoutExtended bundleControl = new BundlesFlyoutExtended(VML.MainWindow);
                     FlyoutStateViewModel.ValidateAndShowExtendedFlyout(bundleControl, AppStrings.Hardware_Bundles_Flyout_Header);
 
                 } //If we are on door bundle field and clicking on change filter button then show the edit door package flyout
-                else if (DoorViewModel.EditingField == "DoorBundle")
+                else if (VML.DoorViewModel.EditingField == "DoorBundle")
                 {
                     DoorPackageFlyoutExtended doorpackagecontrol = new DoorPackageFlyoutExtended();
                     FlyoutStateViewModel.ValidateAndShowExtendedFlyout(doorpackagecontrol, AppStrings.DoorPackage);
@@ -57,12 +57,12 @@ namespace SydeBex.Wpf
                 } else
                 {
                     // Read before the package and pivot flags are cleared below.
-                    bool codeFlag = ProjectCodeViewModel.IsSelectedFieldHasCode();
+                    bool codeFlag = VML.ProjectCodeViewModel.IsSelectedFieldHasCode();
                     // These flags are reset so the project code flyout is not treated as opened
                     // from a package, bundle or pivot view.
                     HardwareBundleViewModel.FromHardwarePackage = false;
                     HardwareBundleViewModel.FromHardwarePackageAdd = false;
-                    DoorPackageViewModel.FromDoorPackage = false;
+                    VML.DoorPackageViewModel.FromDoorPackage = false;
                     DoorPivotFlyoutViewModel.FromDoorPivotView = false;
                     DoorPackageAddFlyoutViewModel.FromDoorPackageAdd = false;
 
@@ -80,13 +80,13 @@ namespace SydeBex.Wpf
                 // Errors are logged and raised as a project-level error instead of escaping the
                 // async void handler.
                 Logger.Error(err, nameof(btn1_Click));
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
         private void BtnRerender_Click(object sender, RoutedEventArgs e)
         {
-            DoorViewModel.RerenderDoorsGrid();
+            VML.DoorViewModel.RerenderDoorsGrid();
         }
 
         /// <summary>
@@ -96,18 +96,18 @@ namespace SydeBex.Wpf
         /// <param name="e"></param>
         public async void ReloadButton_Click(object sender, RoutedEventArgs e)
         {
-            FilterViewModel.RemoveFilters();
-            DoorViewModel.IsGridInEditMode = false;
-            DoorViewModel.Grouped = false;
+            VML.FilterViewModel.RemoveFilters();
+            VML.DoorViewModel.IsGridInEditMode = false;
+            VML.DoorViewModel.Grouped = false;
 
-            DoorViewModel.ResetSorting();
+            VML.DoorViewModel.ResetSorting();
             // Needs a current project; a null CurrentProject throws here, and no catch is present
             // in this handler.
-            await DoorViewModel.GetAllDoors(ProjectViewModel.CurrentProject.Id);
+            await VML.DoorViewModel.GetAllDoors(VML.ProjectViewModel.CurrentProject.Id);
 
             // Runs only after the fetch completes, so the grid redraws with the newly loaded
             // doors.
-            DoorPage.DoorsGrid.Items.Refresh();
+            VML.DoorPage.DoorsGrid.Items.Refresh();
         }
     }
 }

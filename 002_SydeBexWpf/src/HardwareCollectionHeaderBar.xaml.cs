@@ -7,6 +7,7 @@ using SydeBex.Wpf.View;
 using SydeBex.Wpf.View.ChildWindows;
 using SydeBex.Wpf.View.DialogForms;
 using SydeBex.Wpf.View.Flyouts;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Configuration;
@@ -37,7 +38,7 @@ namespace SydeBex.Wpf
                 // Filters are dropped before the view changes because the rows they were built
                 // against are replaced by the view model call below.
                 FilterViewModel.RemoveFilters();
-                var columns = HardwareCollectionPage.HardwareCollectionGrid.Columns;
+                var columns = VML.HardwareCollectionPage.HardwareCollectionGrid.Columns;
                 // FirstOrDefault returns null if no column has this sort member path, so each of
                 // these three columns must exist in the grid or the handler throws and lands in
                 // the catch.
@@ -51,13 +52,13 @@ namespace SydeBex.Wpf
                 // All three views leave Grouped false, so switching view always clears any
                 // grouping state.
                 HardwareCollectionsViewModel.Grouped = false;
-                HardwareCollectionPage.HardwareCollectionGrid.MBSortDescription.Clear();
+                VML.HardwareCollectionPage.HardwareCollectionGrid.MBSortDescription.Clear();
                 // The search reset rebuilds its value list from the grid items, so it has to run
                 // after the view model has replaced the rows.
                 ResetSearch();
                 // The grid is handed back to the filter view model last, once columns, rows and
                 // sort are in their final state.
-                FilterViewModel.SetHardwareCollectionGrid(HardwareCollectionPage.HardwareCollectionGrid);
+                FilterViewModel.SetHardwareCollectionGrid(VML.HardwareCollectionPage.HardwareCollectionGrid);
             }
             catch (Exception ex)
             {
@@ -74,7 +75,7 @@ namespace SydeBex.Wpf
             try
             {
                 FilterViewModel.RemoveFilters();
-                var columns = HardwareCollectionPage.HardwareCollectionGrid.Columns;
+                var columns = VML.HardwareCollectionPage.HardwareCollectionGrid.Columns;
                 // Hidden keeps the column's layout space, unlike Collapsed.
                 columns.Where(x => x.SortMemberPath.Equals("LR")).FirstOrDefault().Visibility = Visibility.Hidden;
                 columns.Where(x => x.SortMemberPath.Equals("D10")).FirstOrDefault().Visibility = Visibility.Hidden;
@@ -84,9 +85,9 @@ namespace SydeBex.Wpf
                 StandardButton.IsEnabled = true;
                 DetailedButton.IsEnabled = true;
                 HardwareCollectionsViewModel.Grouped = false;
-                HardwareCollectionPage.HardwareCollectionGrid.MBSortDescription.Clear();
+                VML.HardwareCollectionPage.HardwareCollectionGrid.MBSortDescription.Clear();
                 ResetSearch();
-                FilterViewModel.SetHardwareCollectionGrid(HardwareCollectionPage.HardwareCollectionGrid);
+                FilterViewModel.SetHardwareCollectionGrid(VML.HardwareCollectionPage.HardwareCollectionGrid);
             }
             catch (Exception ex)
             {
@@ -103,7 +104,7 @@ namespace SydeBex.Wpf
             try
             {
                 FilterViewModel.RemoveFilters();
-                var columns = HardwareCollectionPage.HardwareCollectionGrid.Columns;
+                var columns = VML.HardwareCollectionPage.HardwareCollectionGrid.Columns;
                 columns.Where(x => x.SortMemberPath.Equals("LR")).FirstOrDefault().Visibility = Visibility.Hidden;
                 columns.Where(x => x.SortMemberPath.Equals("D10")).FirstOrDefault().Visibility = Visibility.Hidden;
                 columns.Where(x => x.SortMemberPath.Equals("Surface")).FirstOrDefault().Visibility = Visibility.Hidden;
@@ -112,9 +113,9 @@ namespace SydeBex.Wpf
                 StandardButton.IsEnabled = false;
                 DetailedButton.IsEnabled = true;
                 HardwareCollectionsViewModel.Grouped = false;
-                HardwareCollectionPage.HardwareCollectionGrid.MBSortDescription.Clear();
+                VML.HardwareCollectionPage.HardwareCollectionGrid.MBSortDescription.Clear();
                 ResetSearch();
-                FilterViewModel.SetHardwareCollectionGrid(HardwareCollectionPage.HardwareCollectionGrid);
+                FilterViewModel.SetHardwareCollectionGrid(VML.HardwareCollectionPage.HardwareCollectionGrid);
             }
             catch (Exception ex)
             {
@@ -129,7 +130,7 @@ namespace SydeBex.Wpf
         /// </summary>
         private static void ResetSearch()
         {
-            ItemCollection itemCollection = HardwareCollectionPage.HardwareCollectionGrid.Items;
+            ItemCollection itemCollection = VML.HardwareCollectionPage.HardwareCollectionGrid.Items;
             HardwareCollectionSearchFlyoutViewModel.HasTextEntered = false;
             HardwareCollectionSearchFlyoutViewModel.SearchString = string.Empty;
             HardwareCollectionSearchFlyoutViewModel.AddValuesHardwareCollectionFilterList(itemCollection);
@@ -144,7 +145,7 @@ namespace SydeBex.Wpf
         {
             // The producer flyout opens only when at least one row is selected; with no selection
             // the click does nothing.
-            var selectedHardwares = HardwareCollectionPage.HardwareCollectionGrid.SelectedItems;
+            var selectedHardwares = VML.HardwareCollectionPage.HardwareCollectionGrid.SelectedItems;
 
             if (selectedHardwares != null && selectedHardwares.Count > 0)
             {
@@ -170,7 +171,7 @@ namespace SydeBex.Wpf
                 // the dialog blocks. If GetAllSnapshots throws, the empty catch skips this line
                 // and the loader entry stays.
                 LoaderViewModel.Remove(loaderKey);
-                snapShotListWindow.ShowDialog(MainWindow);
+                snapShotListWindow.ShowDialog(VML.MainWindow);
             }
             catch (Exception)
             {
@@ -189,7 +190,7 @@ namespace SydeBex.Wpf
                 if (snapshotsCount <= int.Parse(ConfigurationManager.AppSettings.Get("SnapshotLimit")))
                 {
                     var newSnapshotNameDialog = new TextInputDialog(AppStrings.CreateSnapshotTitle, AppStrings.Snapshot_NewSnapshotNameDialog_Description);
-                    if (newSnapshotNameDialog.ShowDialog(MainWindow) == true)
+                    if (newSnapshotNameDialog.ShowDialog(VML.MainWindow) == true)
                     {
                         var snapshotName = newSnapshotNameDialog.InputText;
                         // The "-1" suffix and dashed form differ from the key format in
@@ -215,12 +216,12 @@ namespace SydeBex.Wpf
                     }
                 }
                 else
-                    MessageBox.Show(MainWindow, AppStrings.SnapshotExceedingMaxLimit, AppStrings.Snapshot_NewSnapshotNameDialog_LimitExceededErrorMessage, MessageBoxButton.OK);
+                    MessageBox.Show(VML.MainWindow, AppStrings.SnapshotExceedingMaxLimit, AppStrings.Snapshot_NewSnapshotNameDialog_LimitExceededErrorMessage, MessageBoxButton.OK);
 
             }
             catch (Exception exception)
             {
-                MessageBox.Show(MainWindow, AppStrings.SnapshotFailed, AppStrings.Snapshot_NewSnapshotNameDialog_ErrorMessage, MessageBoxButton.OK);
+                MessageBox.Show(VML.MainWindow, AppStrings.SnapshotFailed, AppStrings.Snapshot_NewSnapshotNameDialog_ErrorMessage, MessageBoxButton.OK);
             }
         }
     }

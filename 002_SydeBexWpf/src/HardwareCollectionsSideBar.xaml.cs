@@ -5,6 +5,7 @@ using SydeBex.Wpf.Utils;
 using SydeBex.Wpf.View;
 using SydeBex.Wpf.View.Flyouts;
 using SydeBex.Wpf.ViewModel.Filtering;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Linq;
@@ -151,7 +152,7 @@ namespace SydeBex.Wpf
         {
             // Search opens only when a column header is selected, since the flyout searches within
             // that column.
-            if (HardwareCollectionsViewModel.SelectedColumnHeader != null && HardwareCollectionPage.HardwareCollectionGrid.Items != null)
+            if (HardwareCollectionsViewModel.SelectedColumnHeader != null && VML.HardwareCollectionPage.HardwareCollectionGrid.Items != null)
             {
                 var hardwareCollectionSearchFlyout = new HardwareCollectionSearchFlyout();
                 FlyoutStateViewModel.ValidateAndShowExtendedFlyout(hardwareCollectionSearchFlyout, AppStrings.Search_Box_Help_Text);
@@ -167,7 +168,7 @@ namespace SydeBex.Wpf
         {
             // There is no try/catch here, so an exception from the export escapes this async void
             // handler.
-            await ExportToExcelViewModel.ExportToExcel(HardwareCollectionPage.HardwareCollectionGrid);
+            await ExportToExcelViewModel.ExportToExcel(VML.HardwareCollectionPage.HardwareCollectionGrid);
         }
         #endregion Private Methods
     }

@@ -1,5 +1,6 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.Enums;
 using SydeBex.Wpf.View.Flyouts;
@@ -66,7 +67,7 @@ namespace SydeBex.Wpf
             LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.GroupMessage, ActivitySeverity.High);
             try
             {
-                RevisionPage.Group();
+                VML.RevisionPage.Group();
             }
             catch (Exception ex)
             {
@@ -91,7 +92,7 @@ namespace SydeBex.Wpf
             LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.GroupMessage, ActivitySeverity.High);
             try
             {
-                RevisionPage.Ungroup();
+                VML.RevisionPage.Ungroup();
             }
             catch (Exception ex)
             {
@@ -123,7 +124,7 @@ namespace SydeBex.Wpf
         {
             // The search flyout only opens when a field is selected and the grid has an items
             // collection; otherwise the click is ignored.
-            if (RevisionViewModel.SelectedField != null && RevisionPage.RevisionGrid.Items != null)
+            if (RevisionViewModel.SelectedField != null && VML.RevisionPage.RevisionGrid.Items != null)
             {
                 RevisionSearchFlyout revisionFlyout = new RevisionSearchFlyout();
                 FlyoutStateViewModel.ValidateAndShowExtendedFlyout(revisionFlyout, AppStrings.Search_Box_Help_Text); 
@@ -173,7 +174,7 @@ namespace SydeBex.Wpf
             // No try block here, so an export failure leaves the loader shown and escapes the
             // async void handler.
             LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayExportReport, ActivitySeverity.Low);
-            await ExportToExcelViewModel.ExportToExcel(RevisionPage.RevisionGrid);
+            await ExportToExcelViewModel.ExportToExcel(VML.RevisionPage.RevisionGrid);
             LoaderViewModel.Remove(loaderKey);
         }
     }

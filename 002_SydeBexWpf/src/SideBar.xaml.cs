@@ -8,6 +8,7 @@ using SydeBex.Wpf.View.Flyouts;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System.Windows.Input;
 using SydeBex.Wpf.Utils;
@@ -43,7 +44,7 @@ namespace SydeBex.Wpf
             await RevisionViewModel.LoadRevision(ProjectViewModel.CurrentProject.Id);
             RevisionPage revisionPage = new RevisionPage();
             Pages.Add(revisionPage);
-            MainWindow.MainContentContainer.ShowPage(revisionPage);
+            VML.MainWindow.MainContentContainer.ShowPage(revisionPage);
             // PreviousPage has to take CurrentPage before CurrentPage is overwritten.
             PreviousPage = CurrentPage;
             CurrentPage = revisionPage;
@@ -58,7 +59,7 @@ namespace SydeBex.Wpf
             // grid items; otherwise the click does nothing.
             if (NavigationViewModel.CurrentPage == BreadCrumbEnum.ProjectPage)
                 if (ProjectViewModel.SelectedColumnHeader != null)
-                    if (ProjectsPage.ProjectsGrid.Items != null)
+                    if (VML.ProjectsPage.ProjectsGrid.Items != null)
                     {
                         ProjectSearhFlyout projectSearhFlyout = new ProjectSearhFlyout();
                         FlyoutStateViewModel.ValidateAndShowExtendedFlyout(projectSearhFlyout, AppStrings.Search_Box_Help_Text);
@@ -67,8 +68,8 @@ namespace SydeBex.Wpf
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            BundlesFlyoutExtended browser = new BundlesFlyoutExtended(MainWindow);
-            FlyoutStateViewModel.ValidateAndShowExtendedFlyout(browser);
+            BundlesFlyoutExtended browser = new BundlesFlyoutExtended(VML.MainWindow);
+            FlyoutStateViewModel.ValidateAndShowExtendedFlyout(browser, AppStrings.Hardware_Bundles_Flyout_Header);
         }
 
         public async void BtnFilter_Click(object sender, RoutedEventArgs e)
@@ -132,7 +133,7 @@ namespace SydeBex.Wpf
         private void MBFontAwsome_Click(object sender, RoutedEventArgs e)
         {
             ShortcutsChildWindow shortcutsChildWindow = new ShortcutsChildWindow();
-            shortcutsChildWindow.ShowDialog(MainWindow);
+            shortcutsChildWindow.ShowDialog(VML.MainWindow);
         }
     }
 }

@@ -31,5 +31,24 @@ namespace SydeBex.Wpf.Extension
                 scrollViewer.LineDown();
             }
         }
+
+        /// <summary>
+        /// The window's top and left on screen; a maximized window reports the Top and Left it
+        /// had before, so its screen's working area is used instead.
+        /// </summary>
+        public static double ActualTop(this Window window)
+        {
+            return window.WindowState == WindowState.Maximized ? ScreenArea(window).Top : window.Top;
+        }
+
+        public static double ActualLeft(this Window window)
+        {
+            return window.WindowState == WindowState.Maximized ? ScreenArea(window).Left : window.Left;
+        }
+
+        private static System.Drawing.Rectangle ScreenArea(Window window)
+        {
+            return System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(window).Handle).WorkingArea;
+        }
     }
 }

@@ -43,5 +43,33 @@ namespace SydeBex.Wpf.Extension
                 collection.Add(item);
             }
         }
+
+        public static bool Contains<T>(this IEnumerable<T> items, Func<T, bool> match)
+        {
+            return items.Any(match);
+        }
+
+        /// <summary>
+        /// Removes the first item that matches; returns false when none matches.
+        /// </summary>
+        public static bool Remove<T>(this ObservableCollection<T> collection, Func<T, bool> match)
+        {
+            foreach (var item in collection)
+            {
+                if (match(item))
+                {
+                    return collection.Remove(item);
+                }
+            }
+            return false;
+        }
+
+        public static void RemoveWhere<T>(this ObservableCollection<T> collection, Func<T, bool> match)
+        {
+            foreach (var item in collection.Where(match).ToList())
+            {
+                collection.Remove(item);
+            }
+        }
     }
 }

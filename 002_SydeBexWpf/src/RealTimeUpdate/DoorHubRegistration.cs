@@ -35,14 +35,14 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // DTOs are mapped to WPF models before they reach the view model.
-                    DoorPackageViewModel.AddDoorPackagesToCurrentList(Mapper.Map<DoorPackage>(d));
+                    VML.DoorPackageViewModel.AddDoorPackagesToCurrentList(Mapper.Map<DoorPackage>(d));
                 });
             });
             _doorHubClient.RegisterOnDoorPackageUpdate(d =>
             {
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
-                    DoorPackageViewModel.OnDoorPackageUpdate(Mapper.Map<DoorPackage>(d));
+                    VML.DoorPackageViewModel.OnDoorPackageUpdate(Mapper.Map<DoorPackage>(d));
                 });
             });
             _doorHubClient.RegisterOnDoorPackageDelete(d =>
@@ -50,7 +50,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // The delete payload is passed through unmapped.
-                    DoorPackageViewModel.OnDoorPackageRemoved(d);
+                    VML.DoorPackageViewModel.OnDoorPackageRemoved(d);
                 });
             });
             return _doorHubClient;

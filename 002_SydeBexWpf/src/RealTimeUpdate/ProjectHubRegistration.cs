@@ -41,14 +41,14 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 // in the order they were queued.
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
-                    ProjectViewModel.OnProjectUpdate(Mapper.Map<Project>(p));
+                    VML.ProjectViewModel.OnProjectUpdate(Mapper.Map<Project>(p));
                 });
             });
             _projectHubClient.RegisterOnProjectAdd(p =>
             {
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
-                    ProjectViewModel.OnProjectAdd(Mapper.Map<Project>(p));
+                    VML.ProjectViewModel.OnProjectAdd(Mapper.Map<Project>(p));
                 });
             });
             _projectHubClient.RegisterOnProjectDelete((p) =>
@@ -56,7 +56,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // Only the id of the deleted project is forwarded.
-                    ProjectViewModel.OnProjectDelete(p.Id);
+                    VML.ProjectViewModel.OnProjectDelete(p.Id);
                 });
             });
 
@@ -66,21 +66,21 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 {
                     // Door events carry lists, so they are mapped as List<Door> rather than as
                     // single items.
-                    DoorViewModel.OnDoorUpdate(Mapper.Map<List<Door>>(d));
+                    VML.DoorViewModel.OnDoorUpdate(Mapper.Map<List<Door>>(d));
                 });
             });
             _projectHubClient.RegisterOnDoorDelete((d) =>
             {
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
-                    DoorViewModel.OnDoorDelete(Mapper.Map<List<Door>>(d));
+                    VML.DoorViewModel.OnDoorDelete(Mapper.Map<List<Door>>(d));
                 });
             });
             _projectHubClient.RegisterOnDoorAdd((d) =>
             {
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
-                    DoorViewModel.OnDoorAdd(Mapper.Map<List<Door>>(d));
+                    VML.DoorViewModel.OnDoorAdd(Mapper.Map<List<Door>>(d));
                 });
             });
 
@@ -122,7 +122,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // Adds arrive as a batch of code details.
-                    ProjectCodeViewModel.OnProjectCodeDetailAdd(Mapper.Map<List<ProjectCodeDetail>>(v));
+                    VML.ProjectCodeViewModel.OnProjectCodeDetailAdd(Mapper.Map<List<ProjectCodeDetail>>(v));
                 });
             });
             _projectHubClient.RegisterOnProjectCodeUpdate(pc =>
@@ -130,7 +130,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // Updates arrive as a single code detail, unlike adds and unused-code deletes.
-                    ProjectCodeViewModel.OnProjectCodeDetailUpdate(Mapper.Map<ProjectCodeDetail>(pc));
+                    VML.ProjectCodeViewModel.OnProjectCodeDetailUpdate(Mapper.Map<ProjectCodeDetail>(pc));
                 });
 
             });
@@ -139,7 +139,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // The delete payload is passed through unmapped.
-                    ProjectCodeViewModel.OnProjectCodeDetailDelete(pc);
+                    VML.ProjectCodeViewModel.OnProjectCodeDetailDelete(pc);
                 });
             });
             _projectHubClient.RegisterOnUnusedProjectCodeDelete(pc =>
@@ -147,7 +147,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
                 Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // Unused-code deletes carry full details, mapped as a list.
-                    ProjectCodeViewModel.OnUnusedProjectCodeDelete(Mapper.Map<List<ProjectCodeDetail>>(pc));
+                    VML.ProjectCodeViewModel.OnUnusedProjectCodeDelete(Mapper.Map<List<ProjectCodeDetail>>(pc));
                 });
             });
 

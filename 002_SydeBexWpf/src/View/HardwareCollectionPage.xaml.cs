@@ -17,7 +17,7 @@ namespace SydeBex.Wpf.View
             try
             {
                 InitializeComponent();
-                if (UserSettingsViewModel.UserSettings.ShowGridLines)
+                if (VML.UserSettingsViewModel.UserSettings.ShowGridLines)
                 {
                     HardwareCollectionGrid.GridLinesVisibility = DataGridGridLinesVisibility.All;
                     HardwareCollectionGrid.HorizontalGridLinesBrush = new SolidColorBrush(Color.FromRgb(247, 247, 247));
@@ -31,22 +31,22 @@ namespace SydeBex.Wpf.View
                 // Grouping left on the grid from an earlier page is cleared and the Grouped flag
                 // reset to match.
                 HardwareCollectionGrid.ClearGrouping();
-                HardwareCollectionsViewModel.Grouped = false;
-                FilterViewModel.SetHardwareCollectionGrid(HardwareCollectionGrid);
-                HardwareCollectionsViewModel.HardwareCollectionGrid = HardwareCollectionGrid;
+                VML.HardwareCollectionsViewModel.Grouped = false;
+                VML.FilterViewModel.SetHardwareCollectionGrid(HardwareCollectionGrid);
+                VML.HardwareCollectionsViewModel.HardwareCollectionGrid = HardwareCollectionGrid;
             }
             catch (Exception ex)
             {
                 // Construction failures are logged and flagged as a project-level error instead of
                 // thrown, so the page may exist partly set up.
                 Logger.Error(ex, "Error while initilizing hardware collection page");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
         private void SetUserStyles()
         {
-            if (UserSettingsViewModel.UserSettings.IsSelectedLineDark)
+            if (VML.UserSettingsViewModel.UserSettings.IsSelectedLineDark)
             {
                 var style = FindResource("DataGridCellStyle_DarkSelection_HardwareCollectionPage") as Style;
                 HardwareCollectionGrid.CellStyle = style;
@@ -75,23 +75,23 @@ namespace SydeBex.Wpf.View
                 .CurrentCell.Column is object)
             {
                 CurrentColumn = dataGrid.CurrentCell.Column;
-                HardwareCollectionsViewModel.SelectedColumnHeader = CurrentColumn.SortMemberPath;
+                VML.HardwareCollectionsViewModel.SelectedColumnHeader = CurrentColumn.SortMemberPath;
                 ResetSearch();
             }
         }
 
         private void SearchButton_Clicked(object sender, RoutedEventArgs e)
         {
-            var _page = NavigationViewModel.CurrentPage;
+            var _page = VML.NavigationViewModel.CurrentPage;
         }
 
         public void GroupButton_Click(object sender, RoutedEventArgs e)
         {
             // Grouping needs both a header and a column, which are set only after a cell has been
             // made current.
-            if (HardwareCollectionsViewModel.SelectedColumnHeader != null && CurrentColumn is object)
+            if (VML.HardwareCollectionsViewModel.SelectedColumnHeader != null && CurrentColumn is object)
             {
-                HardwareCollectionsViewModel.GroupRows(HardwareCollectionsViewModel.SelectedColumnHeader, CurrentColumn);
+                VML.HardwareCollectionsViewModel.GroupRows(VML.HardwareCollectionsViewModel.SelectedColumnHeader, CurrentColumn);
             }
         }
     }

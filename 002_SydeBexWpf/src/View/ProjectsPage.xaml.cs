@@ -32,7 +32,7 @@ namespace SydeBex.Wpf.View
                 if (!_actionSuccessful)
                 {
                     Logger.Error("The previous action was not succeessful", nameof(ActionSuccessful));
-                    ErrorViewModel.ProjectLevelError = true;
+                    VML.ErrorViewModel.ProjectLevelError = true;
                 }
             }
         }
@@ -44,11 +44,11 @@ namespace SydeBex.Wpf.View
         public ProjectsPage()
         {
             //API call to for updating field names based on language
-            Task.Run(async () => await LanguageViewModel.GetLanguages()).GetAwaiter().GetResult();
+            Task.Run(async () => await VML.LanguageViewModel.GetLanguages()).GetAwaiter().GetResult();
 
             InitializeComponent();
             VML.ProjectsPage = this;
-            FilterViewModel.SetProjectFilterGrid(ProjectsGrid);
+            VML.FilterViewModel.SetProjectFilterGrid(ProjectsGrid);
         }
 
         /// <summary>
@@ -64,14 +64,14 @@ namespace SydeBex.Wpf.View
                 // end, even after an exception.
                 VML.LoaderViewModel.Add("OpenDoors", ActivityType.API, Wpf.Properties.AppStrings.OverlayPleaseWait, ActivitySeverity.High, false);
 
-                ProjectViewModel.AddProjectOpenedRecord();
-                ProjectViewModel.RegisterForNotifications();
-                ProjectViewModel.ExtractProjectTemplateInfo();
+                VML.ProjectViewModel.AddProjectOpenedRecord();
+                VML.ProjectViewModel.RegisterForNotifications();
+                VML.ProjectViewModel.ExtractProjectTemplateInfo();
 
                 VML.LoaderViewModel.Add("LoadingMessageDoors", ActivityType.API, Wpf.Properties.AppStrings.LoadingMessageDoors, ActivitySeverity.High, false);
                 // Each step runs after the one before it; a failed step does not stop the later
                 // ones.
-                ActionSuccessful = await DoorViewModel.GetAllDoors(ProjectViewModel.CurrentProject.Id);
+                ActionSuccessful = await VML.DoorViewModel.GetAllDoors(VML.ProjectViewModel.CurrentProject.Id);
                 VML.LoaderViewModel.Remove("LoadingMessageDoors");
 
                 VML.LoaderViewModel.Add("LoadingMessageHardwarePackages", ActivityType.API, Wpf.Properties.AppStrings.LoadingMessageHardwarePackages, ActivitySeverity.High, false);
@@ -83,27 +83,27 @@ namespace SydeBex.Wpf.View
                 VML.LoaderViewModel.Remove("LoadingMessageProjectStatuses");
 
                 VML.LoaderViewModel.Add("LoadingMessageDoorPackages", ActivityType.API, Wpf.Properties.AppStrings.LoadingMessageDoorPackages, ActivitySeverity.High, false);
-                ActionSuccessful = await DoorPackageViewModel.GetDoorPackagesByProjectId();
+                ActionSuccessful = await VML.DoorPackageViewModel.GetDoorPackagesByProjectId();
                 VML.LoaderViewModel.Remove("LoadingMessageDoorPackages");
 
                 VML.LoaderViewModel.Add("LoadingMessageSystemCodes", ActivityType.API, Wpf.Properties.AppStrings.LoadingMessageSystemCodes, ActivitySeverity.High, false);
-                ActionSuccessful = await ProjectCodeViewModel.GetSystemCodeDetails();
+                ActionSuccessful = await VML.ProjectCodeViewModel.GetSystemCodeDetails();
                 VML.LoaderViewModel.Remove("LoadingMessageSystemCodes");
 
                 VML.LoaderViewModel.Add("LoadingMessageProjectCodes", ActivityType.API, Wpf.Properties.AppStrings.LoadingMessageProjectCodes, ActivitySeverity.High, false);
-                ActionSuccessful = await ProjectCodeViewModel.GetProjectCodeDetailByProjectId();
+                ActionSuccessful = await VML.ProjectCodeViewModel.GetProjectCodeDetailByProjectId();
                 VML.LoaderViewModel.Remove("LoadingMessageProjectCodes");
 
                 // Headers and revision info are built only after codes and project data have
                 // loaded.
                 ProjectCodesFlyoutViewModel.SetupCodeFieldHeaders();
-                ProjectViewModel.SetupRevisionInfo();
+                VML.ProjectViewModel.SetupRevisionInfo();
 
                 ScreensViewModel.GetProjectFieldHeaders();
 
                 //Turn off color display by default
                 DoorStatusViewModel.DisplayColors = false;
-                DoorViewModel.QtyHidden = false;
+                VML.DoorViewModel.QtyHidden = false;
 
                 // A new DoorPage is made per project open so it binds to the freshly loaded data.
                 var _doorPage = new DoorPage();
@@ -111,13 +111,13 @@ namespace SydeBex.Wpf.View
                 VML.NavigationViewModel.LoadPage(Enums.BreadCrumbEnum.DoorPage);
 
                 // Settings and filters are applied after navigation, once the door page exists.
-                UserSettingsViewModel.ApplyProjectSettings();
-                ProjectViewModel.SetFilters();
+                VML.UserSettingsViewModel.ApplyProjectSettings();
+                VML.ProjectViewModel.SetFilters();
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "Exception while opening project");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
             // Removed at Loaded priority so the overlay stays until the new page has finished
@@ -142,7 +142,7 @@ namespace SydeBex.Wpf.View
 
             if (viewModelProject is object)
             {
-                ProjectViewModel.CurrentProject = viewModelProject;
+                VML.ProjectViewModel.CurrentProject = viewModelProject;
                 //To refresh the flyout view model it needs to be created new when the row selected changes
                 ChangeFlyoutContent();
             }
@@ -154,7 +154,7 @@ namespace SydeBex.Wpf.View
             Project SelectedRow = (Project)dataGrid.SelectedItem;
             if (SelectedRow is object)
             {
-                ProjectViewModel.CurrentProject = SelectedRow;
+                VML.ProjectViewModel.CurrentProject = SelectedRow;
                 //To refresh the flyout view model it needs to be created new when the row selected changes
                 ChangeFlyoutContent();
             }
@@ -162,7 +162,7 @@ namespace SydeBex.Wpf.View
             {
                 // An empty selection is put back to the current project, so a project stays
                 // selected.
-                dataGrid.SelectedItem = ProjectViewModel.CurrentProject;
+                dataGrid.SelectedItem = VML.ProjectViewModel.CurrentProject;
             }
         }
 
@@ -170,12 +170,12 @@ namespace SydeBex.Wpf.View
         {
             // Only an open edit flyout is rebuilt; a new instance is needed so it shows the newly
             // selected project.
-            if (FlyoutsViewModel.IsFlyoutOpen && AddEditProjectsFlyoutViewModel.CurrentMode == AddEditProjectFlyoutMode.EditProjectMode)
+            if (VML.FlyoutsViewModel.IsFlyoutOpen && AddEditProjectsFlyoutViewModel.CurrentMode == AddEditProjectFlyoutMode.EditProjectMode)
             {
                 var flyout = new AddEditProjectFlyout();
-                FlyoutsViewModel.HideFlyout();
+                VML.FlyoutsViewModel.HideFlyout();
                 AddEditProjectsFlyoutViewModel.SetToEditProject();
-                FlyoutsViewModel.ShowFlyout(flyout, false);
+                VML.FlyoutsViewModel.ShowFlyout(flyout, false);
             }
         }
 
@@ -197,7 +197,7 @@ namespace SydeBex.Wpf.View
                 // cleared.
                 if (!string.IsNullOrEmpty(_currentColumn.SortMemberPath))
                 {
-                    ProjectViewModel.SelectedColumnHeader = _currentColumn.SortMemberPath;
+                    VML.ProjectViewModel.SelectedColumnHeader = _currentColumn.SortMemberPath;
 
                     //Resetting the search box to default
                     var items = VML.ProjectsPage.ProjectsGrid.Items;
@@ -207,7 +207,7 @@ namespace SydeBex.Wpf.View
                 }
                 else
                 {
-                    ProjectViewModel.SelectedColumnHeader = null;
+                    VML.ProjectViewModel.SelectedColumnHeader = null;
                 }
             }
         }

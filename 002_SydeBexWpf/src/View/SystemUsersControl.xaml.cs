@@ -25,7 +25,7 @@ namespace SydeBex.Wpf.View
             set
             {
                 _filter = value;
-                UserViewModel.UserCollectionView.Filter = _filter;
+                VML.UserViewModel.UserCollectionView.Filter = _filter;
                 MBSearchTextBox.AdditionalFilter = _filter;
             }
         }
@@ -36,14 +36,14 @@ namespace SydeBex.Wpf.View
             MBSearchTextBox.SearchableHelper = new UsersSearchable();
             // Starts from the reset filter because the user view is shared and may still hold a
             // filter from an earlier control.
-            UserViewModel.UserCollectionView.Filter = Utils.CollectionUtils.ResetFilter;
+            VML.UserViewModel.UserCollectionView.Filter = Utils.CollectionUtils.ResetFilter;
         }
 
         private void UserDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Replaced with a new collection on every change rather than updated in place, so
             // bindings see a fresh value.
-            UserViewModel.SelectedUsers = new ObservableCollection<Models.User>(UserDataGrid.SelectedItems.Cast<Models.User>().ToList());
+            VML.UserViewModel.SelectedUsers = new ObservableCollection<Models.User>(UserDataGrid.SelectedItems.Cast<Models.User>().ToList());
         }
     }
 }

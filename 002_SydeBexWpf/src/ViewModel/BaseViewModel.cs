@@ -1,7 +1,6 @@
 using SydeBex.Wpf.Logging;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using static SydeBex.Wpf.VML;
 
 namespace SydeBex.Wpf.ViewModel
 {
@@ -38,7 +37,7 @@ namespace SydeBex.Wpf.ViewModel
                 if (!_projectActionSuccessful)
                 {
                     Logger.Error("The action was not successful.", "ProjectActionSuccessful");
-                    ErrorViewModel.ProjectLevelError = true;
+                    VML.ErrorViewModel.ProjectLevelError = true;
                 }
             }
         }

@@ -1,4 +1,5 @@
 using GalroVik.API.Dto.User;
+using IdentityModel.Client;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
 using Newtonsoft.Json;
@@ -13,7 +14,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
-using VML = SydeBex.Wpf.ViewModel.VMLocator;
 using Config = SydeBex.Wpf.ViewModel.EnvironmentViewModel;
 using System.Collections;
 using GalroVik.API.Dto.Project;

@@ -24,6 +24,21 @@ namespace SydeBex.WpfControls.MBFontAwsome
             SetResourceReference(FontFamilyProperty, "FontAwesome");
         }
 
+        private RoutedEventHandler _assignedClick;
+
+        /// <summary>
+        /// Makes handler the button's click handler in place of the one assigned before.
+        /// </summary>
+        public void AssingClickEvent(RoutedEventHandler handler)
+        {
+            if (_assignedClick != null)
+            {
+                Click -= _assignedClick;
+            }
+            _assignedClick = handler;
+            Click += handler;
+        }
+
         /// <summary>
         /// The Font Awesome code point of each icon.
         /// </summary>

@@ -1,5 +1,6 @@
 #pragma warning disable CA1416
 
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Collections.Generic;
@@ -93,7 +94,7 @@ namespace SydeBex.Wpf.View.ChildWindows
             };
             await SnapshotViewModel.SetDiffsForComparisonOf2Snapshots(); 
             LoaderViewModel.Remove(loaderKey);
-            snapshotcomparisonwindow.ShowDialog(MainWindow);
+            snapshotcomparisonwindow.ShowDialog(VML.MainWindow);
             // Runs only after the result window is dismissed, since ShowDialog blocks.
             Close();
         }

@@ -4,6 +4,7 @@ using SydeBex.Wpf.Models.ScreensEditor;
 using SydeBex.Wpf.Properties;
 using SydeBex.Wpf.Utils;
 using SydeBex.Wpf.View.DialogForms;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.WpfControls.MBDataGridExtended;
 using System;
@@ -96,7 +97,7 @@ namespace SydeBex.Wpf.View.ChildWindows
 
         private async void btnHideAllEmptyColumns_Click(object sender, RoutedEventArgs e)
         {
-            foreach (DataGridColumn column in DoorPage.DoorsGrid.Columns)
+            foreach (DataGridColumn column in VML.DoorPage.DoorsGrid.Columns)
             {
                 if (column != null)
                 {
@@ -108,7 +109,7 @@ namespace SydeBex.Wpf.View.ChildWindows
                     {
                         try
                         {
-                            var items = DoorPage.DoorsGrid?.ItemsSource.Cast<Door>().ToList();
+                            var items = VML.DoorPage.DoorsGrid?.ItemsSource.Cast<Door>().ToList();
                             if (items != null)
                             {
                                 foreach (Door door in items)

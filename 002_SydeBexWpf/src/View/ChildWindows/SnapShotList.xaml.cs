@@ -1,6 +1,7 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.Searchables;
 using SydeBex.Wpf.Properties;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.WpfControls;
 using System;
@@ -47,7 +48,7 @@ namespace SydeBex.Wpf.View.ChildWindows
             // comparison window shows complete results.
             await SnapshotViewModel.SetDiffsForComparisonWithCurrent();
             LoaderViewModel.Remove(key: loaderKey);
-            snapshotComparisonWindow.ShowDialog(MainWindow);
+            snapshotComparisonWindow.ShowDialog(VML.MainWindow);
             Close();
         }
         private void CompareOldButton_Click(object sender, RoutedEventArgs e)
@@ -57,7 +58,7 @@ namespace SydeBex.Wpf.View.ChildWindows
             var oldSnapshotComparisonWindow = new OldSnapshotComparisonWindow();
             oldSnapshotComparisonWindow.Title = AppStrings.Snapshot_SnapshotListWindow_Title;
             LoaderViewModel.Remove(key: loaderKey);
-            oldSnapshotComparisonWindow.ShowDialog(MainWindow);
+            oldSnapshotComparisonWindow.ShowDialog(VML.MainWindow);
             Close();
         }
         /// <summary>

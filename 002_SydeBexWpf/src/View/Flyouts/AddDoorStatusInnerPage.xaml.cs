@@ -39,7 +39,7 @@ namespace SydeBex.Wpf.View.Flyouts
             try
             {
                 string loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-1";
-                LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayCreateDoorStatus, ActivitySeverity.High);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayCreateDoorStatus, ActivitySeverity.High);
                 if (await DoorStatusViewModel.ValidateAndCreateDoorStatus())
                 {
                     // Listeners are told only when validation and creation succeed; a failed
@@ -48,12 +48,12 @@ namespace SydeBex.Wpf.View.Flyouts
                 }
                 // On an exception this Remove is skipped, so the loader entry stays and the catch
                 // only logs and flags a project-level error.
-                LoaderViewModel.Remove(loaderKey);
+                VML.LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex);
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 

@@ -115,7 +115,7 @@ namespace SydeBex.Wpf.View.Flyouts
                         FlyoutsExtendedViewModel.Header = AppStrings.ProjectSystemCodeHeader;
                         // The code flyout replaces this one in the extended flyout area at a fixed
                         // width of 410.
-                        FlyoutsExtendedViewModel.ShowFlyout(_pCodeFlyout, InduceanceWidth:410);
+                        FlyoutsExtendedViewModel.ShowFlyout(_pCodeFlyout, width:410);
                     }
                     
                 }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using SydeBex.Wpf.Models;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.WpfControls.MBDataGrid;
 
@@ -23,7 +24,7 @@ namespace SydeBex.Wpf.View.Flyouts
             BtnShowContent.IsEnabled = false;
             if (HardwareBundleViewModel.CurrentHardwarePackage != null)
             {
-                MainWindow.ShowBundlePage();
+                VML.MainWindow.ShowBundlePage();
             }
             BtnShowContent.IsEnabled = true;
         }

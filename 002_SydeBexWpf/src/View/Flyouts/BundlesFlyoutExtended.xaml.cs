@@ -37,7 +37,7 @@ namespace SydeBex.Wpf.View.Flyouts
         {
             // Cleared before anything else so later package work does not run as if it came from
             // the door view.
-            DoorViewModel.FromDoor = false;
+            VML.DoorViewModel.FromDoor = false;
             try
             {
                 // Registered before InitializeComponent so handlers that fire while the XAML loads
@@ -65,7 +65,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception e1)
             {
                 Logger.Error(e1, ".ctor");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
             ParentWindow = parentWindow;
@@ -83,7 +83,7 @@ namespace SydeBex.Wpf.View.Flyouts
         {
 
             var loaderKey = this.GetType().Name + "_" + CommonHelper.GetCallerName();
-            LoaderViewModel.Add(loaderKey, ActivityType.Loading);
+            VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading);
             try
             {
                 // A selection change can leave nothing selected, for example when items are
@@ -110,9 +110,9 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception error)
             {
                 Logger.Error(error, "HardwarePackageViewSelectionChanged");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
-            LoaderViewModel.Remove(loaderKey);
+            VML.LoaderViewModel.Remove(loaderKey);
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace SydeBex.Wpf.View.Flyouts
             {
                 Logger.Error(ex, "BtnAddHardware_Click");
                 var message = ex.Message;
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -165,15 +165,15 @@ namespace SydeBex.Wpf.View.Flyouts
                 // Each handler adds a distinct numeric suffix to its loader key, so overlays from
                 // different actions never share a key.
                 var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-1";
-                LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlaySaveHardwarePackageDetail);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlaySaveHardwarePackageDetail);
                 // If the save throws, Remove is skipped and the overlay stays up.
                 await HardwareBundleViewModel.SaveHardwareBundleDetails();
-                LoaderViewModel.Remove(loaderKey);
+                VML.LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnSaveHardware_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
         }
@@ -185,17 +185,17 @@ namespace SydeBex.Wpf.View.Flyouts
                 if (MessageBox.Show(AppStrings.DeleteHardwarePackageDetailMessage, AppStrings.DeleteHardwarePackageDetailMessageHeader, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-2";
-                    LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayDeleteHardwarePackageDetail);
+                    VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayDeleteHardwarePackageDetail);
                     // Runs synchronously, so the overlay added just above only shows if the call
                     // itself pumps the UI.
                     HardwareBundleViewModel.DeleteHardwareBundleDetails();
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Remove(loaderKey);
                 }
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnDeletHardware_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
         }
@@ -210,11 +210,11 @@ namespace SydeBex.Wpf.View.Flyouts
                     MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-3";
-                    LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayDeleteHardwarePackage);
+                    VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayDeleteHardwarePackage);
 
                     // With no current project nothing is removed, but the overlay is still
                     // cleared.
-                    if (ProjectViewModel.CurrentProject != null)
+                    if (VML.ProjectViewModel.CurrentProject != null)
                     {
                         // A package still attached to doors is not removed; the user gets a
                         // message instead.
@@ -229,13 +229,13 @@ namespace SydeBex.Wpf.View.Flyouts
                         }
                     }
 
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Remove(loaderKey);
                 }
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnRemoveHardwareClick");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
         }
@@ -248,7 +248,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception ex)
             {
                 Logger.Error(ex, "PreparingHardwareBundleForEdit");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -288,17 +288,17 @@ namespace SydeBex.Wpf.View.Flyouts
             try
             {
                 var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-4";
-                LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayApplyHardwarePackage);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayApplyHardwarePackage);
                 // The flyout is hidden before the apply runs, so the doors stay visible while the
                 // overlay shows.
                 FlyoutsExtendedViewModel.HideFlyout();
                 await HardwareBundleViewModel.ApplyCurrentPackageToSelectedDoor();
-                LoaderViewModel.Remove(loaderKey);
+                VML.LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnApplyPackage_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -311,7 +311,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception ex)
             {
                 Logger.Error(ex, "BundleDetailsGrid_CurrentCellChanged");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -324,7 +324,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception ex)
             {
                 Logger.Error(ex, "ShowProjectSystemCodeDetail");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -355,7 +355,7 @@ namespace SydeBex.Wpf.View.Flyouts
         private async void BundleDetailsGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
             var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-5";
-            LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayApplyHardwarePackage);
+            VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayApplyHardwarePackage);
 
 
             var hw = HardwareBundleViewModel.CurrentHardwarePackageDetails.Hardware;
@@ -371,7 +371,7 @@ namespace SydeBex.Wpf.View.Flyouts
                     MessageBox.Show(AppStrings.UpdateHardwareErrorContent, AppStrings.UpdateHardwareErrorHeader,
                         MessageBoxButton.OK);
                     el.Undo();
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Remove(loaderKey);
                     return;
                 }
             }
@@ -383,7 +383,7 @@ namespace SydeBex.Wpf.View.Flyouts
                     MessageBox.Show(AppStrings.UpdateHardwareErrorContent, AppStrings.UpdateHardwareErrorHeader,
                         MessageBoxButton.OK);
                     el.Undo();
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Remove(loaderKey);
                     return;
                 }
             }
@@ -406,7 +406,7 @@ namespace SydeBex.Wpf.View.Flyouts
                     var newValue = el.Text;
                     // Clears the flags for the other entry points, so the project code is created
                     // in the hardware-package context only.
-                    DoorPackageViewModel.FromDoorPackage = false;
+                    VML.DoorPackageViewModel.FromDoorPackage = false;
                     DoorPivotFlyoutViewModel.FromDoorPivotView = false;
                     DoorPackageAddFlyoutViewModel.FromDoorPackageAdd = false;
 
@@ -416,19 +416,19 @@ namespace SydeBex.Wpf.View.Flyouts
 
                     // Blank text creates no project code.
                     if (!string.IsNullOrWhiteSpace(newValue))
-                        await ProjectCodeViewModel.CreateProjectCodeFromCurrentField(newValue);
+                        await VML.ProjectCodeViewModel.CreateProjectCodeFromCurrentField(newValue);
                 }
 
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "BundleDetailsGrid_CellEditEnding");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
 
 
-            LoaderViewModel.Remove(loaderKey);
+            VML.LoaderViewModel.Remove(loaderKey);
         }
 
         private void BtnProjectCode_Click(object sender, RoutedEventArgs e)
@@ -440,7 +440,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnProjectCode_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -452,14 +452,14 @@ namespace SydeBex.Wpf.View.Flyouts
             try
             {
                 var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-6";
-                LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.OverlaySharingHardwarePackage);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.OverlaySharingHardwarePackage);
                 await HardwarePackageTemplateViewModel.CreateHardwarePackageTemplate();
-                LoaderViewModel.Remove(loaderKey);
+                VML.LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "ShareButton_Click");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
             ShareButton.IsEnabled = true;
@@ -468,7 +468,7 @@ namespace SydeBex.Wpf.View.Flyouts
         private async void HardwarePackageList_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             //spinner is showing do not process anything else and even skip further processing
-            if (LoaderViewModel.ShowSpinner)
+            if (VML.LoaderViewModel.ShowSpinner)
             {
                 return;
             }
@@ -477,15 +477,15 @@ namespace SydeBex.Wpf.View.Flyouts
             {
                 // Applying on double-click needs at least one selected door; otherwise the user is
                 // told why nothing happened.
-                if ((DoorViewModel.SelectedDoors != null) && (DoorViewModel.SelectedDoors.Count > 0))
+                if ((VML.DoorViewModel.SelectedDoors != null) && (VML.DoorViewModel.SelectedDoors.Count > 0))
                 {
                     var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-7";
-                    LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayApplyHardwarePackage);
+                    VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayApplyHardwarePackage);
                     await HardwareBundleViewModel.ApplyCurrentPackageToSelectedDoor();
                     // Unlike the Apply button, this handler hides the flyout only after the apply
                     // completes.
                     FlyoutsExtendedViewModel.HideFlyout();
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Remove(loaderKey);
                 }
                 else
                 {
@@ -496,7 +496,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception ex)
             {
                 Logger.Error(ex, "HardwarePackageList_MouseDoubleClick");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -511,16 +511,16 @@ namespace SydeBex.Wpf.View.Flyouts
                 if (pb.ShowDialog(this.ParentWindow) == true)
                 {
                     var newName = pb.InputText;
-                    LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayRenameHardwarePackage);
+                    VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayRenameHardwarePackage);
                     await HardwareBundleViewModel.UpdateHardwarePackageName(newName);
                 } 
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "BtnRenameHardwareClick");
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
-            LoaderViewModel.Remove(loaderKey);
+            VML.LoaderViewModel.Remove(loaderKey);
         }
 
         /// <summary>
@@ -530,13 +530,13 @@ namespace SydeBex.Wpf.View.Flyouts
         private async void ExportDataToExcel(object sender, RoutedEventArgs e)
         {
             var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-9";
-            LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayExportReport);
+            VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayExportReport);
             ExportToExcel.IsEnabled = false;
 
             await ExportToExcelViewModel.ExportHardwarePackagesToExcel();
 
             ExportToExcel.IsEnabled = true;
-            LoaderViewModel.Remove(loaderKey);
+            VML.LoaderViewModel.Remove(loaderKey);
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Properties;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using SydeBex.Wpf.Helpers;
 using SydeBex.WpfControls.MBDataGrid;
@@ -70,7 +71,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 {
                     // The current flyout is hidden before the code lookup is shown, and
                     // SetCurrentHeader records the field so the chosen code can be applied to it.
-                    MainWindow.MBFExtended.HideFlyout();
+                    VML.MainWindow.MBFExtended.HideFlyout();
                     DoorPackageAddFlyoutViewModel.SetCurrentHeader();
                     ProjectCodesFlyoutViewModel.SelectableFields = false;
                     var projectCodesFlyout = new ProjectCodesFlyout();

@@ -6,6 +6,7 @@ using SydeBex.Wpf.Utils;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.Searchables;
 using SydeBex.Wpf.Properties;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System.Windows.Controls;
 using SydeBex.WpfControls.MBSeachTextBox;
@@ -168,7 +169,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 LoaderViewModel.Add(loaderKey, ActivityType.API, overlayContent, ActivitySeverity.Low);
                 // The main window is passed through to the view model for creating the package
                 // from the selected door.
-                await DoorPackageViewModel.CreateDoorPackageFromSelected(MainWindow);
+                await DoorPackageViewModel.CreateDoorPackageFromSelected(VML.MainWindow);
             }
             catch (Exception ex)
             {
@@ -193,7 +194,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 {
                     // The current flyout is hidden first, and this control is stored as
                     // PreviousPage. The project-code flyout then knows which page to return to.
-                    MainWindow.MBFExtended.HideFlyout();
+                    VML.MainWindow.MBFExtended.HideFlyout();
                     DoorPackageViewModel.SetCurrentHeader();
                     ProjectCodesFlyoutViewModel.SelectableFields = false;
                     FlyoutsExtendedViewModel.PreviousPage = this;
@@ -357,7 +358,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 TextInputDialog dialog = new TextInputDialog(AppStrings.EnterNewPackageName, AppStrings.NewDoorPackageName);
                 // Nothing happens unless the dialog returns true. A cancelled dialog adds no
                 // overlay, and removing the unused key afterwards is expected to be harmless.
-                if (dialog.ShowDialog(MainWindow) == true)
+                if (dialog.ShowDialog(VML.MainWindow) == true)
                 {
                     string newDoorPackageName = dialog.InputText;
                     LoaderViewModel.Add(loaderKey, ActivityType.API, overlayContent, ActivitySeverity.Low);

@@ -1,11 +1,10 @@
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static SydeBex.Wpf.ViewModel.VML.DoorPackageAddFlyoutViewModel;
-using static SydeBex.Wpf.ViewModel.VML.HardwareBundleViewModel;
 
 namespace SydeBex.Wpf.View.Flyouts
 {
@@ -84,7 +83,7 @@ namespace SydeBex.Wpf.View.Flyouts
             if (currentField != null)
             {
                 var editingField = currentField.FieldHeader;
-                var columns = DoorPage.DoorsGrid.Columns;
+                var columns = VML.DoorPage.DoorsGrid.Columns;
                 var column = columns.Where(x => x.SortMemberPath.Equals(editingField)).FirstOrDefault();
 
                 if (column != null)
@@ -109,10 +108,10 @@ namespace SydeBex.Wpf.View.Flyouts
                     // Layout is brought up to date before scrolling so that the cell read below
                     // can be found; GetCellContent gives null for a cell that is not yet realized,
                     // which is why the cell is checked for null.
-                    DoorPage.DoorsGrid.UpdateLayout();
-                    DoorPage.DoorsGrid.ScrollIntoView(DoorViewModel.CurrentDoor, columns[DoorPivotFlyoutViewModel.NavigationIndex]);
-                    DoorPage.DoorsGrid.Focus();
-                    var cell = DoorPage.DoorsGrid.Columns[column.DisplayIndex].GetCellContent(DoorPage.DoorsGrid.SelectedItem)?.Parent as DataGridCell;
+                    VML.DoorPage.DoorsGrid.UpdateLayout();
+                    VML.DoorPage.DoorsGrid.ScrollIntoView(DoorViewModel.CurrentDoor, columns[DoorPivotFlyoutViewModel.NavigationIndex]);
+                    VML.DoorPage.DoorsGrid.Focus();
+                    var cell = VML.DoorPage.DoorsGrid.Columns[column.DisplayIndex].GetCellContent(VML.DoorPage.DoorsGrid.SelectedItem)?.Parent as DataGridCell;
 
                     if (cell != null)
                     {

@@ -36,19 +36,19 @@ namespace SydeBex.Wpf.View.Flyouts
                 // Each handler builds its own loader key (suffixes -1 to -4), so one handler's
                 // busy entry can be removed without clearing another's.
                 var loaderKey = $"{GetType().Name}-({Helpers.CommonHelper.GetCallerName()})-1";
-                LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
 
                 await DoorStatusViewModel.UpdateAllDoors();
                 // The flyout closes only after the door update finishes. If the update throws, it
                 // stays open.
-                FlyoutsViewModel.HideFlyout();
+                VML.FlyoutsViewModel.HideFlyout();
 
-                LoaderViewModel.Remove(loaderKey);
+                VML.LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception exc)
             {
                 Logger.Error(exc, nameof(ApplyButton_Click));
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -65,7 +65,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception exc)
             {
                 Logger.Error(exc, nameof(CreateStatusButton_Click));
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
         }
@@ -78,9 +78,9 @@ namespace SydeBex.Wpf.View.Flyouts
         void Shortname_OnDoubleClick(object sender, MouseButtonEventArgs e)
         {
             // No rename can start while the busy indicator is showing.
-            if (LoaderViewModel.ShowSpinner)
+            if (VML.LoaderViewModel.ShowSpinner)
                 return;
-            if (!DoorViewModel.AreAllColumnsReadOnly)
+            if (!VML.DoorViewModel.AreAllColumnsReadOnly)
             {
                 (sender as TextBox).IsReadOnly = false;
                 (sender as TextBox).SelectAll();
@@ -89,7 +89,7 @@ namespace SydeBex.Wpf.View.Flyouts
 
         void Shortname_OnLostFocus(object sender, RoutedEventArgs e)
         {
-            if (!DoorViewModel.AreAllColumnsReadOnly)
+            if (!VML.DoorViewModel.AreAllColumnsReadOnly)
             {
                 _isEditEnding = true;
                 var senderTextbox = sender as TextBox;
@@ -120,25 +120,25 @@ namespace SydeBex.Wpf.View.Flyouts
             var loaderKey = $"{GetType().Name}-({Helpers.CommonHelper.GetCallerName()})-2";
             try
             {
-                LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
 
                 bool success = await DoorStatusViewModel.UpdateAllStatus();
                 // A false result means the save failed without throwing, so it raises the same
                 // project-level flag as an exception.
                 if (!success)
                 {
-                    ErrorViewModel.ProjectLevelError = true;
+                    VML.ErrorViewModel.ProjectLevelError = true;
                 }
             }
             catch (Exception exc)
             {
                 Logger.Error(exc, nameof(UpdateStatusButton_Click));
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
 
             // This sits outside the try, so the busy entry is removed whether the update succeeds,
             // returns false or throws.
-            LoaderViewModel.Remove(loaderKey);
+            VML.LoaderViewModel.Remove(loaderKey);
         }
 
         void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -160,7 +160,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception exc)
             {
                 Logger.Error(exc, nameof(ComboBox_SelectionChanged));
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -174,13 +174,13 @@ namespace SydeBex.Wpf.View.Flyouts
                 {
                     var message = AppStrings.OverlayApplyDoorStatus;
                     var loaderKey = $"{GetType().Name}-({Helpers.CommonHelper.GetCallerName()})-3";
-                    LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
+                    VML.LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
 
                     bool result = await DoorStatusViewModel.RemoveDoorStatusFromProject();
 
                     // The busy entry is removed before the failure dialog is shown, so the
                     // indicator is not left up behind the modal box.
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Remove(loaderKey);
                     if (!result)
                     {
                         MessageBox.Show(AppStrings.StatusDeletionFromProjectFailureMessage, AppStrings.DeleteStatusFromDoor, MessageBoxButton.OK);
@@ -190,7 +190,7 @@ namespace SydeBex.Wpf.View.Flyouts
             catch (Exception exc)
             {
                 Logger.Error(exc, nameof(RemoveStatusButton_Click));
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
         }
 
@@ -205,17 +205,17 @@ namespace SydeBex.Wpf.View.Flyouts
                 {
                     var message = AppStrings.OverlayApplyDoorStatus;
                     var loaderKey = $"{GetType().Name}-({Helpers.CommonHelper.GetCallerName()})-4";
-                    LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
+                    VML.LoaderViewModel.Add(loaderKey, ActivityType.API, message, ActivitySeverity.Low);
 
                     await DoorStatusViewModel.RemoveStatusFromDoors();
 
-                    LoaderViewModel.Remove(loaderKey);
+                    VML.LoaderViewModel.Remove(loaderKey);
                 }
             }
             catch (Exception exc)
             {
                 Logger.Error(exc, nameof(DeleteDoorStatus_Click));
-                ErrorViewModel.ProjectLevelError = true;
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
             // Re-enabled after the catch, so the button comes back on success, on cancel and on
             // error.

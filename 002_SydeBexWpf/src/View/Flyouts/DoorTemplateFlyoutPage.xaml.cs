@@ -31,7 +31,7 @@ namespace SydeBex.Wpf.View.Flyouts
         public DoorTemplateFlyoutPage()
         {
             InitializeComponent();
-            DoorTemplateFlyoutViewModel.IsEnableTemplateChange();
+            VML.DoorTemplateFlyoutViewModel.IsEnableTemplateChange();
         }
         #region Events
 
@@ -44,42 +44,42 @@ namespace SydeBex.Wpf.View.Flyouts
             string OverlayUpdatingDoorTemplateTitle = AppStrings.OverlayUpdatingDoorTemplate;
             //loader add
             string _loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "1";
-            LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.High, false);
+            VML.LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.High, false);
             // is admin user
-            if (ProjectViewModel.IsAnAdminUser())
+            if (VML.ProjectViewModel.IsAnAdminUser())
             {
                 // In both branches the column orders are renumbered over the whole list first, so
                 // the saved order matches the grid order after any drags or deletes.
                 if (AddEditProjectsFlyoutViewModel.CurrentMode == AddEditProjectFlyoutViewModel.Mode.Edit)
                 {
                     // For example, with 5 columns this renumbers indices 0 through 4.
-                    DoorTemplateViewModel.AdjustColumnOrders(0, DoorTemplateViewModel.SelectedStructure.Count - 1);
-                    DoorTemplateFlyoutViewModel.AdjustTemplateStructure();
+                    VML.DoorTemplateViewModel.AdjustColumnOrders(0, VML.DoorTemplateViewModel.SelectedStructure.Count - 1);
+                    VML.DoorTemplateFlyoutViewModel.AdjustTemplateStructure();
                     await ScreensViewModel.UpdateScreens();
                     // When setting the structure fails, the loader is removed here because the
                     // early return skips the removal at the end. The flyout stays open and
                     // TemplatedSaved is not raised.
-                    if (!await ProjectViewModel.SetProjectDoorStructure())
+                    if (!await VML.ProjectViewModel.SetProjectDoorStructure())
                     {
-                        LoaderViewModel.Remove(_loaderKey);
+                        VML.LoaderViewModel.Remove(_loaderKey);
                         return;
                     }
                     TemplatedSaved?.Invoke(sender, e, "Saved");
-                    FlyoutsViewModel.HideFlyout();
+                    VML.FlyoutsViewModel.HideFlyout();
                 }
                 else
                 {
-                    DoorTemplateViewModel.AdjustColumnOrders(0, DoorTemplateViewModel.SelectedStructure.Count - 1);
-                    await ProjectViewModel.AddNewProject();
+                    VML.DoorTemplateViewModel.AdjustColumnOrders(0, VML.DoorTemplateViewModel.SelectedStructure.Count - 1);
+                    await VML.ProjectViewModel.AddNewProject();
                     TemplatedSaved?.Invoke(sender, e, "Saved");
-                    FlyoutsViewModel.HideFlyout();
+                    VML.FlyoutsViewModel.HideFlyout();
                 }
             }
             else
             {
-                ProjectViewModel.ShowAdminPermissionError();
+                VML.ProjectViewModel.ShowAdminPermissionError();
             }
-            LoaderViewModel.Remove(_loaderKey);
+            VML.LoaderViewModel.Remove(_loaderKey);
         }
 
         /// <summary>
@@ -89,17 +89,17 @@ namespace SydeBex.Wpf.View.Flyouts
         private async void DeleteButton_Click(object sender, RoutedEventArgs e)
         {
             string title = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "3";
-            LoaderViewModel.Add(title, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.Low, false);
+            VML.LoaderViewModel.Add(title, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.Low, false);
 
-            if (ProjectViewModel.IsAnAdminUser())
+            if (VML.ProjectViewModel.IsAnAdminUser())
             {
-                DoorTemplateFlyoutViewModel.RemoveSelectedField();
+                VML.DoorTemplateFlyoutViewModel.RemoveSelectedField();
             }
             else
             {
-                ProjectViewModel.ShowAdminPermissionError();
+                VML.ProjectViewModel.ShowAdminPermissionError();
             }
-            LoaderViewModel.Remove(title);
+            VML.LoaderViewModel.Remove(title);
         }
 
         /// <summary>
@@ -109,29 +109,29 @@ namespace SydeBex.Wpf.View.Flyouts
         private async void TemplatesSelection_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             //is admin user
-            if (ProjectViewModel.IsAnAdminUser())
+            if (VML.ProjectViewModel.IsAnAdminUser())
             {
                 string _loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "4";
-                LoaderViewModel.Add(_loaderKey, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.Low, false);
-                await DoorTemplateFlyoutViewModel.SetDoorTemplateByName();
-                LoaderViewModel.Remove(_loaderKey);
+                VML.LoaderViewModel.Add(_loaderKey, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.Low, false);
+                await VML.DoorTemplateFlyoutViewModel.SetDoorTemplateByName();
+                VML.LoaderViewModel.Remove(_loaderKey);
             }
         }
 
         private async void AddButton_Click(object sender, RoutedEventArgs e)
         {
-            if (ProjectViewModel.IsAnAdminUser())
+            if (VML.ProjectViewModel.IsAnAdminUser())
             {
                 // The current page is stored before the flyout is swapped, so the field-selection
                 // flyout can return to this page.
-                FlyoutsViewModel.PreviousPage = this;
+                VML.FlyoutsViewModel.PreviousPage = this;
                 TemplateFieldSelectionFlyout panel = new TemplateFieldSelectionFlyout();
-                FlyoutsViewModel.HideFlyout();
-                FlyoutsViewModel.ShowFlyout(panel, 400);
+                VML.FlyoutsViewModel.HideFlyout();
+                VML.FlyoutsViewModel.ShowFlyout(panel, 400);
             }
             else
             {
-                ProjectViewModel.ShowAdminPermissionError();
+                VML.ProjectViewModel.ShowAdminPermissionError();
             }
         }
 
@@ -150,7 +150,7 @@ namespace SydeBex.Wpf.View.Flyouts
                     var record = dataGridRow.Item as DoorTemplateStructure;
                     // IndexOf also gives -1 when the row's item is not a DoorTemplateStructure or
                     // is absent from SelectedStructure.
-                    curIndex = DoorTemplateViewModel.SelectedStructure.IndexOf(record);
+                    curIndex = VML.DoorTemplateViewModel.SelectedStructure.IndexOf(record);
                     break;
                 }
             }
@@ -180,7 +180,7 @@ namespace SydeBex.Wpf.View.Flyouts
             }
             else
             {
-                DoorTemplateViewModel.ShiftDoorTemplates(_previousRowIndex, index);
+                VML.DoorTemplateViewModel.ShiftDoorTemplates(_previousRowIndex, index);
                 FocusOnNewIndex(uniqueId);
             }
 
@@ -219,7 +219,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 // The row is selected before DoDragDrop, so SelectedItem refers to the dragged
                 // item when Drop reads it.
                 ColumnsSelection.SelectedIndex = (int)_previousRowIndex;
-                var selectedItem = DoorTemplateViewModel.SelectedStructure[_previousRowIndex];
+                var selectedItem = VML.DoorTemplateViewModel.SelectedStructure[_previousRowIndex];
                 if (selectedItem == null)
                 {
                     return;
@@ -235,12 +235,12 @@ namespace SydeBex.Wpf.View.Flyouts
         private async void ColumnsSelection_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             //in the middle of a refresh return
-            if (LoaderViewModel.ShowSpinner == true)
+            if (VML.LoaderViewModel.ShowSpinner == true)
             {
                 return;
             }
 
-            if (ProjectViewModel.IsAnAdminUser())
+            if (VML.ProjectViewModel.IsAnAdminUser())
             {
                 var cell = ColumnsSelection.CurrentCell.Column;
                 if (cell != null)
@@ -250,23 +250,23 @@ namespace SydeBex.Wpf.View.Flyouts
                     {
                         // SetTemplateEditableFields runs before the dialog opens, so the dialog
                         // starts with the selected field's values.
-                        DoorTemplateFlyoutViewModel.SetTemplateEditableFields();
+                        VML.DoorTemplateFlyoutViewModel.SetTemplateEditableFields();
                         ProjectTemplateInputDialog window = new ProjectTemplateInputDialog();
-                        if (window.ShowDialog((MBWindow)MainWindow) == true)
+                        if (window.ShowDialog((MBWindow)VML.MainWindow) == true)
                         {
                             //loader add
                             string _loaderKey = this.GetType().Name + "_" + CommonHelper.GetCallerName();
-                            LoaderViewModel.Add(_loaderKey, ActivityType.Loading, null, ActivitySeverity.Low, false);
-                            await DoorTemplateFlyoutViewModel.UpdateTemplateHeaders();
+                            VML.LoaderViewModel.Add(_loaderKey, ActivityType.Loading, null, ActivitySeverity.Low, false);
+                            await VML.DoorTemplateFlyoutViewModel.UpdateTemplateHeaders();
                             //loader remove
-                            LoaderViewModel.Remove(_loaderKey);
+                            VML.LoaderViewModel.Remove(_loaderKey);
                         }
                     }
                 }
             }
             else
             {
-                ProjectViewModel.ShowAdminPermissionError();
+                VML.ProjectViewModel.ShowAdminPermissionError();
             }
         }
 
@@ -294,11 +294,11 @@ namespace SydeBex.Wpf.View.Flyouts
         /// </summary>
         private async void FieldHardwarePackageTag_Click(object sender, RoutedEventArgs e)
         {
-            if (ProjectViewModel.IsAnAdminUser())
+            if (VML.ProjectViewModel.IsAnAdminUser())
             {
                 CheckBox checkBox = sender as CheckBox;
 
-                var doorTemplateStructure = DoorTemplateFlyoutViewModel.SelectedField;
+                var doorTemplateStructure = VML.DoorTemplateFlyoutViewModel.SelectedField;
                 if (doorTemplateStructure.IsHardwarePackage)
                 {
                     await HandleHardwareFieldSelection(checkBox, doorTemplateStructure.FieldName);
@@ -314,17 +314,17 @@ namespace SydeBex.Wpf.View.Flyouts
                 // previous state.
                 CheckBox checkBox = sender as CheckBox;
                 checkBox.IsChecked = !checkBox.IsChecked;
-                ProjectViewModel.ShowAdminPermissionError();
+                VML.ProjectViewModel.ShowAdminPermissionError();
             }
         }
 
         private async void FieldDoorPackageTag_Click(object sender, RoutedEventArgs e)
         {
-            if (ProjectViewModel.IsAnAdminUser())
+            if (VML.ProjectViewModel.IsAnAdminUser())
             {
                 CheckBox checkBox = sender as CheckBox;
 
-                var doorTemplateStructure = DoorTemplateFlyoutViewModel.SelectedField;
+                var doorTemplateStructure = VML.DoorTemplateFlyoutViewModel.SelectedField;
 
                 // Door-package flags are handled only for fields of type Door; for other field
                 // types the click changes nothing else.
@@ -344,7 +344,7 @@ namespace SydeBex.Wpf.View.Flyouts
             {
                 CheckBox checkBox = sender as CheckBox;
                 checkBox.IsChecked = !checkBox.IsChecked;
-                ProjectViewModel.ShowAdminPermissionError();
+                VML.ProjectViewModel.ShowAdminPermissionError();
             }
         }
 
@@ -362,7 +362,7 @@ namespace SydeBex.Wpf.View.Flyouts
             string OverlayUpdatingDoorTemplateTitle = AppStrings.OverlayUpdatingDoorTemplate;
             //loader add
             string _loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "5";
-            LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
+            VML.LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
             long totalDoorCount = await HardwareBundleViewModel.GetDoorsWithField(fieldName);
 
             if (totalDoorCount > 0)
@@ -378,15 +378,15 @@ namespace SydeBex.Wpf.View.Flyouts
                 }
             }
             //loader remove
-            LoaderViewModel.Remove(_loaderKey);
+            VML.LoaderViewModel.Remove(_loaderKey);
         }
         private async Task HandleDoorFieldSelection(CheckBox checkBox, string fieldName)
         {
             string OverlayUpdatingDoorTemplateTitle = AppStrings.OverlayUpdatingDoorTemplate;
             //loader add
             string _loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "6";
-            LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
-            long totalDoorCount = await DoorPackageViewModel.GetDoorsWithField(fieldName);
+            VML.LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
+            long totalDoorCount = await VML.DoorPackageViewModel.GetDoorsWithField(fieldName);
 
             if (totalDoorCount > 0)
             {
@@ -400,7 +400,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 }
             }
             //loader remove
-            LoaderViewModel.Remove(_loaderKey);
+            VML.LoaderViewModel.Remove(_loaderKey);
         }
 
         /// <summary>
@@ -412,7 +412,7 @@ namespace SydeBex.Wpf.View.Flyouts
             string OverlayUpdatingDoorTemplateTitle = AppStrings.OverlayUpdatingDoorTemplate;
             //loader add
             string _loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "7";
-            LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
+            VML.LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
             long curCount = await HardwareBundleViewModel.GetHardwarePackageCountWithField(fieldName);
 
             if (curCount > 0)
@@ -426,7 +426,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 }
             }
             //loader remove
-            LoaderViewModel.Remove(_loaderKey);
+            VML.LoaderViewModel.Remove(_loaderKey);
         }
 
         /// <summary>
@@ -438,8 +438,8 @@ namespace SydeBex.Wpf.View.Flyouts
             string OverlayUpdatingDoorTemplateTitle = AppStrings.OverlayUpdatingDoorTemplate;
             //loader add
             string _loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "8";
-            LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
-            long curCount = await DoorPackageViewModel.GetDoorPackageCountWithField(fieldName);
+            VML.LoaderViewModel.Add(_loaderKey, ActivityType.API, OverlayUpdatingDoorTemplateTitle, ActivitySeverity.Low, false);
+            long curCount = await VML.DoorPackageViewModel.GetDoorPackageCountWithField(fieldName);
 
             if (curCount > 0)
             {
@@ -451,7 +451,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 }
             }
             //loader remove
-            LoaderViewModel.Remove(_loaderKey);
+            VML.LoaderViewModel.Remove(_loaderKey);
         }
         #endregion Check Box Click Handler Helpers
 
@@ -462,11 +462,11 @@ namespace SydeBex.Wpf.View.Flyouts
         private void HasCodeCheckBox_Click(object sender, RoutedEventArgs e)
         {
             //is admin user
-            if (!ProjectViewModel.IsAnAdminUser())
+            if (!VML.ProjectViewModel.IsAnAdminUser())
             {
                 CheckBox checkBox = sender as CheckBox;
                 checkBox.IsChecked = !checkBox.IsChecked;
-                ProjectViewModel.ShowAdminPermissionError();
+                VML.ProjectViewModel.ShowAdminPermissionError();
             }
         }
 

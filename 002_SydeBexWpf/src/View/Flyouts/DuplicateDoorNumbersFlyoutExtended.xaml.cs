@@ -1,5 +1,6 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.ResultObjects;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Linq;
@@ -32,19 +33,19 @@ namespace SydeBex.Wpf.View.Flyouts
                 {
                     // Updating the layout first lets ScrollIntoView and GetCellContent work on
                     // current rows.
-                    DoorPage.DoorsGrid.UpdateLayout();
+                    VML.DoorPage.DoorsGrid.UpdateLayout();
                     // Doors are matched by Id; when none matches, door is null and only the grid
                     // receives focus.
                     var door = DoorViewModel.Doors.Where(x => x.Id.Equals(filteredDoor.Id)).FirstOrDefault();
                     DoorViewModel.CurrentDoor = door;
-                    DoorPage.DoorsGrid.ScrollIntoView(door, DoorPage.DoorsGrid.Columns[0]);
+                    VML.DoorPage.DoorsGrid.ScrollIntoView(door, VML.DoorPage.DoorsGrid.Columns[0]);
 
-                    DoorPage.DoorsGrid.Focus();
+                    VML.DoorPage.DoorsGrid.Focus();
                     if (door != null)
                     {
                         // GetCellContent returns null while the row is virtualized, so cell focus
                         // is skipped in that case.
-                        DataGridCell cell = DoorPage.DoorsGrid.Columns[0].GetCellContent(door)?.Parent as DataGridCell;
+                        DataGridCell cell = VML.DoorPage.DoorsGrid.Columns[0].GetCellContent(door)?.Parent as DataGridCell;
                         if (cell != null)
                         {
                             cell.Focus();

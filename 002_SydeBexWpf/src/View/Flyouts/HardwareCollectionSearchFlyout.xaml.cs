@@ -1,6 +1,7 @@
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Models.Searchables;
 using SydeBex.Wpf.Utils;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using static SydeBex.Wpf.ViewModel.VML;
 using System.Linq;
 using System.Windows;
@@ -29,7 +30,7 @@ namespace SydeBex.Wpf.View.Flyouts
         private void InitializeVariables()
         {
             // The search list is filled once, from the main grid's items when the panel is built.
-            var items = HardwareCollectionPage.HardwareCollectionGrid.Items;
+            var items = VML.HardwareCollectionPage.HardwareCollectionGrid.Items;
             HardwareCollectionSearchFlyoutViewModel.AddValuesHardwareCollectionFilterList(items);
         }
 
@@ -41,12 +42,12 @@ namespace SydeBex.Wpf.View.Flyouts
                 // Looks the collection up by Id in the main grid's source, because the search list
                 // holds its own entries. If none matches, null is set as current and passed to
                 // ScrollIntoView.
-                var hardwareCollection = HardwareCollectionPage.HardwareCollectionGrid.ItemsSource.OfType<HardwareCollection>().FirstOrDefault(x => x.Id.Equals(filteredHardwareCollection.Id));
+                var hardwareCollection = VML.HardwareCollectionPage.HardwareCollectionGrid.ItemsSource.OfType<HardwareCollection>().FirstOrDefault(x => x.Id.Equals(filteredHardwareCollection.Id));
                 HardwareCollectionsViewModel.CurrentHardwareCollection = hardwareCollection;
-                HardwareCollectionPage.HardwareCollectionGrid.ScrollIntoView(hardwareCollection);
+                VML.HardwareCollectionPage.HardwareCollectionGrid.ScrollIntoView(hardwareCollection);
                 // Focus moves to the main grid so the chosen collection can be worked on from the
                 // keyboard at once.
-                HardwareCollectionPage.HardwareCollectionGrid.Focus();
+                VML.HardwareCollectionPage.HardwareCollectionGrid.Focus();
             }
         }
     }

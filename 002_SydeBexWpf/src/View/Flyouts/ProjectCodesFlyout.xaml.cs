@@ -77,12 +77,12 @@ namespace SydeBex.Wpf.View.Flyouts
             LoaderViewModel.Add(loaderKey, ActivityType.API, loaderMessage);
             // Applying is skipped entirely when the current door column cannot be edited; the
             // spinner is still removed below.
-            if (!DoorViewModel.AreAllColumnsReadOnly && !DoorViewModel.GetIsColumnReadOnly(DoorPage.CurrentColumn))
+            if (!DoorViewModel.AreAllColumnsReadOnly && !DoorViewModel.GetIsColumnReadOnly(VML.DoorPage.CurrentColumn))
             {
                 // Leaves grid edit mode and cancels any pending cell edit before the code is
                 // written, so a half-typed cell value cannot overwrite the applied code.
                 DoorViewModel.IsGridInEditMode = false;
-                DoorPage.DoorsGrid.CancelEdit();
+                VML.DoorPage.DoorsGrid.CancelEdit();
                 try
                 {
                     var isApplied = await ApplyProjectCode();
@@ -154,7 +154,7 @@ namespace SydeBex.Wpf.View.Flyouts
             else if (DoorPivotFlyoutViewModel.FromDoorPivotView)
             {
                 ProjectCodesFlyoutViewModel.AddCodeDetailToDoorPivot();
-                FlyoutStateViewModel.ValidateAndShowFlyout(new DoorPivotFlyout());
+                FlyoutStateViewModel.ValidateAndShowFlyout(new DoorPivotFlyout(), AppStrings.DoorPivot_FlyoutHeader);
             }
             else if (DoorViewModel.SelectedDoors != null && DoorViewModel.SelectedDoors.Count > 0)
             {
@@ -297,10 +297,10 @@ namespace SydeBex.Wpf.View.Flyouts
 
             // Same read-only check and edit cancel as the Apply button, but without its own
             // spinner key.
-            if (!DoorViewModel.AreAllColumnsReadOnly && !DoorViewModel.GetIsColumnReadOnly(DoorPage.CurrentColumn))
+            if (!DoorViewModel.AreAllColumnsReadOnly && !DoorViewModel.GetIsColumnReadOnly(VML.DoorPage.CurrentColumn))
             {
                 DoorViewModel.IsGridInEditMode = false;
-                DoorPage.DoorsGrid.CancelEdit();
+                VML.DoorPage.DoorsGrid.CancelEdit();
                 await ApplyProjectCode();
             }
         }

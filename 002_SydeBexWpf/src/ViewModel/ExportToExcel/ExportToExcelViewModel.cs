@@ -115,7 +115,7 @@ namespace SydeBex.Wpf.ViewModel.ExportToExcel
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.Filter = "Excel Files (*"+_fileExtenstion +")|*"+_fileExtenstion;
             // The suggested file name is the current project's name.
-            dlg.FileName = this.VML.ProjectViewModel.CurrentProject.Name + "."+_fileExtenstion;
+            dlg.FileName = VML.ProjectViewModel.CurrentProject.Name + "."+_fileExtenstion;
             // Show save file dialog box
             bool? result = dlg.ShowDialog();
 

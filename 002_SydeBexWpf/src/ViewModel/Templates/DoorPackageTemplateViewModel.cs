@@ -467,7 +467,7 @@ namespace SydeBex.Wpf.ViewModel.Templates
             {
                 // The property lookup is made on SelectedTemplate; the doorPackage argument is not
                 // read.
-                PropertyInfo templateProperty = ObjectUtil.GetPropertyInfo(SelectedTemplate, field.FieldName);
+                object templateProperty = ObjectUtil.GetPropertyInfo(SelectedTemplate, field.FieldName);
                 if (templateProperty != null)
                 {
                     // Only fields that exist as a property on the template are reported, under
