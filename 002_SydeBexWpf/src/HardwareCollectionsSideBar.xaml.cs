@@ -168,7 +168,7 @@ namespace SydeBex.Wpf
         {
             // There is no try/catch here, so an exception from the export escapes this async void
             // handler.
-            await ExportToExcelViewModel.ExportToExcel(VML.HardwareCollectionPage.HardwareCollectionGrid);
+            await ExportToExcelViewModel.ExportToExcel(VML.HardwareCollectionPage.HardwareCollectionGrid, null);
         }
         #endregion Private Methods
     }

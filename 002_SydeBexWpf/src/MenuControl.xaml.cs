@@ -769,16 +769,12 @@ namespace SydeBex.Wpf
 
         private void ImportDoors_Click(object sender, RoutedEventArgs e)
         {
-            // The first click only creates the importer view model. The import window opens on
-            // later clicks.
-            if (VML.ExcelImporterViewModel != null)
-            {
-                VML.ExcelImporterViewModel.Open(VML.MainWindow);
-            }
-            else
+            // The importer view model is created on the first click.
+            if (VML.ExcelImporterViewModel == null)
             {
                 VML.ExcelImporterViewModel = new ExcelImporterViewModel();
             }
+            VML.ExcelImporterViewModel.Open(VML.MainWindow);
         }
 
         private async void CheckDuplicateDoorNo_OnClick(object sender, RoutedEventArgs e)
@@ -974,8 +970,6 @@ namespace SydeBex.Wpf
                 ClientId = "<client-id>",
                 Scope = "drofus-api",
                 RedirectUri = "http://localhost:8888/landing",
-                ResponseMode = OidcClientOptions.AuthorizeResponseMode.FormPost,
-                Flow = OidcClientOptions.AuthenticationFlow.AuthorizationCode,
                 ClientSecret = "<client-secret>"
             };
 

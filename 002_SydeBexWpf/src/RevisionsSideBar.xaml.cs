@@ -174,7 +174,7 @@ namespace SydeBex.Wpf
             // No try block here, so an export failure leaves the loader shown and escapes the
             // async void handler.
             LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayExportReport, ActivitySeverity.Low);
-            await ExportToExcelViewModel.ExportToExcel(VML.RevisionPage.RevisionGrid);
+            await ExportToExcelViewModel.ExportToExcel(VML.RevisionPage.RevisionGrid, null);
             LoaderViewModel.Remove(loaderKey);
         }
     }

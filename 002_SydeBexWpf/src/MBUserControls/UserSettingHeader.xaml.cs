@@ -1,4 +1,6 @@
 using SydeBex.Wpf.Models;
+using SydeBex.Wpf.View.ChildWindows;
+using SydeBex.Wpf.ViewModel;
 
 using System.Windows;
 using System.Windows.Controls;
@@ -17,7 +19,7 @@ namespace SydeBex.Wpf.MBUserControls
          
         private void MBFontAwsome_Click(object sender, RoutedEventArgs e)
         {
-         
+            new UserSettingsChildWindow().ShowDialog(VML.MainWindow);
         }
     }
 }

@@ -5,6 +5,7 @@ namespace SydeBex.Wpf.Models
     /// </summary>
     public class UserWrapperForIfc
     {
+        public User User { get; set; }
         public bool IsInIfc { get; set; }
     }
 }

@@ -160,6 +160,24 @@ namespace SydeBex.Wpf.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Only an administrator of the project can do this..
+        /// </summary>
+        public static string AdminPermissionErrorMessageContent {
+            get {
+                return ResourceManager.GetString("AdminPermissionErrorMessageContent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access denied.
+        /// </summary>
+        public static string AdminPermissionErrorMessageHeader {
+            get {
+                return ResourceManager.GetString("AdminPermissionErrorMessageHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to This dRofus field is already mapped..
         /// </summary>
         public static string AlreadyExistingDrofusField {

@@ -24,7 +24,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
 
             // A new logger factory is created on each call, logging to debug output and log4net.
             var _doorHubClient = new DoorHubClient(LoggerFactory
-                .Create(x => { x.AddDebug().AddLog4Net(); })
+                .Create(x => { x.AddDebug().AddLog4Net(new Log4NetProviderOptions { UseWebOrAppConfig = true }); })
                 .CreateLogger<DoorHubClient>(), signalrConfig, accessToken);
 
             //register method for receive data

@@ -29,7 +29,7 @@ namespace SydeBex.Wpf.RealTimeUpdate
             };
             // A fresh logger factory is created per call, writing to debug output and log4net.
             ILogger<ProjectHubClient> _logger = LoggerFactory
-                .Create(x => { x.AddDebug().AddLog4Net(); })
+                .Create(x => { x.AddDebug().AddLog4Net(new Log4NetProviderOptions { UseWebOrAppConfig = true }); })
                 .CreateLogger<ProjectHubClient>();
 
             ProjectHubClient _projectHubClient = new ProjectHubClient(_logger, signalrConfig, accessToken);

@@ -170,7 +170,7 @@ namespace SydeBex.Wpf.View
         {
             // Only an open edit flyout is rebuilt; a new instance is needed so it shows the newly
             // selected project.
-            if (VML.FlyoutsViewModel.IsFlyoutOpen && AddEditProjectsFlyoutViewModel.CurrentMode == AddEditProjectFlyoutMode.EditProjectMode)
+            if (VML.FlyoutsViewModel.IsFlyoutOpen && AddEditProjectsFlyoutViewModel.CurrentMode == ViewModel.Flyouts.AddEditProjectFlyoutViewModel.Mode.Edit)
             {
                 var flyout = new AddEditProjectFlyout();
                 VML.FlyoutsViewModel.HideFlyout();

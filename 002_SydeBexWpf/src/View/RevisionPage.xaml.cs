@@ -2,6 +2,7 @@ using log4net;
 using SydeBex.Wpf.Helpers;
 using SydeBex.Wpf.Models;
 using static SydeBex.Wpf.ViewModel.VML;
+using VML = SydeBex.Wpf.ViewModel.VML;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -267,6 +267,25 @@ namespace SydeBex.Wpf.ViewModel
             return ProjectDocumentErrorEnum.Success;
         }
 
+        /// <summary>
+        /// Deletes the selected documents one by one; each one the server deleted leaves the list.
+        /// </summary>
+        public async Task DeleteProjectDocuments()
+        {
+            var loaderKey = $"{GetType().Name}_{CommonHelper.GetCallerName("DeleteProjectDocuments")}";
+            VML.LoaderViewModel.Add(loaderKey, ActivityType.API, null, ActivitySeverity.Low);
+            // A copy: removing rows changes the grid's selection, which replaces the collection.
+            foreach (var projectDocument in SelectedProjectDocumentCollection?.ToList() ?? new List<ProjectDocument>())
+            {
+                var response = await VML.Client.DeleteAsync("ProjectDocument/" + projectDocument.Id);
+                if (response.IsSuccessStatusCode)
+                    ProjectDocumentCollection.Remove(projectDocument);
+                else
+                    Logger.ServerResponseError(response, "DeleteProjectDocuments");
+            }
+            VML.LoaderViewModel.Remove(loaderKey);
+        }
+
         public void SelectProjectDocument(string fileName)
         {
             if (string.IsNullOrEmpty(fileName) == false)

@@ -10,7 +10,6 @@ using SydeBex.Wpf.ViewModel.Templates;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Windows.Controls;
@@ -83,6 +82,14 @@ namespace SydeBex.Wpf.ViewModel
         public static IFCToolsChildWindow IFCToolsChildWindow { get; set; }
         public static DrofusSyncChildWindow DrofusChildWindow { get; set; }
         public static ScreenTemplatesWindow ScreenTemplatesWindows => ScreenTemplateViewModel.ScreenTemplateWindow;
+
+        /// <summary>
+        /// Drops the revision log pages, when a project is opened or left.
+        /// </summary>
+        public static void RemoveRevision()
+        {
+            Pages.RemoveAll(page => page is RevisionPage);
+        }
         #endregion
 
         #region View models

@@ -53,9 +53,10 @@ namespace SydeBex.Wpf.View.ChildWindows
             FlyoutsViewModel.ShowFlyoutInChildWindow(this, projectDocumentUploadFlyout);
         }
 
-        private void DeleteProjectDocumentButton_Click(object sender, RoutedEventArgs e)
+        private async void DeleteProjectDocumentButton_Click(object sender, RoutedEventArgs e)
         {
-
+            VML.ProjectDocumentChildWindow.MBFWindow.HideFlyout();
+            await ProjectDocumentViewModel.DeleteProjectDocuments();
         }
 
         /// <summary>

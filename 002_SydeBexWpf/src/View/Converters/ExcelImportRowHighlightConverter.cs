@@ -14,7 +14,7 @@ namespace SydeBex.Wpf.View.Converters
         /// </summary>
         public object Convert(object[] value, Type targetType, object parameter, CultureInfo culture)
         {
-            object headerRowInGrid = ExcelDoorImportViewModel.HeaderRowInGrid;
+            object headerRowInGrid = ExcelImporterViewModel.HeaderRowInGrid;
             if (CollectionUtils.IsObjectEqual(value[0], headerRowInGrid))
             {
                 return true;

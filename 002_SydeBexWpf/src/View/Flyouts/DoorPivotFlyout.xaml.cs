@@ -69,9 +69,9 @@ namespace SydeBex.Wpf.View.Flyouts
             DoorPivotFlyoutViewModel.FromDoorPivotView = true;
             DoorPackageViewModel.FromDoorPackage = false;
             DoorViewModel.FromDoor = false;
-            FromHardwarePackage = false;
-            FromHardwarePackageAdd = false;
-            FromDoorPackageAdd = false;
+            VML.HardwareBundleViewModel.FromHardwarePackage = false;
+            VML.HardwareBundleViewModel.FromHardwarePackageAdd = false;
+            VML.DoorPackageAddFlyoutViewModel.FromDoorPackageAdd = false;
         }
 
         // OnSelectionChanged calculates index of selected field from the pivot and
