@@ -7,7 +7,7 @@ namespace SydeBex.Wpf.Models
     {
         public string Id { get; set; }
         public string ProjectId { get; set; }
-        public bool IsExport { get; set; }
+        public bool IsToExport { get; set; }
         public string ViewId { get; set; }
         public string Title { get; set; }
     }

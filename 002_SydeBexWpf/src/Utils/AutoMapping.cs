@@ -125,6 +125,7 @@ namespace SydeBex.Wpf.Utils
                 .ReverseMap();
 
             CreateMap<Models.ProjectViewMapping, ProjectViewMappingDto>()
+            .ForMember(dest => dest.IsExport, opt => opt.MapFrom(src => src.IsToExport))
             .ReverseMap();
 
 

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
@@ -198,15 +197,10 @@ namespace SydeBex.Wpf.ViewModel
         }
 
         /// <summary>
-        /// Saves CurrentProject when its name is valid and no field has an empty header.
+        /// Saves CurrentProject unless a field of its door structure has an empty header.
         /// </summary>
         public async Task<bool> UpdateProjectWithValidations()
         {
-            if (string.IsNullOrEmpty(CurrentProject.Name) || !Regex.IsMatch(CurrentProject.Name, @"^[\w\-. ]+$"))
-            {
-                MessageBox.Show(AppStrings.FileNameErrorMessageContent, AppStrings.FileNameErrorMessageHeader, MessageBoxButton.OK);
-                return false;
-            }
             if (CurrentProject.ProjectDoorStructure.Any(s => string.IsNullOrWhiteSpace(s.Header)))
             {
                 MessageBox.Show(AppStrings.TemplateHeaderContentError, AppStrings.EditProject, MessageBoxButton.OK);
