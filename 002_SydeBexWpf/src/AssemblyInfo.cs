@@ -30,3 +30,8 @@ using System.Windows;
 // Setting ComVisible to false makes the types in this assembly not visible
 // to COM components.  If you need to access a type in this assembly from
 // COM, set the ComVisible attribute to true on that type.
+
+// The login panel compares this with the server's clientversion.json; it matches the build
+// version the panel shows (AppStrings.MBBuildVersion).
+[assembly: AssemblyVersion("1.0.0")]
+[assembly: AssemblyFileVersion("1.0.0")]

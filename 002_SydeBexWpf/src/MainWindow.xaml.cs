@@ -451,8 +451,8 @@ namespace SydeBex.Wpf
         /// </summary>        
         private void MBFExtended_CloseFlyoutClick(object sender, EventArgs e)
         {
-            // When the extended flyout was opened from the doors grid, closing it returns focus to
-            // the door and column that were current instead of hiding the flyout here.
+            // When the extended flyout was opened from the doors grid, closing it also returns focus
+            // to the door and column that were current.
             if (VML.DoorViewModel != null && VML.DoorViewModel.FromDoor == true)
             {
                 var currentCell = VML.DoorViewModel.CurrentCell;
@@ -461,6 +461,7 @@ namespace SydeBex.Wpf
                 var door = VML.DoorViewModel.CurrentDoor;
                 if (door != null)
                 {
+                    VML.FlyoutsExtendedViewModel.HideFlyout();
                     var selectedCellInfo = VML.DoorPage.DoorsGrid.CurrentCell;
                     // The layout is updated first so ScrollIntoView and GetCellContent see
                     // realised rows; a cell not yet generated would give null content.

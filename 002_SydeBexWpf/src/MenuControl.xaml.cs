@@ -721,9 +721,9 @@ namespace SydeBex.Wpf
                     await Task.Run(()=> {
                         try
                         {
-                            // If ItemsSource holds items that are not Door, the cast throws and is
-                            // swallowed. isEmpty then stays true.
-                            if (VML.DoorPage.DoorsGrid?.ItemsSource.Cast<Door>().ToList() is { } doorList)
+                            // The grid's ItemsSource, read from the view model because the grid
+                            // belongs to the UI thread.
+                            if (VML.DoorViewModel.Doors?.ToList() is { } doorList)
                             {
                                 foreach (var door in doorList)
                                 {

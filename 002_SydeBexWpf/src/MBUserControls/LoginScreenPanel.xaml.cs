@@ -196,7 +196,7 @@ namespace SydeBex.Wpf.MBUserControls
             txtPassword.Focus();
         }
 
-        private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
+        private void Hyperlink_RequestNavigate(object sender, RoutedEventArgs e)
         {
             Process.Start(EnvironmentViewModel.AppConfigs.PasswordResetWebUrl);
         }

@@ -10,5 +10,8 @@ namespace SydeBex.Wpf.Models
         public string FieldName { get; set; }
         public string Header { get; set; }
         public List<string> Values { get; set; }
+
+        // The filter flyouts list a filter by its display header, e.g. "Supplier (3)".
+        public override string ToString() => Header;
     }
 }

@@ -1685,8 +1685,7 @@ namespace SydeBex.Wpf.ViewModel
 
         /// <summary>
         /// Sets LR to "V" on the selected doors that do not already have it. Each door is made
-        /// current and sent one at a time through OnDoorUpdate with SaveUpdates on. The update is
-        /// routed by the current EditingFieldType.
+        /// current and its LR is sent on its own.
         /// </summary>
         public void SetDoorsAsLeftSided()
         {
@@ -1701,7 +1700,7 @@ namespace SydeBex.Wpf.ViewModel
                     room.LR = "V";
                     SaveUpdates = true;
                     CurrentDoor = room;
-                    OnDoorUpdate(room, new EventArgs());
+                    SendDoorUpdate(room.Id, "LR", room.LR);
                     SaveUpdates = false;
                 }
             }
@@ -1723,7 +1722,7 @@ namespace SydeBex.Wpf.ViewModel
                     room.LR = "H";
                     SaveUpdates = true;
                     CurrentDoor = room;
-                    OnDoorUpdate(room, new EventArgs());
+                    SendDoorUpdate(room.Id, "LR", room.LR);
                     SaveUpdates = false;
                 }
             }

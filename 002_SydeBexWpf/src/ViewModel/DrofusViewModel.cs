@@ -393,6 +393,7 @@ namespace SydeBex.Wpf.ViewModel
                 // Remove works by reference, so this only takes effect when the mapping is the
                 // same instance that the view holds.
                 drofusMappingConfigs.Remove(mapping);
+                drofusMappingList = drofusMappingConfigs;
                 ObservableCollection<DrofusMappingConfig> collection = new ObservableCollection<DrofusMappingConfig>(drofusMappingConfigs);
                 this.DrofusMappingCollectionView = (CollectionView)CollectionViewSource.GetDefaultView(collection);
                 // The value returned is the server's boolean, which can be false even when the

@@ -146,6 +146,7 @@ namespace SydeBex.Wpf.ViewModel
             // The values are added to the existing collection, and the default view is then taken
             // over that same collection, so FilterCollectionView always reflects GridColumnValues.
             // SetCurrentFilter must have run first.
+            GridColumnValues.Clear();
             GridColumnValues.AddAll(_currentDataGridFilter.GetColumnValues());
             FilterCollectionView = (CollectionView)CollectionViewSource.GetDefaultView(GridColumnValues);
         }

@@ -28,6 +28,8 @@ namespace SydeBex.Wpf.ViewModel
             public string Message;
             public ActivitySeverity Severity;
             public DateTime Started;
+            // Child windows open when it started: a dialog opened since is not covered by it.
+            public int Windows;
         }
 
         private readonly object _lock = new object();
@@ -65,7 +67,7 @@ namespace SydeBex.Wpf.ViewModel
         public void Add(string key, ActivityType type = ActivityType.API, string message = null,
             ActivitySeverity severity = ActivitySeverity.High, bool renderOverlayImmediately = false, int timeoutMs = 0)
         {
-            var activity = new Activity { Key = key, Message = message, Severity = severity, Started = DateTime.Now };
+            var activity = new Activity { Key = key, Message = message, Severity = severity, Started = DateTime.Now, Windows = VML.OpenedWindows.Count };
             lock (_lock)
             {
                 _activities.RemoveAll(a => a.Key == key);
@@ -139,17 +141,19 @@ namespace SydeBex.Wpf.ViewModel
         }
 
         /// <summary>
-        /// Runs on the UI thread. Once shown, the overlay stays while any activity runs.
+        /// Runs on the UI thread. Once shown, the overlay stays while any activity of the top window
+        /// runs.
         /// </summary>
         private void UpdateOverlay()
         {
             bool running;
             bool due;
+            int windows = VML.OpenedWindows.Count;
             lock (_lock)
             {
-                running = _activities.Count > 0;
+                running = _activities.Any(a => a.Windows >= windows);
                 DateTime lowDue = DateTime.Now.AddMilliseconds(-LowSeverityOverlayDelayMs);
-                due = _activities.Any(a => a.Severity == ActivitySeverity.High || a.Started <= lowDue);
+                due = _activities.Any(a => a.Windows >= windows && (a.Severity == ActivitySeverity.High || a.Started <= lowDue));
             }
 
             if (!running)

@@ -312,7 +312,8 @@ namespace SydeBex.Wpf.ViewModel
             {
                 var users = VML.Mapper.Map<List<User>>(await response.Content.ReadAsAsync<List<UserDto>>());
                 ProjectUsers = new ObservableCollection<ProjectUser>(users.Select(u => new ProjectUser { User = u }));
-                return true;
+                // The add-user page lists the system users (GET allUsers) to choose from.
+                return await VML.UserViewModel.LoadUsersAsync();
             }
             Logger.ServerResponseError(response, nameof(GetProjectUsers));
             return false;

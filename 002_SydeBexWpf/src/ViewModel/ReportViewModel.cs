@@ -164,6 +164,10 @@ namespace SydeBex.Wpf.ViewModel
         public void MergePDFs(string target, string[] parts)
         {
             PdfReportUtil.MergePdfs(target, parts);
+            foreach (string part in parts.Where(p => p != target))
+            {
+                File.Delete(part);
+            }
         }
 
         /// <summary>

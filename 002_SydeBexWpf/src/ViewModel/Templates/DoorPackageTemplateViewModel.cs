@@ -321,7 +321,7 @@ namespace SydeBex.Wpf.ViewModel.Templates
                             {
                                 // The server's copy replaces the local item with the same Id, so
                                 // the list shows the user set the server returned.
-                                VML.DoorPackageTemplateViewModel.DoorPackageTemplateCollection.ReplaceItem(e => e.Id.Equals(template.Id), updatedDoorPackageTemplate);
+                                VML.DoorPackageTemplateViewModel.TemplatesList.ReplaceItem(e => e.Id.Equals(template.Id), updatedDoorPackageTemplate);
                             }
                         }
                     }
