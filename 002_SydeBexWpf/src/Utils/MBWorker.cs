@@ -28,6 +28,20 @@ namespace SydeBex.Wpf.Utils
             Application.Current.Dispatcher.BeginInvoke(dispatcherPriority, action);
         }
         /// <summary>
+        /// Runs the action at once on the UI thread, or queues it there from any other thread.
+        /// </summary>
+        public static void RunOnDispatcher(DispatcherPriority dispatcherPriority, Action action)
+        {
+            if (Application.Current.Dispatcher.CheckAccess())
+            {
+                action();
+            }
+            else
+            {
+                BeginInvokeDispatcher(dispatcherPriority, action);
+            }
+        }
+        /// <summary>
         /// this method will invoke asynchronously the action on the dispatcher thread in main thread of the User interface.
         /// Use this method inside the delegate passed to RunAsync method to update UI.
         /// </summary>

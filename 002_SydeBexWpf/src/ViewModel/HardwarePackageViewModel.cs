@@ -210,7 +210,7 @@ namespace SydeBex.Wpf.ViewModel
                     HardwarePackages = packages;
                     // The view belongs to the thread that makes it; the project flyout loads the
                     // packages off the UI thread while that thread waits.
-                    OnUiThread(() =>
+                    MBWorker.RunOnDispatcher(DispatcherPriority.DataBind, () =>
                     {
                         var view = (CollectionView)CollectionViewSource.GetDefaultView(packages);
                         view.SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Ascending));
@@ -489,7 +489,7 @@ namespace SydeBex.Wpf.ViewModel
         /// </summary>
         public void GetHardwarePackageDetails()
         {
-            OnUiThread(() =>
+            MBWorker.RunOnDispatcher(DispatcherPriority.DataBind, () =>
             {
                 HardwarePackageDetails.Clear();
                 if (CurrentHardwarePackage != null)
@@ -755,18 +755,6 @@ namespace SydeBex.Wpf.ViewModel
                 {
                     door.HB = package.Name;
                 }
-            }
-        }
-
-        private static void OnUiThread(Action action)
-        {
-            if (Application.Current.Dispatcher.CheckAccess())
-            {
-                action();
-            }
-            else
-            {
-                MBWorker.BeginInvokeDispatcher(DispatcherPriority.DataBind, action);
             }
         }
         #endregion

@@ -13,7 +13,6 @@ namespace SydeBex.Wpf.ViewModel
     using System.Linq;
     using System.Net.Http;
     using System.Threading.Tasks;
-    using System.Windows;
     using System.Windows.Threading;
     using SystemCodeDetailDto = GalroVik.API.Dto.ProducerBackOffice.SystemCodeDetailViewDto;
 
@@ -499,7 +498,7 @@ namespace SydeBex.Wpf.ViewModel
         /// </summary>
         private void ChangeProjectCodes(Action<ObservableProjectCodeDetailCollection> change)
         {
-            OnUiThread(() =>
+            MBWorker.RunOnDispatcher(DispatcherPriority.DataBind, () =>
             {
                 change(ProjectCodeDetails);
                 RebuildCodeDetails();
@@ -508,7 +507,7 @@ namespace SydeBex.Wpf.ViewModel
 
         private void RefreshCodeDetails()
         {
-            OnUiThread(RebuildCodeDetails);
+            MBWorker.RunOnDispatcher(DispatcherPriority.DataBind, RebuildCodeDetails);
         }
 
         private void RebuildCodeDetails()
@@ -516,18 +515,6 @@ namespace SydeBex.Wpf.ViewModel
             var codes = ProjectCodeUtil.BuildCodeDetails(ProjectCodeDetails, _systemCodeDetails);
             CodeDetails.Clear();
             CodeDetails.AddAll(codes);
-        }
-
-        private static void OnUiThread(Action action)
-        {
-            if (Application.Current.Dispatcher.CheckAccess())
-            {
-                action();
-            }
-            else
-            {
-                MBWorker.BeginInvokeDispatcher(DispatcherPriority.DataBind, action);
-            }
         }
         #endregion
     }
