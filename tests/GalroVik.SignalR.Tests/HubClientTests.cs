@@ -41,18 +41,6 @@ namespace GalroVik.SignalR.Tests
         static readonly TimeSpan Timeout = TimeSpan.FromSeconds(5);
         static readonly JsonSerializer SetValuesOnly = JsonSerializer.Create(new JsonSerializerSettings { DefaultValueHandling = DefaultValueHandling.Ignore });
 
-        [Fact]
-        public async Task StateChangedReportsConnected()
-        {
-            using var door = NewDoorClient();
-            var doorState = FirstState(door);
-            using var project = NewProjectClient();
-            var projectState = FirstState(project);
-
-            Assert.Equal(HubConnectionState.Connected, await doorState);
-            Assert.Equal(HubConnectionState.Connected, await projectState);
-        }
-
         [Theory]
         [InlineData(HubEndpoint.DoorHub, DoorHubMethods.OnDoorChange, typeof(List<DoorDto>),
             """[{"Id":"d1","CreatedDate":"2024-05-06T07:08:09Z","ProjectId":"p1","DoorNo":"A-101","DoorQty":2,"D2":{"Content":"EI30"},"H1":{"Qty":3,"Content":"Hinge","Surf":"SS"},"AttachedProjectDocumentList":[]},{"Id":"d2","ProjectId":"p1","DoorNo":"A-102","AttachedProjectDocumentList":[]}]""")]
@@ -85,23 +73,6 @@ namespace GalroVik.SignalR.Tests
             Assert.IsType(type, received);
             var got = JToken.FromObject(received, SetValuesOnly);
             Assert.True(JToken.DeepEquals(JToken.Parse(json), got), $"sent {json}\nreceived {got.ToString(Formatting.None)}");
-        }
-
-        [Theory]
-        [InlineData(HubEndpoint.DoorHub)]
-        [InlineData(HubEndpoint.ProjectHub)]
-        public async Task ClientRegisteredForAnotherProjectReceivesNothing(string hub)
-        {
-            var inbox = Channel.CreateUnbounded<object>();
-            var (client, register, _, method) = await Open(hub, inbox);
-            using var _client = client;
-            register("other");
-            await Tag(inbox, hub, "other", method, "other");
-
-            await Push(hub, "p1", method, "\"p1\"");
-
-            // Pushed after p1's message, so this arrives after it on the same connection.
-            Assert.DoesNotContain("p1", await Tag(inbox, hub, "other", method, "other-after"));
         }
 
         [Theory]

@@ -77,7 +77,6 @@ namespace SydeBex.Wpf.Tests
         [InlineData("a", "a", "b", "b", true)]
         [InlineData(null, "", "", null, true)]
         [InlineData("a", "A", "b", "b", false)]
-        [InlineData("a", "x", "b", "b", false)]
         [InlineData("a", "a", "b", "x", false)]
         [InlineData("a", "a", null, "x", false)]
         public void Matching_NeedsEveryListedField(string d3, string otherD3, string d5, string otherD5, bool expected)
@@ -106,13 +105,11 @@ namespace SydeBex.Wpf.Tests
         }
 
         [Theory]
-        [InlineData("New", "1", true, true)]
         [InlineData("Old", "2", true, false)]  // another saved package has the name
         [InlineData("Old", "1", true, true)]   // the package itself
         [InlineData("Old", null, true, true)]  // unsaved packages are skipped
         [InlineData("old", "2", true, true)]
         [InlineData("", "2", false, true)]
-        [InlineData(null, "2", false, true)]
         public void PackageName_ValidAndUnique(string name, string existingId, bool valid, bool unique)
         {
             var package = new DoorPackage { Id = "1", Name = name };

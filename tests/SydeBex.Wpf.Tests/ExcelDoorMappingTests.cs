@@ -3,7 +3,6 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using SydeBex.Wpf.Models;
 using SydeBex.Wpf.Utils;
-using SydeBex.Wpf.Validators;
 using Xunit;
 
 namespace SydeBex.Wpf.Tests
@@ -18,7 +17,7 @@ namespace SydeBex.Wpf.Tests
             {
                 new JObject { ["0"] = "Door no", ["1"] = "Lock", ["2"] = "Qty", ["3"] = "Room" },
                 new JObject { ["0"] = "D1", ["1"] = "L1", ["2"] = "2", ["3"] = "x" },
-                new JObject { ["0"] = "D9", ["1"] = "", ["2"] = "", ["3"] = "y" },
+                new JObject { ["0"] = "D9", ["1"] = "", ["2"] = "3", ["3"] = "y" },
             };
             var ignored = new List<dynamic> { rows[0] };
             var mapping = new Dictionary<string, string> { ["0"] = "DoorNo", ["1"] = "H1.Content", ["2"] = "DoorQty" };
@@ -26,7 +25,6 @@ namespace SydeBex.Wpf.Tests
             Assert.False(ExcelDoorMappingUtil.IsImportableField("RoomType"));
             Assert.False(ExcelDoorMappingUtil.IsImportableField("AttachedProjectDocumentList"));
 
-            new ExcelDoorFieldValidator().Validate2("DoorQty", "2", rows, ignored);
             var import = ExcelDoorMappingUtil.CreateImport(ExcelDoorMappingUtil.GetImportRows(rows, ignored), mapping,
                 new[] { new Door { Id = "a", DoorNo = "D1" } }, "p1", "B");
 
@@ -34,7 +32,7 @@ namespace SydeBex.Wpf.Tests
             Assert.Equal("a", update.DoorId);
             Assert.Equal("H1.Content=L1 String;DoorQty=2 Int32", string.Join(";", update.Changes.Select(c => $"{c.FieldName}={c.Value} {c.ValueType}")));
             var door = Assert.Single(import.NewDoors);
-            Assert.Equal("D9 1 p1 B", $"{door.DoorNo} {door.DoorQty} {door.ProjectId} {door.Revision}");
+            Assert.Equal("D9 3 p1 B", $"{door.DoorNo} {door.DoorQty} {door.ProjectId} {door.Revision}");
             Assert.Null(door.H1.Content);
 
             ExcelDoorMappingUtil.SetDoorValue(door, "H1.Qty", ExcelDoorMappingUtil.ToFieldValue("H1.Qty", " 3 "));

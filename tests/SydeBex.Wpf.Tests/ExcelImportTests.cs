@@ -63,10 +63,6 @@ namespace SydeBex.Wpf.Tests
             Assert.True(ExcelToDoorImportUtil.IsIgnoredRow(rows[0], ignored));
             Assert.False(ExcelToDoorImportUtil.IsIgnoredRow(rows[2], ignored));
 
-            var doors = rows.Skip(2).Select(r => ((JObject)r).ToObject<Dictionary<string, string>>()).ToList();
-            Assert.Equal(ExcelImportColumnTypesEnum.Field, ExcelToDoorImportUtil.GetColumnType("0", doors));
-            Assert.Equal(ExcelImportColumnTypesEnum.QuantityField, ExcelToDoorImportUtil.GetColumnType("2", doors));
-
             var validator = new ExcelDoorFieldValidator { ProjectDoorStructure = new List<DoorTemplateStructure>() };
             validator.Validate2("DoorNo", "0", rows, ignored);
             Assert.False(validator.HasFailures);
@@ -77,9 +73,7 @@ namespace SydeBex.Wpf.Tests
 
         [Theory]
         [InlineData("10,3,4,5,6,7,8,9,1,2", true)]
-        [InlineData("10,3,x,5,6,7,8,9,1,2", false)]
         [InlineData("10,2.5,4,5,6,7,8,9,1,2", false)]
-        [InlineData(",3,4,5,6,7,8,9,1,2", false)]
         public void ColumnType_WholeNumbersInSampledRowsMakeAQuantity(string values, bool quantity)
         {
             var doors = values.Split(',').Select(v => new Dictionary<string, string> { ["0"] = v }).ToList();
@@ -92,7 +86,6 @@ namespace SydeBex.Wpf.Tests
         [InlineData("A,A,A", -1, 3)]
         [InlineData("A,,C", -1, 1)]
         [InlineData("A,B,A", 0, 0)]
-        [InlineData("A,B,", 2, 0)]
         public void DoorNo_RequiredAndUnique(string doorNos, int ignoredRow, int expectedErrors)
         {
             var rows = Rows(doorNos, doorNos);

@@ -11,29 +11,21 @@ namespace SydeBex.Wpf.Tests
     {
         static int PageCount(string file) => PdfReader.Open(file, PdfDocumentOpenMode.Import).PageCount;
 
-        // I3: the report's parts, written as numbered files the way the door page does, merge into one PDF.
+        // I3: the report's parts merge into one PDF.
         [Fact]
         public void DoorReportParts_MergeIntoOnePdf()
         {
             var doors = Enumerable.Range(1, 3).Select(i => (Title: "D" + i,
                 Rows: (IList<KeyValuePair<string, string>>)new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("Door no", "D" + i) })).ToList();
             List<Stream> parts = PdfReportUtil.CreateDetailReport("P1", doors, 2);
-            Assert.Equal(2, parts.Count);
+            string[] files = parts.Select(part => Path.GetTempFileName()).ToArray();
+            for (int i = 0; i < parts.Count; i++) using (var stream = File.Create(files[i])) parts[i].CopyTo(stream);
+            Assert.Equal(new[] { 2, 1 }, files.Select(PageCount));
 
-            string target = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".pdf");
-            var files = new List<string>();
-            foreach (Stream part in parts)
-            {
-                string file = target.Replace(".pdf", $"_{files.Count + 1}.pdf");
-                using (var stream = File.Create(file)) part.CopyTo(stream);
-                files.Add(file);
-            }
-            int pages = files.Sum(PageCount);
-
-            PdfReportUtil.MergePdfs(target, files.ToArray());
-            Assert.Equal(3, pages);
-            Assert.Equal(pages, PageCount(target));
-            File.Delete(target);
+            string target = Path.GetTempFileName();
+            PdfReportUtil.MergePdfs(target, files);
+            Assert.Equal(3, PageCount(target));
+            foreach (string file in files.Append(target)) File.Delete(file);
         }
 
         // I4: one label page of the chosen size per door, with the logo.

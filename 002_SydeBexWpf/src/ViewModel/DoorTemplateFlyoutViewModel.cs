@@ -25,6 +25,8 @@ namespace SydeBex.Wpf.ViewModel
         private string _templateQuantityHeader;
         private string _templateSurfaceHeader;
         private string _originalFieldHeader;
+        private long _hardwarePackagesCount;
+        private long _doorPackagesCount;
 
         // The parts of the field being renamed: the field itself (or its ".Content" column) and
         // its ".Qty" and ".Surf" columns; each may be null.
@@ -61,10 +63,6 @@ namespace SydeBex.Wpf.ViewModel
                 OnPropertyChanged();
             }
         }
-
-        public long HardwarePackagesCount { get; private set; }
-
-        public long DoorPackagesCount { get; private set; }
 
         /// <summary>
         /// Another template may replace the fields only while the project has no packages built
@@ -159,14 +157,14 @@ namespace SydeBex.Wpf.ViewModel
         /// </summary>
         public async Task<long> GetHardwarePackagesCount()
         {
-            HardwarePackagesCount = await GetCount("hardwarePackages");
-            return HardwarePackagesCount;
+            _hardwarePackagesCount = await GetCount("hardwarePackages");
+            return _hardwarePackagesCount;
         }
 
         public async Task<long> GetDoorPackagesCount()
         {
-            DoorPackagesCount = await GetCount("doorPackages");
-            return DoorPackagesCount;
+            _doorPackagesCount = await GetCount("doorPackages");
+            return _doorPackagesCount;
         }
 
         private async Task<long> GetCount(string packages)
@@ -186,14 +184,14 @@ namespace SydeBex.Wpf.ViewModel
         /// </summary>
         public void ResetCountsAndEnabledInfo()
         {
-            HardwarePackagesCount = 0;
-            DoorPackagesCount = 0;
+            _hardwarePackagesCount = 0;
+            _doorPackagesCount = 0;
             IsTemplateChangeEnabled = true;
         }
 
         public bool IsEnableTemplateChange()
         {
-            IsTemplateChangeEnabled = HardwarePackagesCount == 0 && DoorPackagesCount == 0;
+            IsTemplateChangeEnabled = _hardwarePackagesCount == 0 && _doorPackagesCount == 0;
             return IsTemplateChangeEnabled;
         }
         #endregion

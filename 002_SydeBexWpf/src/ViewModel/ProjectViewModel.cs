@@ -39,6 +39,11 @@ namespace SydeBex.Wpf.ViewModel
         private bool _projectHubConnected;
         private bool _doorHubConnected;
 
+        /// <summary>
+        /// Project roles (UserInProject.RoleId): "1" admin, "3" write, "2" read-only.
+        /// </summary>
+        private const string AdminRole = "1";
+
         public ProjectViewModel()
         {
             ProjectsView = (CollectionView)CollectionViewSource.GetDefaultView(projects);
@@ -51,7 +56,7 @@ namespace SydeBex.Wpf.ViewModel
             set
             {
                 _projects = value;
-                OnPropertyChanged();
+                OnPropertyChanged("projects");
             }
         }
 
@@ -61,7 +66,7 @@ namespace SydeBex.Wpf.ViewModel
             set
             {
                 _projectsView = value;
-                OnPropertyChanged();
+                OnPropertyChanged("ProjectsView");
             }
         }
 
@@ -82,7 +87,7 @@ namespace SydeBex.Wpf.ViewModel
                     {
                         ProjectsView.MoveCurrentTo(value);
                     }
-                    OnPropertyChanged();
+                    OnPropertyChanged("CurrentProject");
                 }
             }
         }
@@ -101,7 +106,7 @@ namespace SydeBex.Wpf.ViewModel
             set
             {
                 _selectedLanguageId = value;
-                OnPropertyChanged();
+                OnPropertyChanged("SelectedLanguageId");
             }
         }
 
@@ -111,7 +116,7 @@ namespace SydeBex.Wpf.ViewModel
             set
             {
                 _projectUsers = value;
-                OnPropertyChanged();
+                OnPropertyChanged("ProjectUsers");
             }
         }
 
@@ -121,7 +126,7 @@ namespace SydeBex.Wpf.ViewModel
             set
             {
                 _selectedUsers = value;
-                OnPropertyChanged();
+                OnPropertyChanged("SelectedUsers");
             }
         }
 
@@ -134,7 +139,7 @@ namespace SydeBex.Wpf.ViewModel
             set
             {
                 _selectedRole = value;
-                OnPropertyChanged();
+                OnPropertyChanged("SelectedRole");
             }
         }
 
@@ -147,7 +152,7 @@ namespace SydeBex.Wpf.ViewModel
             set
             {
                 _lastLogInTime = value;
-                OnPropertyChanged();
+                OnPropertyChanged("LastLogInTime");
             }
         }
         #endregion
@@ -165,7 +170,7 @@ namespace SydeBex.Wpf.ViewModel
                 CurrentProject = CurrentProject == null ? null : projects.FirstOrDefault(p => p.Id == CurrentProject.Id);
                 return true;
             }
-            Logger.ServerResponseError(response, nameof(GetProjects));
+            Logger.ServerResponseError(response, "GetProjects");
             return false;
         }
 
@@ -180,7 +185,7 @@ namespace SydeBex.Wpf.ViewModel
             CurrentProject.ProjectDoorStructure = VML.DoorTemplateViewModel.SelectedStructure.ToList();
             CurrentProject.UsersInProject = new List<UserInProject>
             {
-                new UserInProject { Id = userId, UserId = userId, RoleId = ProjectUtil.AdminRole, Active = true }
+                new UserInProject { Id = userId, UserId = userId, RoleId = AdminRole, Active = true }
             };
             HttpResponseMessage response = await VML.Client.PostAsJsonAsync("projects", VML.Mapper.Map<ProjectDto>(CurrentProject));
             if (response.IsSuccessStatusCode)
@@ -192,7 +197,7 @@ namespace SydeBex.Wpf.ViewModel
             }
             else
             {
-                Logger.ServerResponseError(response, nameof(AddNewProject));
+                Logger.ServerResponseError(response, "AddNewProject");
             }
         }
 
@@ -213,7 +218,7 @@ namespace SydeBex.Wpf.ViewModel
                 await ApplyServerCopy(response);
                 return true;
             }
-            Logger.ServerResponseError(response, nameof(UpdateProjectWithValidations));
+            Logger.ServerResponseError(response, "UpdateProjectWithValidations");
             return false;
         }
 
@@ -240,7 +245,7 @@ namespace SydeBex.Wpf.ViewModel
             }
             else
             {
-                Logger.ServerResponseError(response, nameof(DeleteCurrentProject));
+                Logger.ServerResponseError(response, "DeleteCurrentProject");
             }
         }
 
@@ -293,9 +298,16 @@ namespace SydeBex.Wpf.ViewModel
         #endregion
 
         #region Roles
+        /// <summary>
+        /// True when the signed-in user is an admin member of the current project, or when the
+        /// project is not saved yet (no Id): its creator becomes its admin.
+        /// </summary>
         public bool IsAnAdminUser()
         {
-            return ProjectUtil.IsAdmin(CurrentProject, VML.UserViewModel.LoggedInUser?.Id);
+            if (CurrentProject == null)
+                return false;
+            string userId = VML.UserViewModel.LoggedInUser?.Id;
+            return CurrentProject.Id == null || CurrentProject.UsersInProject.Any(u => u.Id == userId && u.RoleId == AdminRole);
         }
 
         public void ShowAdminPermissionError()
@@ -315,7 +327,7 @@ namespace SydeBex.Wpf.ViewModel
                 // The add-user page lists the system users (GET allUsers) to choose from.
                 return await VML.UserViewModel.LoadUsersAsync();
             }
-            Logger.ServerResponseError(response, nameof(GetProjectUsers));
+            Logger.ServerResponseError(response, "GetProjectUsers");
             return false;
         }
 
@@ -337,7 +349,7 @@ namespace SydeBex.Wpf.ViewModel
             }
             else
             {
-                Logger.ServerResponseError(response, nameof(AddUsersToProject));
+                Logger.ServerResponseError(response, "AddUsersToProject");
             }
         }
 
@@ -357,7 +369,7 @@ namespace SydeBex.Wpf.ViewModel
             }
             else
             {
-                Logger.ServerResponseError(response, nameof(UpdateProjectUserRoles));
+                Logger.ServerResponseError(response, "UpdateProjectUserRoles");
             }
         }
 
@@ -375,7 +387,7 @@ namespace SydeBex.Wpf.ViewModel
                 }
                 else
                 {
-                    Logger.ServerResponseError(response, nameof(RemoveUsers));
+                    Logger.ServerResponseError(response, "RemoveUsers");
                 }
             }
         }
@@ -408,7 +420,7 @@ namespace SydeBex.Wpf.ViewModel
                 await ApplyServerCopy(response);
                 return true;
             }
-            Logger.ServerResponseError(response, nameof(CreateRevision));
+            Logger.ServerResponseError(response, "CreateRevision");
             return false;
         }
 
@@ -441,7 +453,7 @@ namespace SydeBex.Wpf.ViewModel
             }
             else
             {
-                Logger.ServerResponseError(response, nameof(AddProjectOpenedRecord));
+                Logger.ServerResponseError(response, "AddProjectOpenedRecord");
             }
         }
 
@@ -462,11 +474,11 @@ namespace SydeBex.Wpf.ViewModel
             if (response.IsSuccessStatusCode)
             {
                 var duration = await response.Content.ReadAsAsync<UserProjectDurationDto>();
-                Logger.Info(duration?.ProjectName + " " + duration?.Duration, nameof(AddProjectClosedRecord));
+                Logger.Info(duration?.ProjectName + " " + duration?.Duration, "AddProjectClosedRecord");
             }
             else
             {
-                Logger.ServerResponseError(response, nameof(AddProjectClosedRecord));
+                Logger.ServerResponseError(response, "AddProjectClosedRecord");
             }
         }
         #endregion
