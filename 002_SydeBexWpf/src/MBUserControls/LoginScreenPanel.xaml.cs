@@ -149,6 +149,10 @@ namespace SydeBex.Wpf.MBUserControls
                     Login.IsEnabled = true;
                 }
             }
+            else
+            {
+                Login.IsEnabled = true;
+            }
         }
 
         private bool HasValue(string text)

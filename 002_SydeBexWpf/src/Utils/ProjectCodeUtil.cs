@@ -68,22 +68,11 @@ namespace SydeBex.Wpf.Utils
             var usedValues = new Dictionary<string, HashSet<string>>();
             foreach (var field in codes.Select(c => c.FieldName).Where(f => !string.IsNullOrEmpty(f)).Distinct())
             {
-                usedValues[field] = new HashSet<string>(holders.Select(h => ValueAt(h, field))
+                usedValues[field] = new HashSet<string>(holders.Select(h => ObjectUtil.GetPropertyInfo(h, field)?.ToString())
                     .Concat(packages.Select(p => HardwareValueAt(p, field)))
                     .Where(v => v != null));
             }
             return codes.Where(c => string.IsNullOrEmpty(c.FieldName) || c.Name == null || !usedValues[c.FieldName].Contains(c.Name)).ToList();
-        }
-
-        /// <summary>
-        /// The text at a field path such as "Building" or "D2.Content"; a wrapper with a Content
-        /// (DoorField, Hardware, RoomType) gives its Content. Null when the path leads nowhere.
-        /// </summary>
-        public static string ValueAt(object holder, string fieldName)
-        {
-            var value = ObjectUtil.GetValue(holder, fieldName);
-            var content = value?.GetType().GetProperty("Content");
-            return content != null ? content.GetValue(value)?.ToString() : value?.ToString();
         }
 
         /// <summary>
@@ -94,10 +83,10 @@ namespace SydeBex.Wpf.Utils
         {
             var parts = fieldName.Split('.');
             var detail = package.HardwarePackageDetails?.FirstOrDefault(d => d.FieldName == parts[0]);
-            return detail?.Hardware == null ? null : ValueAt(detail.Hardware, parts.Length > 1 ? parts[1] : "Content");
+            return detail?.Hardware == null ? null : ObjectUtil.GetPropertyInfo(detail.Hardware, parts.Length > 1 ? parts[1] : "Content")?.ToString();
         }
 
-        private static string Key(string fieldName, string name)
+        public static string Key(string fieldName, string name)
         {
             return fieldName + "\n" + name;
         }

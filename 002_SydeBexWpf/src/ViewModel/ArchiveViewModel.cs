@@ -36,9 +36,7 @@ namespace SydeBex.Wpf.ViewModel
         {
             var fileName = new FileInfo(filePath);
             var fileContent = new ByteArrayContent(File.ReadAllBytes(filePath));
-            // FileInfo.Extension already begins with a dot, so "a.zip" gives the file name
-            // "a.zip..zip".
-            fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = fileName.Name, FileName = fileName.Name + "." + fileName.Extension };
+            fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = fileName.Name, FileName = fileName.Name };
             fileContent.Headers.ContentType = MediaTypeHeaderValue.Parse("application/octet-stream");
             var multiFormContent = new MultipartFormDataContent { fileContent };
             HttpResponseMessage response = await VML.Client.PutAsync("Archive", multiFormContent);

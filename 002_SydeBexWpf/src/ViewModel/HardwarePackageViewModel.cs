@@ -603,7 +603,7 @@ namespace SydeBex.Wpf.ViewModel
         #region Project codes
         public bool IsSelectedFieldHasCode()
         {
-            return FieldHasCode(EditingField);
+            return VML.ProjectCodeViewModel.FieldHasCode(EditingField);
         }
 
         /// <summary>
@@ -611,7 +611,7 @@ namespace SydeBex.Wpf.ViewModel
         /// </summary>
         public bool IsValueAddingFieldHasCode()
         {
-            return FieldHasCode(SelectedDoorTemplateStructureFieldName + "." + CurrentHardwareTextField);
+            return VML.ProjectCodeViewModel.FieldHasCode(SelectedDoorTemplateStructureFieldName + "." + CurrentHardwareTextField);
         }
 
         /// <summary>
@@ -640,12 +640,6 @@ namespace SydeBex.Wpf.ViewModel
             VML.DoorPivotFlyoutViewModel.FromDoorPivotView = false;
             VML.DoorPackageAddFlyoutViewModel.FromDoorPackageAdd = false;
             VML.ProjectCodeViewModel.SelectedField = EditingField;
-        }
-
-        private static bool FieldHasCode(string field)
-        {
-            var structure = VML.ProjectViewModel.CurrentProject?.ProjectDoorStructure;
-            return structure != null && structure.Any(t => t.FieldName == field && t.HasCode);
         }
         #endregion
 

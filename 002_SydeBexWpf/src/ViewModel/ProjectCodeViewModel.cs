@@ -1,6 +1,7 @@
 #pragma warning disable 1570,1591
 namespace SydeBex.Wpf.ViewModel
 {
+    using GalroVik.API.Dto.Door;
     using GalroVik.API.Dto.Project;
     using GalroVik.API.Dto.RequestModels;
     using SydeBex.Wpf.Extension;
@@ -124,19 +125,20 @@ namespace SydeBex.Wpf.ViewModel
         }
 
         /// <summary>
-        /// Fetches the system codes again and adds every one the project has no code of yet to the
-        /// project codes, in one request.
+        /// Fetches the system codes again and adds every one the current project, as the server
+        /// has its codes, has no code of yet to the project codes, in one request.
         /// </summary>
         public async Task LoadSystemCodes()
         {
-            if (!await GetSystemCodeDetails())
+            var projectCodes = await GetSystemCodeDetails() ? await GetProjectList<ProjectCodeDetail, ProjectCodeDetailDto>("projectCodes") : null;
+            if (projectCodes == null)
             {
                 ProjectActionSuccessful = false;
                 return;
             }
 
             var projectId = VML.ProjectViewModel.CurrentProject.Id;
-            var missing = ProjectCodeUtil.GetMissingSystemCodes(ProjectCodeDetails, _systemCodeDetails);
+            var missing = ProjectCodeUtil.GetMissingSystemCodes(projectCodes, _systemCodeDetails);
             if (missing.Count == 0)
             {
                 return;
@@ -154,8 +156,11 @@ namespace SydeBex.Wpf.ViewModel
             ProjectActionSuccessful = response.IsSuccessStatusCode;
             if (response.IsSuccessStatusCode)
             {
-                var created = await response.Content.ReadAsAsync<List<ProjectCodeDetailDto>>();
-                OnProjectCodeDetailAdd(VML.Mapper.Map<List<ProjectCodeDetail>>(created));
+                if (IsProjectOpen)
+                {
+                    var created = await response.Content.ReadAsAsync<List<ProjectCodeDetailDto>>();
+                    OnProjectCodeDetailAdd(VML.Mapper.Map<List<ProjectCodeDetail>>(created));
+                }
             }
             else
             {
@@ -314,7 +319,7 @@ namespace SydeBex.Wpf.ViewModel
                 return;
             }
 
-            var key = field + "\n" + value;
+            var key = ProjectCodeUtil.Key(field, value);
             lock (_pendingCodes)
             {
                 if (!_pendingCodes.Add(key))
@@ -348,7 +353,7 @@ namespace SydeBex.Wpf.ViewModel
         {
             foreach (var field in fields.Where(f => f.HasCode).ToList())
             {
-                await CreateProjectCodeDetail(field.FieldName, ProjectCodeUtil.ValueAt(package, field.FieldName));
+                await CreateProjectCodeDetail(field.FieldName, ObjectUtil.GetPropertyInfo(package, field.FieldName)?.ToString());
             }
         }
 
@@ -362,7 +367,7 @@ namespace SydeBex.Wpf.ViewModel
 
         /// <summary>
         /// Deletes, in one request, the project codes that no door, door package or hardware
-        /// package of the project uses.
+        /// package of the project uses. A project that is not open is read from the server.
         /// </summary>
         public async Task UnusedProjectcodeRemove()
         {
@@ -371,10 +376,18 @@ namespace SydeBex.Wpf.ViewModel
                 return;
             }
 
-            var holders = (VML.DoorViewModel.Doors ?? Enumerable.Empty<Door>()).Cast<object>()
-                .Concat(VML.DoorPackageViewModel.DoorPackageCollection ?? Enumerable.Empty<DoorPackage>());
-            var unused = ProjectCodeUtil.GetUnusedProjectCodes(ProjectCodeDetails, holders,
-                VML.HardwareBundleViewModel.HardwarePackages ?? Enumerable.Empty<HardwarePackage>());
+            var open = IsProjectOpen;
+            var codes = open ? ProjectCodeDetails.ToList() : await GetProjectList<ProjectCodeDetail, ProjectCodeDetailDto>("projectCodes");
+            var doors = open ? (VML.DoorViewModel.Doors ?? Enumerable.Empty<Door>()) : await GetProjectList<Door, DoorDto>("doors");
+            var packages = open ? (VML.DoorPackageViewModel.DoorPackageCollection ?? Enumerable.Empty<DoorPackage>()) : await GetProjectList<DoorPackage, DoorPackageDto>("doorPackages");
+            var hardwarePackages = open ? (VML.HardwareBundleViewModel.HardwarePackages ?? Enumerable.Empty<HardwarePackage>()) : await GetProjectList<HardwarePackage, HardwarePackageDto>("hardwarePackages");
+            if (codes == null || doors == null || packages == null || hardwarePackages == null)
+            {
+                ProjectActionSuccessful = false;
+                return;
+            }
+
+            var unused = ProjectCodeUtil.GetUnusedProjectCodes(codes, doors.Cast<object>().Concat(packages), hardwarePackages);
             if (unused.Count == 0)
             {
                 return;
@@ -465,6 +478,28 @@ namespace SydeBex.Wpf.ViewModel
             return request;
         }
 
+        /// <summary>
+        /// Whether CurrentProject is open; on the projects page it is only selected, and its codes,
+        /// doors and packages are not loaded.
+        /// </summary>
+        private static bool IsProjectOpen => VML.NavigationViewModel.CurrentPage != Enums.BreadCrumbEnum.ProjectPage;
+
+        /// <summary>
+        /// A list of the current project as the server has it, from projects/{id}/ and the path;
+        /// null when the request fails.
+        /// </summary>
+        private async Task<List<T>> GetProjectList<T, TDto>(string path)
+        {
+            var response = await VML.Client.GetAsync("projects/" + VML.ProjectViewModel.CurrentProject.Id + "/" + path);
+            if (response.IsSuccessStatusCode)
+            {
+                return VML.Mapper.Map<List<T>>(await response.Content.ReadAsAsync<List<TDto>>());
+            }
+
+            Logger.ServerResponseError(response, "GetProjectList");
+            return null;
+        }
+
         private string GetSourceField()
         {
             if (VML.HardwareBundleViewModel.FromHardwarePackage || VML.HardwareBundleViewModel.FromHardwarePackageAdd)
@@ -486,7 +521,7 @@ namespace SydeBex.Wpf.ViewModel
             return VML.DoorViewModel.EditingField;
         }
 
-        private bool FieldHasCode(string field)
+        public bool FieldHasCode(string field)
         {
             var structure = VML.ProjectViewModel.CurrentProject?.ProjectDoorStructure;
             return structure != null && structure.Any(t => t.FieldName == field && t.HasCode);

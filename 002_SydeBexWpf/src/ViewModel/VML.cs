@@ -206,7 +206,6 @@ namespace SydeBex.Wpf.ViewModel
             HardwareCollectionFilterFlyoutViewMode = new HardwareCollectionFilterRemovalFlyoutViewModel();
             ExternalProjectsViewModel = new ExternalProjectsViewModel();
 
-            // Its constructor writes to the door, hardware, door package and pivot view models.
             DoorPackageAddFlyoutViewModel = new DoorPackageAddFlyoutViewModel();
         }
     }

@@ -178,7 +178,7 @@ namespace SydeBex.Wpf.View.Flyouts
 
         }
 
-        private void BtnDeletHardware_Click(object sender, RoutedEventArgs e)
+        private async void BtnDeletHardware_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -186,9 +186,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 {
                     var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-2";
                     VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayDeleteHardwarePackageDetail);
-                    // Runs synchronously, so the overlay added just above only shows if the call
-                    // itself pumps the UI.
-                    HardwareBundleViewModel.DeleteHardwareBundleDetails();
+                    await HardwareBundleViewModel.DeleteHardwareBundleDetails();
                     VML.LoaderViewModel.Remove(loaderKey);
                 }
             }
@@ -220,7 +218,7 @@ namespace SydeBex.Wpf.View.Flyouts
                         // message instead.
                         if (HardwareBundleViewModel.CurrentPackageHasDoors() == false)
                         {
-                            HardwareBundleViewModel.RemoveSelectedHardwareBundle();
+                            await HardwareBundleViewModel.RemoveSelectedHardwareBundle();
                         }
                         else
                         {

@@ -43,20 +43,6 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             }
         }
         /// <summary>
-        /// Marks this flyout as the active editing source by clearing every other "From…" flag;
-        /// code elsewhere reads these flags to decide which view an edit came from.
-        /// </summary>
-        public DoorPackageAddFlyoutViewModel()
-        {
-            FromDoorPackageAdd = true;
-            VML.DoorViewModel.FromDoor = false;
-            VML.HardwareBundleViewModel.FromHardwarePackage = false;
-            VML.HardwareBundleViewModel.FromHardwarePackageAdd = false;
-            VML.DoorPackageViewModel.FromDoorPackage = false;
-            VML.DoorPivotFlyoutViewModel.FromDoorPivotView = false;
-
-        }
-        /// <summary>
         /// Starts a blank package bound to the current project, clears old errors and reloads the
         /// field list from the project template.
         /// </summary>
@@ -98,8 +84,18 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             EditingField = field;
             return VML.ProjectViewModel.CurrentProject.ProjectDoorStructure.Any(t => t.FieldName.Equals(selectedField) && t.HasCode);
         }
+        /// <summary>
+        /// Marks this flyout as the active editing source by clearing every other "From…" flag;
+        /// code elsewhere reads these flags to decide which view an edit came from.
+        /// </summary>
         public void SetCurrentHeader()
         {
+            FromDoorPackageAdd = true;
+            VML.DoorViewModel.FromDoor = false;
+            VML.HardwareBundleViewModel.FromHardwarePackage = false;
+            VML.HardwareBundleViewModel.FromHardwarePackageAdd = false;
+            VML.DoorPackageViewModel.FromDoorPackage = false;
+            VML.DoorPivotFlyoutViewModel.FromDoorPivotView = false;
             VML.ProjectCodeViewModel.SelectedField = EditingField;
         }
 
