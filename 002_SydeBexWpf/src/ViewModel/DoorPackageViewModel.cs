@@ -698,7 +698,7 @@ namespace SydeBex.Wpf.ViewModel
         {
             // This is read before the replace, while CurrentDoorPackage still holds the old
             // instance whose Id is compared.
-            var isCurrent = CurrentDoorPackage.Id.Equals(package.Id);
+            var isCurrent = package.Id.Equals(CurrentDoorPackage?.Id);
             DoorPackageCollection.ReplaceItem(p => p.Id.Equals(package.Id), package);
 
             if (isCurrent)

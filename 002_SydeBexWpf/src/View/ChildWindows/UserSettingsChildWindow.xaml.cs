@@ -59,6 +59,14 @@ namespace SydeBex.Wpf.View.ChildWindows
             // The JSON round trip gives a separate copy, so later edits to LoggedInUser through
             // the bindings do not change the snapshot.
             UserSettingsViewModel.OriginalLoggedInUser = JsonConvert.DeserializeObject<User>(JsonConvert.SerializeObject(UserViewModel.LoggedInUser));
+            TrackLoadFlags();
+        }
+
+        /// <summary>
+        /// The load flags as they stand become the originals that Window_Closing restores.
+        /// </summary>
+        private static void TrackLoadFlags()
+        {
             UserSettingsViewModel.OriginalUserSettings.LoadScreens = UserSettingsViewModel.UserSettings.LoadScreens;
             UserSettingsViewModel.OriginalUserSettings.LoadFilters = UserSettingsViewModel.UserSettings.LoadFilters;
             UserSettingsViewModel.OriginalUserSettings.LoadSortings = UserSettingsViewModel.UserSettings.LoadSortings;
@@ -138,6 +146,7 @@ namespace SydeBex.Wpf.View.ChildWindows
             try
             {
                 UserSettingsViewModel.SaveUserSettings();
+                TrackLoadFlags();
                 return true;
             }
             catch (Exception)
@@ -194,10 +203,10 @@ namespace SydeBex.Wpf.View.ChildWindows
         }
 
         /// <summary>
-        /// Ctrl+S runs each save whose button is enabled, then closes the window. It is ignored
-        /// while the spinner shows, so a second save cannot start during one in progress.
+        /// Ctrl+S saves as "Save all" does, which then closes the window. It is ignored while the
+        /// spinner shows, so a second save cannot start during one in progress.
         /// </summary>
-        private async void Window_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if(!LoaderViewModel.ShowSpinner)
             {
@@ -205,19 +214,7 @@ namespace SydeBex.Wpf.View.ChildWindows
                 {
                     if (e.Key == Key.S)
                     {
-                        if (SaveUserInfo.IsEnabled)
-                        {
-                            await SaveUserInfomations();
-                        }
-                        if (SaveUserSettings.IsEnabled)
-                        {
-                            SaveUserSettins();
-                        }
-                        if (SaveLangaugeSettings.IsEnabled)
-                        {
-                            await SaveLngSettings();
-                        }
-                        Close();
+                        BtnSaveAll_SafeClick(sender, e);
                     }
                 }
             }

@@ -138,5 +138,10 @@ namespace SydeBex.Wpf.View.Templates
         {
             Close();
         }
+
+        private void MBFWindow_CloseFlyoutClick(object sender, RoutedEventArgs e)
+        {
+            FlyoutsViewModel.HideFlyoutInChildWindow(this);
+        }
     }
 }

@@ -109,6 +109,11 @@ namespace SydeBex.Wpf.View.Templates
 
         }
 
+        private void MBFWindow_CloseFlyoutClick(object sender, RoutedEventArgs e)
+        {
+            FlyoutsViewModel.HideFlyoutInChildWindow(this);
+        }
+
         private void MBSearchTextBox_KeyDown(object sender, KeyEventArgs e)
         {
             var keyDown = e.Key;

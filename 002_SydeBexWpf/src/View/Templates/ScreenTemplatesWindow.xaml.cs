@@ -152,6 +152,11 @@ namespace SydeBex.Wpf.View.Templates
             }
         }
 
+        private void MBFWindow_CloseFlyoutClick(object sender, RoutedEventArgs e)
+        {
+            FlyoutsViewModel.HideFlyoutInChildWindow(this);
+        }
+
         #endregion Others
     }
 }
