@@ -634,6 +634,7 @@ namespace SydeBex.Wpf
                 VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.Revision, ActivitySeverity.High);
                 if (VML.DoorViewModel.SelectedDoors != null)
                 {
+                    VML.DoorViewModel.CacheFilters();
                     await VML.RevisionViewModel.LoadRevisionForSelectedDoors();
                     RevisionPage revisionPage = new RevisionPage();
                     VML.NavigationViewModel.SetMainPage(BreadCrumbEnum.RevisionPage, revisionPage);

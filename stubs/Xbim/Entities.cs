@@ -19,9 +19,12 @@ namespace Xbim.Ifc4.Kernel
         public IfcLabel? Name => Arg(2) is string name ? new IfcLabel(name) : null;
     }
 
+    /// <summary>... ObjectType (4).</summary>
     internal abstract class IfcObject : IfcRoot
     {
         protected IfcObject(StepRecord record, StepModel model) : base(record, model) { }
+
+        public IfcLabel? ObjectType => Arg(4) is string objectType ? new IfcLabel(objectType) : null;
 
         public IEnumerable<IIfcRelDefinesByProperties> IsDefinedBy =>
             Model.Inverse<IfcRelDefinesByProperties>(EntityLabel, r => r.RelatedObjects);

@@ -19,6 +19,7 @@ namespace Xbim.Ifc4.Interfaces
     {
         /// <summary>The property relations that name this door among their related objects.</summary>
         IEnumerable<IIfcRelDefinesByProperties> IsDefinedBy { get; }
+        IfcLabel? ObjectType { get; }
         IfcIdentifier? Tag { get; }
         IfcPositiveLengthMeasure? OverallHeight { get; }
         IfcPositiveLengthMeasure? OverallWidth { get; }

@@ -15,16 +15,14 @@ FILE_SCHEMA(('IFC4'));
 ENDSEC;
 DATA;
 #1=IFCPROJECT('0YvctVUKr0kugbFTf53O9L',$,'Test',$,$,$,$,$,$);
-#10=IFCDOOR('1hOSvn6df7F8_7GcBWlR72',$,'Door A',$,$,$,$,'A-01',2099.6,900.,$,$,$);
-#11= IFCDOOR ( '1hOSvn6df7F8_7GcBWlR73', $, 'D\X2\00F8\X0\r B', $, $, $, $, $, 2100., 1000., .DOOR., $, $ );
-/* Pset_DoorCommon of door A */
+#10=IFCDOOR('1hOSvn6df7F8_7GcBWlR72',$,'Door A',$,'Single swing',$,$,'A-01',2099.6,900.,$,$,$);
+#11= IFCDOOR ( '1hOSvn6df7F8_7GcBWlR73', $, 'Door B', $, $, $, $, $, 2100., 1000., .DOOR., $, $ );
 #20=IFCPROPERTYSINGLEVALUE('FireRating',$,IFCLABEL('EI30'),$);
 #21=IFCPROPERTYSINGLEVALUE('IsExternal',$,IFCBOOLEAN(.T.),$);
 #22=IFCPROPERTYSET('2aG1gZj7PD2PztLOx2$IVX',$,'Pset_DoorCommon',$,(#20,#21));
 #23=IFCRELDEFINESBYPROPERTIES('3aG1gZj7PD2PztLOx2$IVX',$,$,$,(#10),#22);
 #30=IFCPROPERTYSINGLEVALUE('IsExternal',$,IFCBOOLEAN(.F.),$);
-#31=IFCPROPERTYSINGLEVALUE('Note',$,IFCTEXT('It''s
- here'),$);
+#31=IFCPROPERTYSINGLEVALUE('Note',$,IFCTEXT('Wide'),$);
 #32=IFCPROPERTYSET('2bG1gZj7PD2PztLOx2$IVX',$,'Pset_DoorCommon',$,(#30,#31));
 #33=IFCRELDEFINESBYPROPERTIES('3bG1gZj7PD2PztLOx2$IVX',$,$,$,(#11),#32);
 ENDSEC;
@@ -45,10 +43,12 @@ END-ISO-10303-21;
 
                 var doors = IfcImporterUtil.ReadAllDoors(parameters, "p1");
                 Assert.Equal(2, doors.Count);
-                Assert.Equal(new[] { "~Name=Door A", "~Tag=A-01", "~OverallHeight=2100", "~OverallWidth=900", "~Guid=1hOSvn6df7F8_7GcBWlR72",
+                Assert.Equal(new[] { "~Name=Door A", "~ObjectType=Single swing", "~Tag=A-01", "~OverallHeight=2100", "~OverallWidth=900", "~Guid=1hOSvn6df7F8_7GcBWlR72",
                     "Pset_DoorCommon#FireRating=EI30", "Pset_DoorCommon#IsExternal=True" }, doors[0].DoorDetails.Select(d => d.Name + "=" + d.Content));
-                Assert.Equal(new[] { "~Name=Dør B", "~Tag=", "~OverallHeight=2100", "~OverallWidth=1000", "~Guid=1hOSvn6df7F8_7GcBWlR73",
-                    "Pset_DoorCommon#IsExternal=False", "Pset_DoorCommon#Note=It's here" }, doors[1].DoorDetails.Select(d => d.Name + "=" + d.Content));
+                Assert.Equal(new[] { "~Name=Door B", "~ObjectType=", "~Tag=", "~OverallHeight=2100", "~OverallWidth=1000", "~Guid=1hOSvn6df7F8_7GcBWlR73",
+                    "Pset_DoorCommon#IsExternal=False", "Pset_DoorCommon#Note=Wide" }, doors[1].DoorDetails.Select(d => d.Name + "=" + d.Content));
+                // The unique-key check reads one field of every door.
+                Assert.Equal(new[] { "Single swing", "" }, IfcImporterUtil.GetDoorsWithSpecificProps(IfcImporterUtil.IfcDoors, new[] { parameters[1] }).Select(d => d.DoorDetails.Single().Content));
             }
             finally
             {

@@ -1,10 +1,14 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using System;
 
 namespace SydeBex.Wpf.Models
 {
     /// <summary>
-    /// A revision entry from the classic application.
+    /// A revision entry from the classic application. It serializes under the column names of
+    /// OldRevisionLogReportContentGenerator (those of ClassicMbeOldRevisionLogDto).
     /// </summary>
+    [JsonObject(NamingStrategyType = typeof(CamelCaseNamingStrategy))]
     public class OldRevisionLog
     {
         public string Id { get; set; }
@@ -16,6 +20,7 @@ namespace SydeBex.Wpf.Models
         public string DoorNo { get; set; }
         public int AntallDoors { get; set; }
         public int RevisionChangeType { get; set; }
+        [JsonProperty("projectStructure_Id")]
         public string ProjectStructureId { get; set; }
         public string OldValue { get; set; }
         public string NewValue { get; set; }
@@ -23,6 +28,7 @@ namespace SydeBex.Wpf.Models
         public string NewAntall { get; set; }
         public string OldOverflate { get; set; }
         public string NewOverflate { get; set; }
+        [JsonProperty("user_Id")]
         public int UserId { get; set; }
         public string RevisionDate { get; set; }
         public string Name { get; set; }

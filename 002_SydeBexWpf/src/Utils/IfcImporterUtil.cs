@@ -210,6 +210,17 @@ namespace SydeBex.Wpf.Utils
                                     AddDirectPropValueToDoor(door, string.Empty, propInfo);
                                 }
                             }
+                            else if (propInfo.Name == "~ObjectType")
+                            {
+                                if (ifcDoor.ObjectType is not null && ifcDoor.ObjectType.HasValue)
+                                {
+                                    AddDirectPropValueToDoor(door, ifcDoor.ObjectType.Value.Value.ToString(), propInfo);
+                                }
+                                else
+                                {
+                                    AddDirectPropValueToDoor(door, string.Empty, propInfo);
+                                }
+                            }
                             else if (propInfo.Name == "~OverallHeight")
                             {
                                 if (ifcDoor.OverallHeight.HasValue)
@@ -355,6 +366,17 @@ namespace SydeBex.Wpf.Utils
                                 if (ifcDoor.Tag is not null && ifcDoor.Tag.HasValue)
                                 {
                                     AddDirectPropValueToDoor(door, ifcDoor.Tag.Value.Value.ToString(), propInfo);
+                                }
+                                else
+                                {
+                                    AddDirectPropValueToDoor(door, string.Empty, propInfo);
+                                }
+                            }
+                            else if (propInfo.Name == "~ObjectType")
+                            {
+                                if (ifcDoor.ObjectType is not null && ifcDoor.ObjectType.HasValue)
+                                {
+                                    AddDirectPropValueToDoor(door, ifcDoor.ObjectType.Value.Value.ToString(), propInfo);
                                 }
                                 else
                                 {
