@@ -201,9 +201,6 @@ namespace SydeBex.Wpf
                 VML.DoorPage.DoorsGrid.Columns.Clear();
                 foreach (var coulmn in resetColumns)
                 {
-                    // The reset columns get their width from the screen settings again, not from
-                    // the width they last had.
-                    coulmn.Width = (DataGridLength)UIUtil.GetColumnScreenWidth(coulmn);
                     VML.DoorPage.DoorsGrid.Columns.Add(coulmn);
                 }
                 // As with grouping, the overlay is removed at Render priority so it lasts until

@@ -372,30 +372,27 @@ namespace SydeBex.Wpf
                     else if (e.Key == Key.D)
                     {
                         // Ctrl+D clears filters only when some are set; on the door, revision and
-                        // hardware-collection pages the removal flyout is opened and then its
-                        // clear button is invoked, while the project page only opens removal.
+                        // hardware-collection pages FilterViewModel clears them, while the project
+                        // page only opens removal.
                         if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.DoorPage)
                         {
-                            if (VML.DoorFilterFlyoutViewModel.FiltersList != null && VML.DoorFilterFlyoutViewModel.FiltersList.Count > 0)
+                            if (VML.FilterViewModel.DoorGridFilterCount > 0)
                             {
-                                DoorSideBar.RemoveFilterButton_Click(DoorSideBar, new RoutedEventArgs());
-                                DoorSideBar.FilterRemovalFlyout.OnClearFiltersButtonClick(DoorSideBar.FilterRemovalFlyout, new RoutedEventArgs());
+                                VML.FilterViewModel.RemoveFilters();
                             }
                         }
                         else if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.RevisionPage)
                         {
-                            if (VML.RevisionFilterFlyoutViewMode.FiltersList != null && VML.RevisionFilterFlyoutViewMode.FiltersList.Count > 0)
+                            if (VML.FilterViewModel.RevisionLogFilterCount > 0)
                             {
-                                RevisionSideBar.RemoveFilterButton_Click(RevisionSideBar, new RoutedEventArgs());
-                                RevisionSideBar.FilterRemoveFlyout.OnClearFiltersButtonClick(RevisionSideBar.FilterRemoveFlyout, new RoutedEventArgs());
+                                VML.FilterViewModel.RemoveFilters();
                             }
                         }
                         else if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.HardwareCollectionPage)
                         {
-                            if (VML.HardwareCollectionFilterFlyoutViewMode.FiltersList != null && VML.HardwareCollectionFilterFlyoutViewMode.FiltersList.Count > 0)
+                            if (VML.FilterViewModel.HardwareCollectionFilterCount > 0)
                             {
-                                HardwareCollectionSideBar.RemoveFilterButton_Click(HardwareCollectionSideBar, new RoutedEventArgs());
-                                HardwareCollectionSideBar.FilterRemovalFlyout.OnClearFiltersButtonClick(HardwareCollectionSideBar.FilterRemovalFlyout, new RoutedEventArgs());
+                                VML.FilterViewModel.RemoveFilters();
                             }
                         }
                         else if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.ProjectPage)

@@ -111,6 +111,11 @@ namespace SydeBex.Wpf.View
         }
         public void SetShowHideFromScreens()
         {
+            // Taken off first, as this runs again on every rerender.
+            DoorsGrid.HideColumnFromColumnControls -= VML.ScreensViewModel.HandleHideColumnFromColumnControls;
+            DoorsGrid.ResizeColumnFromColumnControls -= VML.ScreensViewModel.HandleResizeColumnFromColumnControls;
+            DoorsGrid.ResizeColumnManually -= VML.ScreensViewModel.HandleResizeColumnManually;
+            DoorsGrid.EditColumnHeader -= HandleEditColumnHeader;
             DoorsGrid.HideColumnFromColumnControls += VML.ScreensViewModel.HandleHideColumnFromColumnControls;
             DoorsGrid.ResizeColumnFromColumnControls += VML.ScreensViewModel.HandleResizeColumnFromColumnControls;
             DoorsGrid.ResizeColumnManually += VML.ScreensViewModel.HandleResizeColumnManually;
@@ -637,12 +642,10 @@ namespace SydeBex.Wpf.View
         public void btnResetClick(object sender, RoutedEventArgs e)
         {
             var columns = VML.DoorViewModel.ResetScreen();
-            // Reset columns come from the view model. Each column's width is recomputed before it
-            // is added.
+            // Reset columns come from the view model with their default widths.
             DoorsGrid.Columns.Clear();
             foreach (var col in columns)
             {
-                col.Width = UIUtil.GetColumnScreenWidth(col);
                 DoorsGrid.Columns.Add(col);
             }
         }

@@ -4,6 +4,7 @@ using SydeBex.Wpf.View.Flyouts;
 using SydeBex.Wpf.ViewModel;
 using static SydeBex.Wpf.ViewModel.VML;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -104,6 +105,8 @@ namespace SydeBex.Wpf.View
                 //Turn off color display by default
                 DoorStatusViewModel.DisplayColors = false;
                 VML.DoorViewModel.QtyHidden = false;
+                // The column controls are for members who may edit (not read-only, role "2").
+                VML.DoorViewModel.CanAdjustColumnHeaders = VML.ProjectViewModel.CurrentProject.UsersInProject.Any(u => u.Id == VML.UserViewModel.LoggedInUser.Id && u.RoleId != "2");
 
                 // A new DoorPage is made per project open so it binds to the freshly loaded data.
                 var _doorPage = new DoorPage();

@@ -954,13 +954,14 @@ namespace SydeBex.Wpf.ViewModel
             string content = string.Empty;
             VML.DoorViewModel.EditingField = field;
             string property = string.Empty;
+            string subProp = string.Empty;
             string[] data = field.Split(new Char[] { '.' });
             // Headers with more than one dot are treated as a whole property name and will not be
             // found.
             if (data.Length==2)
             {
                 property=data[0];
-                var subProp=data[1];
+                subProp=data[1];
             }
             else
             {
@@ -973,16 +974,26 @@ namespace SydeBex.Wpf.ViewModel
             var propValue = ty.GetProperty(property).GetValue(door); // Here you get the actual property value, either class instance, value or null.
             if (propValue != null)
             {
-                if (typeof(Hardware).Equals(propValue.GetType()))
+                if (typeof(Hardware).Equals(propValue.GetType()) && subProp == "Surf")
+                {
+                    content = ((Hardware)ty.GetProperty(property).GetValue(door)).Surf;
+                    if (content != currentDoorPivotField.Content)
+                    {
+                        ((Hardware)ty.GetProperty(property).GetValue(door)).Surf = currentDoorPivotField.Content;
+                    }
+                }
+                else if (typeof(Hardware).Equals(propValue.GetType()))
                 {
                     var existingContent = ((Hardware)ty.GetProperty(property).GetValue(door)).Content;
                     content = existingContent;
                     var exisitingQty = ((Hardware)ty.GetProperty(property).GetValue(door)).Qty;
                     // Qty is set before Content, so that the Content change handlers see the new
-                    // quantity.
+                    // quantity; the quantity is sent under its own field.
                     if (exisitingQty != currentDoorPivotField.Qty)
                     {
+                        VML.DoorViewModel.EditingField = property + ".Qty";
                         ((Hardware)ty.GetProperty(property).GetValue(door)).Qty = currentDoorPivotField.Qty;
+                        VML.DoorViewModel.EditingField = field;
                     }
                     if (existingContent != currentDoorPivotField.Content)
                     {

@@ -172,10 +172,14 @@ namespace SydeBex.Wpf.ViewModel
 
         /// <summary>
         /// Writes the shown and hidden columns, in their order and width, into the selected screen
-        /// and saves it.
+        /// and saves it; with no screen selected there is nothing to save.
         /// </summary>
         public async Task UpdateCurrentScreenColumns()
         {
+            if (SelectedScreen == null)
+            {
+                return;
+            }
             var screenDetails = new ObservableCollection<ScreenDetail>();
             foreach (var wrapper in DestObjs)
             {

@@ -171,6 +171,7 @@ namespace SydeBex.WpfControls.MBDataGrid
             InitializeComponent();
             MBSortDescription = new ObservableCollection<SortDescription>();
             MBGroupDescription = new ObservableCollection<GroupDescription>();
+            MBColumnFilters = new List<MBFilters>();
         }
 
         #region Column filter

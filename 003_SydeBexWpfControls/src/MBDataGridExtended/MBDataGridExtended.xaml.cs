@@ -96,6 +96,7 @@ public partial class MBDataGridExtended
 
         this.MBSortDescription = new ObservableCollection<SortDescription>();
         this.MBGroupDescription = new ObservableCollection<System.ComponentModel.GroupDescription>();
+        this.MBColumnFilters = new List<MBFilters>();
         cView = CollectionViewSource.GetDefaultView(ItemsSource);
         this.MBSortDescription.CollectionChanged += MBSortDescriptionCollectionChanged;
         this.MBGroupDescription.CollectionChanged += MBGroupDescriptionCollectionChanged;
@@ -207,9 +208,7 @@ public partial class MBDataGridExtended
         {
             try
             {
-                // Only DoorDto rows are scanned. Any other item type throws InvalidCastException,
-                // which is caught, so the column then counts as empty and the button turns green.
-                var tm = cView?.SourceCollection.Cast<DoorDto>().ToList();
+                var tm = cView?.SourceCollection.Cast<object>().ToList();
                 if (tm != null)
                 {
                     foreach (var item in tm)

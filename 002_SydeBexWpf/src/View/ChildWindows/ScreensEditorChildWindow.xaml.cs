@@ -97,6 +97,8 @@ namespace SydeBex.Wpf.View.ChildWindows
 
         private async void btnHideAllEmptyColumns_Click(object sender, RoutedEventArgs e)
         {
+            // The rows are taken here, on the UI thread that owns the grid.
+            var items = VML.DoorPage.DoorsGrid?.ItemsSource.Cast<Door>().ToList();
             foreach (DataGridColumn column in VML.DoorPage.DoorsGrid.Columns)
             {
                 if (column != null)
@@ -109,7 +111,6 @@ namespace SydeBex.Wpf.View.ChildWindows
                     {
                         try
                         {
-                            var items = VML.DoorPage.DoorsGrid?.ItemsSource.Cast<Door>().ToList();
                             if (items != null)
                             {
                                 foreach (Door door in items)
@@ -293,7 +294,7 @@ namespace SydeBex.Wpf.View.ChildWindows
 
             // Screens are reapplied only when the edited screen is the one set in the current
             // project settings.
-            if (UserSettingsViewModel.CurrentProjectSettings.ScreenId == ScreensEditorViewModel.SelectedScreen.Id)
+            if (UserSettingsViewModel.CurrentProjectSettings.ScreenId == ScreensEditorViewModel.SelectedScreen?.Id)
             {
                 ScreensViewModel.TriggerApplyScreens();
             }
