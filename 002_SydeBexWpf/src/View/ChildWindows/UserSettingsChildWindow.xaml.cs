@@ -203,10 +203,11 @@ namespace SydeBex.Wpf.View.ChildWindows
         }
 
         /// <summary>
-        /// Ctrl+S saves as "Save all" does, which then closes the window. It is ignored while the
-        /// spinner shows, so a second save cannot start during one in progress.
+        /// Ctrl+S runs each save whose button is enabled, then closes the window. It is ignored
+        /// while the spinner shows, so a second save cannot start during one in progress. As in
+        /// "Save all", IsSaving is set first so Window_Closing does not reset the edits.
         /// </summary>
-        private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
+        private async void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if(!LoaderViewModel.ShowSpinner)
             {
@@ -214,7 +215,20 @@ namespace SydeBex.Wpf.View.ChildWindows
                 {
                     if (e.Key == Key.S)
                     {
-                        BtnSaveAll_SafeClick(sender, e);
+                        UserSettingsViewModel.IsSaving = true;
+                        if (SaveUserInfo.IsEnabled)
+                        {
+                            await SaveUserInfomations();
+                        }
+                        if (SaveUserSettings.IsEnabled)
+                        {
+                            SaveUserSettins();
+                        }
+                        if (SaveLangaugeSettings.IsEnabled)
+                        {
+                            await SaveLngSettings();
+                        }
+                        Close();
                     }
                 }
             }
