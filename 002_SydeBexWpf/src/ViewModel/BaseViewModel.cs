@@ -1,6 +1,8 @@
 using SydeBex.Wpf.Logging;
 using System.ComponentModel;
+using System.Net.Http;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
 namespace SydeBex.Wpf.ViewModel
 {
@@ -25,6 +27,20 @@ namespace SydeBex.Wpf.ViewModel
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         #endregion PropertyChanged
+
+        /// <summary>
+        /// Reads the body of a GET as T; null (and a log entry) when the request fails.
+        /// </summary>
+        protected async Task<T> GetFromServer<T>(string url, [CallerMemberName] string methodName = null) where T : class
+        {
+            HttpResponseMessage response = await VML.Client.GetAsync(url);
+            if (response.IsSuccessStatusCode)
+            {
+                return await response.Content.ReadAsAsync<T>();
+            }
+            Logger.ServerResponseError(response, methodName);
+            return null;
+        }
 
         public bool ProjectActionSuccessful
         {

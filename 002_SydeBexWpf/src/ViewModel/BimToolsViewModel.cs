@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 
@@ -167,20 +166,6 @@ namespace SydeBex.Wpf.ViewModel
             return new ObservableCollection<UserWrapperForIfc>(users
                 .Where(u => projectUserIds.Contains(u.Id))
                 .Select(u => new UserWrapperForIfc { User = u, IsInIfc = ifcUsers.Any(i => i.UserId == u.Id) }));
-        }
-
-        /// <summary>
-        /// Reads the body of a GET as T; null (and a log entry) when the request fails.
-        /// </summary>
-        protected async Task<T> GetFromServer<T>(string url, [CallerMemberName] string methodName = null) where T : class
-        {
-            HttpResponseMessage response = await VML.Client.GetAsync(url);
-            if (response.IsSuccessStatusCode)
-            {
-                return await response.Content.ReadAsAsync<T>();
-            }
-            Logger.ServerResponseError(response, methodName);
-            return null;
         }
 
         /// <summary>

@@ -490,14 +490,8 @@ namespace SydeBex.Wpf.ViewModel
         /// </summary>
         private async Task<List<T>> GetProjectList<T, TDto>(string path)
         {
-            var response = await VML.Client.GetAsync("projects/" + VML.ProjectViewModel.CurrentProject.Id + "/" + path);
-            if (response.IsSuccessStatusCode)
-            {
-                return VML.Mapper.Map<List<T>>(await response.Content.ReadAsAsync<List<TDto>>());
-            }
-
-            Logger.ServerResponseError(response, "GetProjectList");
-            return null;
+            var dtos = await GetFromServer<List<TDto>>("projects/" + VML.ProjectViewModel.CurrentProject.Id + "/" + path);
+            return dtos == null ? null : VML.Mapper.Map<List<T>>(dtos);
         }
 
         private string GetSourceField()
