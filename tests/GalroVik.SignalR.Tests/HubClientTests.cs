@@ -94,6 +94,20 @@ namespace GalroVik.SignalR.Tests
             Assert.DoesNotContain("p1-late", await Tag(inbox, hub, "marker", method, "marker-after"));
         }
 
+        // A hub that can't be reached leaves the client disconnected, and the failed start is reported, not thrown.
+        [Fact]
+        public async Task UnreachableHub_ReportsDisconnected()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var url = $"http://127.0.0.1:{((System.Net.IPEndPoint)listener.LocalEndpoint).Port}/";
+            listener.Stop();
+
+            using var door = new DoorHubClient(NullLogger<BaseHubClient>.Instance, new SignalRConfig { EngineeringUrl = url }, "token");
+
+            Assert.Equal(HubConnectionState.Disconnected, await FirstState(door));
+        }
+
         DoorHubClient NewDoorClient() => new(NullLogger<BaseHubClient>.Instance, standIn.Config, "token");
 
         ProjectHubClient NewProjectClient() => new(NullLogger<ProjectHubClient>.Instance, standIn.Config, "token");

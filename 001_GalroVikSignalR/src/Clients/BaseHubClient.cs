@@ -51,12 +51,18 @@ namespace GalroVik.SignalR.Clients
         }
 
         /// <summary>
-        /// Fire-and-forget: a failed start throws on the caller's context and nothing here catches
-        /// it.
+        /// Fire-and-forget: a failed start is logged here and the resulting state is still reported.
         /// </summary>
         private async void StartConnection()
         {
-            await hubConnection.StartAsync();
+            try
+            {
+                await hubConnection.StartAsync();
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, GetType().Name + " connection failed to start " + ex.Message);
+            }
             StateChanged?.Invoke(hubConnection.State);
         }
 
