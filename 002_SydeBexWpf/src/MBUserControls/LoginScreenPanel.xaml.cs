@@ -112,8 +112,18 @@ namespace SydeBex.Wpf.MBUserControls
             WebClient wc = new WebClient();
             wc.DownloadFileCompleted += DownloadCompleted;
             wc.DownloadProgressChanged += ProgressChanged;
-            await wc.DownloadFileTaskAsync(new Uri(EnvironmentViewModel.AppConfigs.AppDownloadURL), filePath);
-            wc.Dispose();
+            try
+            {
+                await wc.DownloadFileTaskAsync(new Uri(EnvironmentViewModel.AppConfigs.AppDownloadURL), filePath);
+            }
+            catch (WebException)
+            {
+                result = false;
+            }
+            finally
+            {
+                wc.Dispose();
+            }
             if (result)
             {
                 Process.Start(filePath);
