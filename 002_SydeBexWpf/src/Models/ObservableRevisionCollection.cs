@@ -67,6 +67,12 @@ namespace SydeBex.Wpf.Models
                 }
         }
 
+        protected override void ClearItems()
+        {
+            UnRegisterPropertyChange(this);
+            base.ClearItems();
+        }
+
         private void RegisterProperyChange(IList items)
         {
             foreach (Revision item in items)
