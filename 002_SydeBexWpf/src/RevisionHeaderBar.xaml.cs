@@ -40,12 +40,18 @@ namespace SydeBex.Wpf
             // one.
             bool isCurrent = false;
             FilterViewModel.RemoveFilters();
-            await LoadRevisions(msg, isCurrent);
-            // Here the sort is cleared after the load; the current-revision handler clears it
-            // before loading.
-            RevisionPage.RevisionGrid.MBSortDescription.Clear();
-            // If the load throws, this line never runs and the loader entry stays in place.
-            LoaderViewModel.Remove(loaderKey);
+            try
+            {
+                await LoadRevisions(msg, isCurrent);
+                // Here the sort is cleared after the load; the current-revision handler clears it
+                // before loading.
+                RevisionPage.RevisionGrid.MBSortDescription.Clear();
+            }
+            finally
+            {
+                // The loader entry is removed even if the load throws.
+                LoaderViewModel.Remove(loaderKey);
+            }
 
         }
 
@@ -74,8 +80,14 @@ namespace SydeBex.Wpf
             // True limits the load to the current revision.
             bool isCurrent = true;
             RevisionPage.RevisionGrid.MBSortDescription.Clear();
-            await LoadRevisions(msg, isCurrent);
-            LoaderViewModel.Remove(loaderKey);
+            try
+            {
+                await LoadRevisions(msg, isCurrent);
+            }
+            finally
+            {
+                LoaderViewModel.Remove(loaderKey);
+            }
         }
     }
 }
