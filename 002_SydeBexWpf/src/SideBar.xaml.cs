@@ -40,17 +40,25 @@ namespace SydeBex.Wpf
             LoaderViewModel.Add(ActivityMessageKey.RenderingPage.ToString(), ActivityType.Rendering, severity: ActivitySeverity.High, timeoutMs: 100);
             var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-1";
             LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.LoadingMessageAllRevision, severity: ActivitySeverity.High);
-            // CurrentProject must be set, because its Id is read with no null check.
-            await RevisionViewModel.LoadRevision(ProjectViewModel.CurrentProject.Id);
-            RevisionPage revisionPage = new RevisionPage();
-            Pages.Add(revisionPage);
-            VML.MainWindow.MainContentContainer.ShowPage(revisionPage);
-            // PreviousPage has to take CurrentPage before CurrentPage is overwritten.
-            PreviousPage = CurrentPage;
-            CurrentPage = revisionPage;
-            // Removal is queued at Render priority instead of run at once, so the loader stays
-            // until the dispatcher reaches that priority after the page is shown.
-            MBWorker.BeginInvokeDispatcher(System.Windows.Threading.DispatcherPriority.Render, () => LoaderViewModel.Remove(loaderKey));
+            try
+            {
+                // CurrentProject must be set, because its Id is read with no null check.
+                await RevisionViewModel.LoadRevision(ProjectViewModel.CurrentProject.Id);
+                RevisionPage revisionPage = new RevisionPage();
+                Pages.Add(revisionPage);
+                VML.MainWindow.MainContentContainer.ShowPage(revisionPage);
+                // PreviousPage has to take CurrentPage before CurrentPage is overwritten.
+                PreviousPage = CurrentPage;
+                CurrentPage = revisionPage;
+                // Removal is queued at Render priority instead of run at once, so the loader stays
+                // until the dispatcher reaches that priority after the page is shown.
+                MBWorker.BeginInvokeDispatcher(System.Windows.Threading.DispatcherPriority.Render, () => LoaderViewModel.Remove(loaderKey));
+            }
+            catch (Exception exception)
+            {
+                Logger.Error(exception);
+                LoaderViewModel.Remove(loaderKey);
+            }
         }
 
         public void SearchButton_Click(object sender, RoutedEventArgs e)
