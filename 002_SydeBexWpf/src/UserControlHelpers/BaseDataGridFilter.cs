@@ -52,9 +52,9 @@ namespace SydeBex.Wpf.UserControlHelpers
                         var value = prop.GetValue(item);
                         if (fields.Length > 1)
                         {
-                            // Throws if the parent value is null or has no property named
-                            // fields[1].
-                            value = value.GetType().GetProperty(fields[1]).GetValue(value);
+                            // A null parent yields a null value; throws if the parent has no
+                            // property named fields[1].
+                            value = value?.GetType().GetProperty(fields[1]).GetValue(value);
                         }
                         if (value is DateTime)
                         {
