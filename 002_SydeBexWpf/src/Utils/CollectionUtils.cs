@@ -14,7 +14,7 @@ namespace SydeBex.Wpf.Utils
         }
         /// <summary>
         /// Two null dictionaries are equal, and a null and a non-null one are not. Keys are matched
-        /// by the dictionary's own comparer and values by Equals on the value taken from x.
+        /// by the dictionary's own comparer and values by object.Equals, so two null values match.
         /// </summary>
         public static bool IsDictionaryEqual<T, U>(Dictionary<T, U> x, Dictionary<T, U> y)
         {
@@ -30,7 +30,7 @@ namespace SydeBex.Wpf.Utils
             }
             foreach (var k in x.Keys)
             {
-                if (!x[k].Equals(y[k])) return false;
+                if (!object.Equals(x[k], y[k])) return false;
             }
 
             return true;
