@@ -37,6 +37,18 @@ namespace SydeBex.Wpf.Tests
             Assert.True((bool)Call("DoorHasPackageValues", other, package, names));
         }
 
+        // A door with unset hardware takes the package, a plain hardware field as its Content, and unset hardware counts as empty.
+        [Fact]
+        public void DoorWithUnsetHardware_TakesAndMatchesPackage()
+        {
+            var package = Package(("H1", "Lock", 2, null));
+            var door = new Door();
+            Call("UpdateDoorFromHardwarePackage", door, package, new[] { "H1", "H1.Qty", "H2.Content" }.Select(n => new DoorTemplateStructure { FieldName = n }).ToList());
+            Assert.Equal(("Lock", (int?)2), (door.H1.Content, door.H1.Qty));
+            Assert.Null(door.H2);
+            Assert.True((bool)Call("DoorHasPackageValues", door, package, new List<string> { "H1", "H2" }));
+        }
+
         // One edited door cell updates the package (DoorViewModel): quantity only with content, empty details dropped.
         [Theory]
         [InlineData("H1.Qty", false, "Lock", 2, "Zn", 2)]

@@ -136,6 +136,10 @@ namespace SydeBex.Wpf.Utils
                     {
                         SetValue(door, detail, fieldNameParts[1]);
                     }
+                    else if (door.GetType().GetProperty(fieldNameParts[0]).PropertyType == typeof(Hardware))
+                    {
+                        SetValue(door, detail, "Content");
+                    }
                     else
                     {
                         door.GetType().GetProperty(fieldNameParts[0]).SetValue(door, detail.Hardware.Content);
@@ -144,7 +148,8 @@ namespace SydeBex.Wpf.Utils
                 else if (fieldNameParts.Length > 1)
                 {
                     var value = door.GetType().GetProperty(fieldNameParts[0]).GetValue(door);
-                    value.GetType().GetProperty(fieldNameParts[1]).SetValue(value, null);
+                    if (value != null)
+                        value.GetType().GetProperty(fieldNameParts[1]).SetValue(value, null);
                 }
                 else
                 {
@@ -261,7 +266,7 @@ namespace SydeBex.Wpf.Utils
                 var packageProperty = door.GetType().GetProperty(packageField);
                 if (packageProperty.PropertyType == typeof(Hardware))
                 {
-                    Hardware hardware = (Hardware) packageProperty.GetValue(door);
+                    Hardware hardware = (Hardware) packageProperty.GetValue(door) ?? new Hardware();
 
                     var packageFieldProperty =
                         package.HardwarePackageDetails.FirstOrDefault(p => p.FieldName.Equals(packageField));
