@@ -37,6 +37,7 @@ namespace SydeBex.Wpf.Utils
 
                 //do family parametara doci cemo preko IfcPropertySet u klasi IfcDoorType kojoj se parametri mogu dohvatiti preko HasPropertySets propertija
                 //dakle ne preko samih instanci.
+                if (d.RelatingType == null) return;
                 var propertySetDefinitions = d.RelatingType.HasPropertySets;
                 foreach (IfcPropertySetDefinition propSetDef in propertySetDefinitions)
                 {
@@ -204,7 +205,7 @@ namespace SydeBex.Wpf.Utils
         {
             // A missing property or an empty nominal value adds nothing. A door's DoorDetails can
             // hold fewer entries than doorProperties.
-            var nominalValue = prop?.NominalValue.Value ?? null;
+            var nominalValue = prop?.NominalValue?.Value ?? null;
             if (nominalValue != null)
             {
                 var propFiller = new IfcDoorPropertyDto
