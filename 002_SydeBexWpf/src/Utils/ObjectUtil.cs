@@ -55,16 +55,25 @@ namespace SydeBex.Wpf.Utils
             target.GetType().GetProperty(split[len - 1]).SetValue(target, value, null);
         }
         /// <summary>
-        /// Joins all parts into one number, e.g. "1.2.10" becomes 1210; returns false only when the
-        /// new version is higher.
+        /// Compares the parts one by one as numbers, e.g. "1.2.10" is higher than "1.2.9", and a
+        /// missing part counts as 0; returns false only when the new version is higher.
         /// </summary>
         public static bool CompareVersion(string newVersion, string oldVersion)
         {
-            var n = int.Parse(String.Join(string.Empty, newVersion.Split('.')));
-            var o = int.Parse(String.Join(string.Empty, oldVersion.Split('.')));
-            if (n > o)
+            var newParts = newVersion.Split('.');
+            var oldParts = oldVersion.Split('.');
+            for (int i = 0; i < Math.Max(newParts.Length, oldParts.Length); i++)
             {
-                return false;
+                var n = i < newParts.Length ? int.Parse(newParts[i]) : 0;
+                var o = i < oldParts.Length ? int.Parse(oldParts[i]) : 0;
+                if (n > o)
+                {
+                    return false;
+                }
+                if (n < o)
+                {
+                    return true;
+                }
             }
 
             return true;
