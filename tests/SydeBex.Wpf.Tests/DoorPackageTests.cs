@@ -87,6 +87,7 @@ namespace SydeBex.Wpf.Tests
             var other = new DoorPackage { Id = "2", D3 = otherD3, D5 = new DoorField { Content = otherD5 } };
             Assert.Equal(expected, DoorPackageUtil.IsMatchingWithPackage(door, other, fields));
             Assert.Equal(expected, DoorPackageValidator.HasSameDetails(package, other, fields));
+            Assert.Equal(expected, DoorPackageValidator.HasSameDetails(package, other, Fields("Unknown", "D3", "D5.Content")));
             Assert.Equal(!expected, DoorPackageValidator.IsNonExistingPackage(package, new List<DoorPackage> { other }, fields));
         }
 

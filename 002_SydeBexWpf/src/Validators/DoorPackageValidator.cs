@@ -157,7 +157,7 @@ namespace SydeBex.Wpf.Validators
                         break;
 
                     default:
-                        break;
+                        continue;
 
                 }
 
