@@ -88,11 +88,12 @@ namespace SydeBex.Wpf.View.ChildWindows
                         await IFCViewModel.LoadToolsWindowContent();
                         IFCViewModel.IsFileSelected = true;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        // The exception is rethrown, so the loader removal below is skipped and
-                        // the error leaves this async void handler.
-                        throw;
+                        // The error is logged and flagged here, so the loader removal below still
+                        // runs and the error does not leave this async void handler.
+                        Logger.Error(ex, nameof(BtnImportFromIfcFile_Click));
+                        ErrorViewModel.ProjectLevelError = true;
                     }
                 }
                 LoaderViewModel.Remove(loaderKey);
