@@ -153,7 +153,7 @@ namespace SydeBex.Wpf.View.ChildWindows
 
         /// <summary>
         /// Ctrl+S is ignored while the spinner is showing. Otherwise it opens the update flyout
-        /// when that button is enabled and then always closes the window.
+        /// when that button is enabled, and closes the window when it is not.
         /// </summary>
         private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -167,8 +167,10 @@ namespace SydeBex.Wpf.View.ChildWindows
                         {
                             UpdateProjectDocumenButtont_Click(this, new RoutedEventArgs());
                         }
-                     
-                        Close();
+                        else
+                        {
+                            Close();
+                        }
                     }
                 }
             }
