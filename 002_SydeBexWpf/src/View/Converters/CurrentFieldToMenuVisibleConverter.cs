@@ -38,8 +38,8 @@ namespace SydeBex.Wpf.View.Converters
             if (fieldName != null)
             {
                 // The role check runs before any field lookup, so read-only users never see a menu
-                // on any field.
-                if (IsReadOnlyUser())
+                // on any field other than DoorBundle and HB.
+                if (IsReadOnlyUser() && (fieldName as string) != "DoorBundle" && (fieldName as string) != "HB")
                 {
                     return Visibility.Collapsed;
                 }
