@@ -29,12 +29,12 @@ namespace SydeBex.Wpf.View.Converters
                     {
 
                         // If the logged-in user is not among UsersInProject, item is null and the
-                        // role check throws.
+                        // grid stays disabled.
                         var item = _project.UsersInProject.FirstOrDefault(u => u.Id.Equals(loggedInUser.Id));
                         var hasIfcDataInRevit = values[1] != null ? (bool)values[1] : false;
                         var hasIfcProjectInfo = _project.IfcId != null;
 
-                        return (item.RoleId == "1" || item.RoleId == "3") && (hasIfcDataInRevit || hasIfcProjectInfo);
+                        return item != null && (item.RoleId == "1" || item.RoleId == "3") && (hasIfcDataInRevit || hasIfcProjectInfo);
                     }
 
                 }
@@ -73,7 +73,7 @@ namespace SydeBex.Wpf.View.Converters
                         var hasIfcDataInRevit = values[1] != null ? (bool)values[1] : false;
                         var hasIfcFile = !string.IsNullOrEmpty(_project.IfcUniqueId);
 
-                        return (item.RoleId == "1" || item.RoleId == "3") && hasIfcDataInRevit && hasIfcFile;
+                        return item != null && (item.RoleId == "1" || item.RoleId == "3") && hasIfcDataInRevit && hasIfcFile;
                     }
 
                 }
