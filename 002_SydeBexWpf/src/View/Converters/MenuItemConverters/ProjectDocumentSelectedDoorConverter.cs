@@ -21,7 +21,7 @@ namespace SydeBex.Wpf.View.Converters.MenuItemConverters
             if (values != null)
             {
                 BreadCrumbEnum currentPage = (BreadCrumbEnum)values[0];
-                ObservableCollection<Door> selectedDoors = values[1] != null ? (ObservableCollection<Door>)values[1]: null;
+                ObservableCollection<Door> selectedDoors = values[1] as ObservableCollection<Door>;
                 // No template yet, either null or a "NamedObject" placeholder, disables the item
                 // before any cast.
                 if(values[2] == null || values[2] != null && values[2].GetType().Name.Equals("NamedObject"))
