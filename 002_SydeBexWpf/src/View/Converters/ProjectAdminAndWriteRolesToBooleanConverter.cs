@@ -22,10 +22,10 @@ namespace SydeBex.Wpf.View.Converters
                     if (_project.UsersInProject != null)
                     {
 
-                        // A user missing from UsersInProject gives a null item, and reading RoleId
-                        // then throws.
+                        // A user missing from UsersInProject gives a null item, and the result
+                        // is then false.
                         var item = _project.UsersInProject.FirstOrDefault(u => u.Id.Equals(loggedInUser.Id));
-                        return (item.RoleId == "1" || item.RoleId == "3");
+                        return item != null && (item.RoleId == "1" || item.RoleId == "3");
                     }
 
                 }
