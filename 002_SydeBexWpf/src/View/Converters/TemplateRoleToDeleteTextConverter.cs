@@ -14,9 +14,9 @@ namespace SydeBex.Wpf.View.Converters {
             if(value != null) {
                 Template template = value as Template;
                 string loggedInUserId = UserViewModel.LoggedInUser.Id;
-                // Throws when the signed-in user is not in the template's Users, since
+                // A signed-in user not in the template's Users counts as a non-owner, since
                 // FirstOrDefault then yields null.
-                bool isOwner = template.Users.FirstOrDefault(u => u.UserId.Equals(loggedInUserId)).Owner;
+                bool isOwner = template.Users.FirstOrDefault(u => u.UserId.Equals(loggedInUserId))?.Owner == true;
 
                 if(!isOwner) {
                     return Properties.AppStrings.Remove;
