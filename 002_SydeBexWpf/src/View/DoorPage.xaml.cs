@@ -226,6 +226,10 @@ namespace SydeBex.Wpf.View
         }
         private void GenerateColumns(IOrderedEnumerable<DoorTemplateStructure> projectDoorStructure)
         {
+            if (projectDoorStructure == null)
+            {
+                return;
+            }
             foreach (var structure in projectDoorStructure)
             {
                 // The project document list gets a column built by the view model. Every other
@@ -631,7 +635,7 @@ namespace SydeBex.Wpf.View
                 Header = templateStructure.Header,
                 Binding = new System.Windows.Data.Binding(templateStructure.FieldName) { TargetNullValue = "", UpdateSourceTrigger = UpdateSourceTrigger.LostFocus },
                 SortMemberPath = templateStructure.FieldName,
-                IsReadOnly = templateStructure.ReadOnly,
+                IsReadOnly = templateStructure.ReadOnly || AreAllColumnsReadOnly || VML.DoorViewModel.GetIsColumnReadOnly(templateStructure),
                 Width = screenDetail.Width,
                 Visibility = screenDetail.Visible ? Visibility.Visible : Visibility.Hidden
             };
@@ -876,7 +880,7 @@ namespace SydeBex.Wpf.View
                 DataGridCell referenceCell = depObj as DataGridCell;
 
                 DataGridBoundColumn column = ExtractBoundColumn(referenceCell);
-                string headerContent = column.Header as string;
+                string headerContent = (column ?? referenceCell.Column)?.Header as string;
                 // The field is found by matching the column header text, and the first match wins.
                 var doorTemplateStructure = VML.ProjectViewModel.CurrentProject.ProjectDoorStructure.FirstOrDefault(s => s.Header == headerContent);
                 if (doorTemplateStructure?.FieldName != null)
