@@ -36,7 +36,7 @@ namespace SydeBex.Wpf.View.Flyouts
         {
             try
             {
-                string projectNameCopy = string.Copy(ProjectViewModel.CurrentProject.Name);
+                string projectNameCopy = string.Copy(ProjectViewModel.CurrentProject.Name ?? string.Empty);
                 // The pattern allows only word characters, hyphen, dot and space, with at least
                 // one character. "Door Set-2.1" passes, but "A/B" and an empty name fail. The
                 // check runs on the name as it is now being edited.
@@ -74,9 +74,20 @@ namespace SydeBex.Wpf.View.Flyouts
             var envelopeActionName = GetType().Name + "-(" + Helpers.CommonHelper.GetCallerName(nameof(EditProject)) + ")-2";
             LoaderViewModel.Add(envelopeActionName, ActivityType.API, laoderMessage, ActivitySeverity.High);
             // The flyout closes only after the update and its validations have finished.
-            await ProjectViewModel.UpdateProjectWithValidations();
-            FlyoutsViewModel.HideFlyout();
-            LoaderViewModel.Remove(envelopeActionName);
+            try
+            {
+                await ProjectViewModel.UpdateProjectWithValidations();
+                FlyoutsViewModel.HideFlyout();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, "EditProject");
+                ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                LoaderViewModel.Remove(envelopeActionName);
+            }
         }
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
