@@ -36,21 +36,24 @@ namespace SydeBex.Wpf.View.Flyouts
         }
         private async void Popup_RoleSelect()
         {
+            var envelopeActionName = GetType().Name + "-(" + Helpers.CommonHelper.GetCallerName(nameof(Popup_RoleSelect)) + ")-1";
             try
             {
                 var laoderMessage = AppStrings.OverlayAddUserToProject;
-                var envelopeActionName = GetType().Name + "-(" + Helpers.CommonHelper.GetCallerName(nameof(Popup_RoleSelect)) + ")-1";
                 LoaderViewModel.Add(envelopeActionName, ActivityType.API, laoderMessage);
                 await ProjectViewModel.AddUsersToProject();
-                // The flyout goes back a page only after the add has completed. An exception skips
-                // both this step and the loader removal.
+                // The flyout goes back a page only after the add has completed.
                 FlyoutsViewModel.ShowPreviousPage();
-                LoaderViewModel.Remove(envelopeActionName);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "Popup_RoleSelect");
                 ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                // The loader entry is removed even when the add throws.
+                LoaderViewModel.Remove(envelopeActionName);
             }
         }
         private bool FilterExistingActiveUsers(object userObject)
