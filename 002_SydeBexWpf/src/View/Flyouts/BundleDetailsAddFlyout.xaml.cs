@@ -22,11 +22,11 @@ namespace SydeBex.Wpf.View.Flyouts
         /// </summary>
         private async void AddButton_Click(object sender, RoutedEventArgs e)
         {
+            // The key joins the type name and the caller name, so each handler has its own
+            // busy entry; Remove must get the same key.
+            var loaderKey = this.GetType().Name + "_" + CommonHelper.GetCallerName();
             try
             {
-                // The key joins the type name and the caller name, so each handler has its own
-                // busy entry; Remove must get the same key.
-                var loaderKey = this.GetType().Name + "_" + CommonHelper.GetCallerName();
                 LoaderViewModel.Add(loaderKey, ActivityType.Loading);
                 var task = await HardwareBundleViewModel.AddHardwareBundleDetails();
 
@@ -41,6 +41,7 @@ namespace SydeBex.Wpf.View.Flyouts
             }
             catch (Exception ex)
             {
+                LoaderViewModel.Remove(loaderKey);
                 Logger.Error(ex, nameof(AddButton_Click));
                 ErrorViewModel.ProjectLevelError = true;
             }
