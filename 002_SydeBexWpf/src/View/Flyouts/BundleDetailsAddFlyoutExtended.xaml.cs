@@ -40,9 +40,15 @@ namespace SydeBex.Wpf.View.Flyouts
                 LoaderViewModel.Add(envelopeActionName, ActivityType.API);
                 // The flyout closes only when the view model reports success, so a failed add
                 // keeps what was typed.
-                var isAdded = await HardwareBundleViewModel.AddHardwareBundleDetails();
-                if (isAdded) FlyoutsExtendedViewModel.HideFlyoutLayered();
-                LoaderViewModel.Remove(envelopeActionName);
+                try
+                {
+                    var isAdded = await HardwareBundleViewModel.AddHardwareBundleDetails();
+                    if (isAdded) FlyoutsExtendedViewModel.HideFlyoutLayered();
+                }
+                finally
+                {
+                    LoaderViewModel.Remove(envelopeActionName);
+                }
             }
             catch (Exception ex)
             {
