@@ -34,9 +34,9 @@ namespace SydeBex.Wpf.View.Flyouts
 
         private async void AddButton_Click(object sender, RoutedEventArgs e)
         {
+            var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + 1;
             try
             {
-                var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + 1;
                 LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayAddDoorPackage, ActivitySeverity.High, false);
                 // The data is reset only on success; after a failed add, the entered values stay
                 // for the next time the flyout opens.
@@ -44,15 +44,18 @@ namespace SydeBex.Wpf.View.Flyouts
                 {
                     DoorPackageAddFlyoutViewModel.ResetData();
                 }
-                // An exception thrown by the add skips this line and the next, which leaves the
-                // flyout open and the loader overlay showing.
-                FlyoutsExtendedViewModel.HideFlyout();
-                LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, nameof(AddButton_Click));
                 ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                // These run even when the add throws, so the flyout closes and the loader
+                // overlay clears.
+                FlyoutsExtendedViewModel.HideFlyout();
+                LoaderViewModel.Remove(loaderKey);
             }
         }
 
