@@ -129,12 +129,12 @@ namespace SydeBex.Wpf.View.Flyouts
                     LoaderViewModel.Add(loaderKey, ActivityType.Loading, null, ActivitySeverity.Low);
                     try
                     {
-                        // The apply call runs on a worker through MBWorker.RunAsync, and its
-                        // returned value is not awaited inside the lambda. The flyout is hidden
-                        // once RunAsync completes.
+                        // The apply call runs on a worker through MBWorker.RunAsync, and the
+                        // worker waits for it to finish. The flyout is hidden once RunAsync
+                        // completes.
                         await MBWorker.RunAsync(() =>
                         {
-                            DoorPackageViewModel.ApplyCurrentPackageToSelectedDoor();
+                            DoorPackageViewModel.ApplyCurrentPackageToSelectedDoor().GetAwaiter().GetResult();
 
                         });
                         FlyoutsExtendedViewModel.HideFlyout();
@@ -383,10 +383,17 @@ namespace SydeBex.Wpf.View.Flyouts
             string loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName("ExportDataToExcel") + ")-5";
             LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayExportReport, ActivitySeverity.Low);
             // The export button stays disabled until the export finishes, which prevents
-            // overlapping exports. There is no try/catch here, so an exception would leave the
-            // button disabled and the overlay showing.
+            // overlapping exports. It is enabled again after either outcome.
             ExportButton.IsEnabled = false;
-            await ExportToExcelViewModel.ExportDoorPackagesToExcel();
+            try
+            {
+                await ExportToExcelViewModel.ExportDoorPackagesToExcel();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, "ExportDataToExcel");
+                ErrorViewModel.ProjectLevelError = true;
+            }
             ExportButton.IsEnabled = true;
             LoaderViewModel.Remove(loaderKey);
         }
