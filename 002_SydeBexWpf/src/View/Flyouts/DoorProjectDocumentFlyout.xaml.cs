@@ -36,11 +36,22 @@ namespace SydeBex.Wpf.View.Flyouts
             LoaderViewModel.Add(loaderKey, ActivityType.API,
                 overlayText, ActivitySeverity.Low, false, 0);
 
-            await DoorViewModel.AttachProjectDocuments();
+            try
+            {
+                await DoorViewModel.AttachProjectDocuments();
 
-            FlyoutsViewModel.HideFlyout();
-            // Not reached if AttachProjectDocuments throws, so the overlay would stay up.
-            LoaderViewModel.Remove(loaderKey);
+                FlyoutsViewModel.HideFlyout();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, nameof(OnAttachProjectDocument));
+                ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                // Runs even if AttachProjectDocuments throws, so the overlay is always removed.
+                LoaderViewModel.Remove(loaderKey);
+            }
         }
 
         private void ProjectDocumentSelectionChanged(object sender, SelectionChangedEventArgs e)
