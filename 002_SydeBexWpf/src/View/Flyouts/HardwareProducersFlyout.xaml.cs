@@ -71,11 +71,12 @@ namespace SydeBex.Wpf.View.Flyouts
                 if (object.Equals(listBoxItem, itemName))
                 {
                     this.ProducersList.SelectedItem = listBoxItem;
-                    // UpdateLayout generates the item containers; without it ContainerFromIndex
-                    // can return null and the cast fails when Focus is called.
+                    // ScrollIntoView and UpdateLayout generate the item container; without them
+                    // ContainerFromIndex can return null, in which case Focus is skipped.
+                    this.ProducersList.ScrollIntoView(listBoxItem);
                     this.ProducersList.UpdateLayout();
 
-                    ((ListBoxItem)this.ProducersList.ItemContainerGenerator.ContainerFromIndex(i)).Focus();
+                    ((ListBoxItem)this.ProducersList.ItemContainerGenerator.ContainerFromIndex(i))?.Focus();
                 }
             }
         }
