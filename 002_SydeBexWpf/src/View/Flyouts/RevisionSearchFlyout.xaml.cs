@@ -50,7 +50,10 @@ namespace SydeBex.Wpf.View.Flyouts
                 RevisionViewModel.CurrentRevision = revision;
                 // Scrolls to the chosen revision in the main grid and focuses it so the jump is
                 // visible.
-                RevisionPage.RevisionGrid.ScrollIntoView(revision);
+                if (revision != null)
+                {
+                    RevisionPage.RevisionGrid.ScrollIntoView(revision);
+                }
                 RevisionPage.RevisionGrid.Focus();
             }
         }
