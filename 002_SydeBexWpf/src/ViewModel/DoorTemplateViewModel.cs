@@ -302,11 +302,11 @@ namespace SydeBex.Wpf.ViewModel
             {
                 endIndex = SelectedStructure.Count - 1;
 
-                // A left-to-right move onto the last index returns here. Nothing is moved and no
-                // orders change.
+                // A left-to-right move onto the last index starts at the last index itself, since
+                // there is no position after it.
                 if (newIndex != (SelectedStructure.Count - 1))
                     startIndex = newIndex + 1;
-                else return;
+                else startIndex = newIndex;
 
                 adjustStartIndex = currentIndex;
             }
