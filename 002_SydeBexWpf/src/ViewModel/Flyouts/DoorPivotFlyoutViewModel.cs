@@ -110,9 +110,9 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
                     string value = GetValue(dts.FieldName);
                     AddStringField(value, dts);
                 }
-                // Subscribed on every call without a matching unsubscribe here, so repeated
-                // generation against the same collection adds the handler again and edits then
-                // trigger several saves.
+                // Unsubscribed before subscribing, so repeated generation against the same
+                // collection keeps a single handler and each edit triggers one save.
+                DoorPivotFields.PropertyUpdateHandler -= SetValuesFromDoorPivot;
                 DoorPivotFields.PropertyUpdateHandler += SetValuesFromDoorPivot;
             }
         }
@@ -409,16 +409,22 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
         }
         /// <summary>
         /// Async void event handler: exceptions from the save cannot be awaited by the raiser. It
-        /// saves CurrentDoorPivotField rather than the sender argument. If the save throws, the
-        /// loader entry stays registered.
+        /// saves CurrentDoorPivotField rather than the sender argument. The loader entry is
+        /// removed even if the save throws.
         /// </summary>
         public async void SetValuesFromDoorPivot(DoorPivotField door, EventArgs e)
         {
             string loaderKey = $"{GetType().Name}_{CommonHelper.GetCallerName(nameof(SetValuesFromDoorPivot))}";
             VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading);
-            DoorPivotField doorPivotField = VML.DoorPivotFlyoutViewModel.CurrentDoorPivotField;
-            await VML.DoorViewModel.SetValuesFromDoorPivot(doorPivotField);
-            VML.LoaderViewModel.Remove(loaderKey);
+            try
+            {
+                DoorPivotField doorPivotField = VML.DoorPivotFlyoutViewModel.CurrentDoorPivotField;
+                await VML.DoorViewModel.SetValuesFromDoorPivot(doorPivotField);
+            }
+            finally
+            {
+                VML.LoaderViewModel.Remove(loaderKey);
+            }
         }
     }
 }
