@@ -190,7 +190,7 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
         {
             get
             {
-                return VML.BundlesFlyoutExtended.MBFExtendedInner.isOpen;
+                return VML.ProjectCodesFlyout.MBFExtendedInner.isOpen;
             }
         }
         #endregion
