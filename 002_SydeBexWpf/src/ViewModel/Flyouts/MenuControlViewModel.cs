@@ -284,14 +284,19 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             // The loader key joins the type name and caller name so this activity can be removed
             // by the same key once loading ends.
             string loaderKey = GetType().Name + "_" + CommonHelper.GetCallerName(nameof(OpenScreenTemplates));
-            // The loader entry is only removed after both loads finish; if one throws, the entry
-            // stays in place.
+            // The loader entry is removed once both loads end, whether or not one of them throws.
             VML.LoaderViewModel.Add(loaderKey, ActivityType.API, null, ActivitySeverity.High, false, 0);
-            // Templates and users load one after the other, and both must be present before the
-            // templates window opens.
-            await VML.ScreenTemplateViewModel.LoadTemplateInfoAsync();
-            await VML.UserViewModel.LoadUsersAsync();
-            VML.LoaderViewModel.Remove(loaderKey);
+            try
+            {
+                // Templates and users load one after the other, and both must be present before the
+                // templates window opens.
+                await VML.ScreenTemplateViewModel.LoadTemplateInfoAsync();
+                await VML.UserViewModel.LoadUsersAsync();
+            }
+            finally
+            {
+                VML.LoaderViewModel.Remove(loaderKey);
+            }
             ScreenTemplatesWindow screenTemplatesWindow = new ScreenTemplatesWindow();
             screenTemplatesWindow.Title = "Skjermbilde maler";
             // Opened modally, so this call returns only when the window closes.
