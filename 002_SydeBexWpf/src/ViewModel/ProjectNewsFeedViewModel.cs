@@ -45,9 +45,9 @@ namespace SydeBex.Wpf.ViewModel
 
         public async Task<bool> GetProjectNewsFeed()
         {
-            // No "/" separates the route from the project Id. For example, Id 42 requests
-            // "projectnewsfeed42".
-            var response = await VML.Client.GetAsync($"projectnewsfeed{VML.ProjectViewModel.CurrentProject.Id}");
+            // A "/" separates the route from the project Id. For example, Id 42 requests
+            // "projectnewsfeed/42".
+            var response = await VML.Client.GetAsync($"projectnewsfeed/{VML.ProjectViewModel.CurrentProject.Id}");
             if (response.IsSuccessStatusCode)
             {
                 var results = await response.Content.ReadAsAsync<ObservableCollection<ProjectNewsFeed>>();
