@@ -116,10 +116,16 @@ namespace SydeBex.Wpf.ViewModel
 			CurrentScreen = ActiveScreen = newScreen;
 			TriggerDetailsFill();
 
-			Models.Screen serverAnswer = await CreateScreenAndGet(CurrentScreen);
-			// CreateScreenAndGet returns null on a failed response, so this line then throws.
-			CurrentScreen.Id = serverAnswer.Id;
-			VML.UserSettingsViewModel.CurrentProjectSettings.ScreenId = CurrentScreen.Id;
+			Models.Screen serverAnswer = await CreateScreenAndGet(newScreen);
+			// CreateScreenAndGet returns null on a failed response, and the unsaved screen is then dropped.
+			if (serverAnswer == null)
+			{
+				Screens.Remove(newScreen);
+				return;
+			}
+			newScreen.Id = serverAnswer.Id;
+			if (ActiveScreen == newScreen)
+				VML.UserSettingsViewModel.CurrentProjectSettings.ScreenId = newScreen.Id;
 		}
 
 		public async Task CreateScreen(Models.Screen screen)
@@ -355,8 +361,9 @@ namespace SydeBex.Wpf.ViewModel
 
 		/// <summary>
 		/// If the target column belongs to a group, the index moves to that group's last child
-		/// column. When moving up, it adds one so the column goes after the group. For example, a
-		/// target at 4 whose .Surf is at 6 becomes 7 when moving up.
+		/// column. When moving up onto a group with child columns, it adds one so the column goes
+		/// after the group. For example, a target at 4 whose .Surf is at 6 becomes 7 when moving up;
+		/// a plain target keeps its index.
 		/// </summary>
 		private int GetPossibleNewIndex(int newIndex, bool upward)
 		{
@@ -371,7 +378,7 @@ namespace SydeBex.Wpf.ViewModel
 					possibleNewIndex = shiftFieldChildIndex;
 			}
 
-			if (upward)
+			if (upward && shiftFieldNameParts.Length > 1 && GetLastChildIndex(shiftFieldNameParts[0]) >= 0)
 				possibleNewIndex += 1;
 
 			return possibleNewIndex;
@@ -501,9 +508,9 @@ namespace SydeBex.Wpf.ViewModel
 			ScreenColumnDetailEventArgs evArgs = _evArgs as ScreenColumnDetailEventArgs;
 			if (ActiveScreen != null)
 			{
-				// The grid header is mapped back to a field name. FirstOrDefault returning null
-				// makes .FieldName throw if the header is not found.
-				string fieldName = VML.ProjectViewModel.CurrentProject.ProjectDoorStructure.FirstOrDefault(x => x.Header.Equals(evArgs.Header)).FieldName;
+				// The grid header is mapped back to a field name. The field name is null if the
+				// header is not found.
+				string fieldName = VML.ProjectViewModel.CurrentProject.ProjectDoorStructure.FirstOrDefault(x => x.Header.Equals(evArgs.Header))?.FieldName;
 
 				// Visibility
 				Models.ScreenDetail column = CurrentScreen.ScreenDetails.FirstOrDefault(col => col.FieldName.Equals(fieldName));
