@@ -360,11 +360,13 @@ namespace SydeBex.Wpf.ViewModel
         }
 
         /// <summary>
-        /// Both lists must be non-null; GetSnapshotDetailsById and GetCurrentStateAsSnapshotDetails
-        /// return null on a failed request, and that null reaches this join unchecked.
+        /// GetSnapshotDetailsById and GetCurrentStateAsSnapshotDetails return null on a failed
+        /// request; if either list is null, no diffs are returned.
         /// </summary>
         private IEnumerable<SnapshotDiff> CompareSnapshots(List<SnapshotDetail> olderSnapshotDetails, List<SnapshotDetail> newerSnapshotDetails)
         {
+            if (olderSnapshotDetails == null || newerSnapshotDetails == null)
+                return Enumerable.Empty<SnapshotDiff>();
 
             var doorStructure = VML.ProjectViewModel.CurrentProject.ProjectDoorStructure;
 
