@@ -181,6 +181,7 @@ namespace SydeBex.Wpf.ViewModel
 			string userSettingsPath = appData + "/AppSettings.json";
 			if (!File.Exists(userSettingsPath))
 			{
+				Directory.CreateDirectory(appData);
 				File.Create(userSettingsPath).Dispose();
 				UserSettings defaultSettings = new UserSettings() { ProjectSettings = new System.Collections.Generic.List<ProjectSettings>() };
 				string JSONresult = JsonConvert.SerializeObject(defaultSettings, Formatting.Indented);
