@@ -63,6 +63,12 @@ namespace SydeBex.Wpf.Models
             }
         }
 
+        protected override void ClearItems()
+        {
+            UnRegisterPropertyChange(this);
+            base.ClearItems();
+        }
+
         private void RegisterPropertyChange(System.Collections.IList items)
         {
             foreach (DoorPackageDetail? item in items)

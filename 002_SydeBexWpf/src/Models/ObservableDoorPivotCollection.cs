@@ -65,6 +65,12 @@ namespace SydeBex.Wpf.Models
                 }
         }
 
+        protected override void ClearItems()
+        {
+            UnRegisterPropertyChange(this);
+            base.ClearItems();
+        }
+
         private void RegisterProperyChange(IList items)
         {
             foreach (DoorPivotField item in items)
