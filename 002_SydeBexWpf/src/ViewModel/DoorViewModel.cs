@@ -1741,9 +1741,8 @@ namespace SydeBex.Wpf.ViewModel
 
 
         /// <summary>
-        /// Role ids "1" and "3" may edit. Any other role makes every column read-only. With no
-        /// logged-in user, columns stay editable. Throws if the user is not in the project's user
-        /// list.
+        /// Role ids "1" and "3" may edit. Any other role, or a user not in the project's user list,
+        /// makes every column read-only. With no logged-in user, columns stay editable.
         /// </summary>
         public bool GetSetAreAllColumnsReadOnly()
         {
@@ -1751,7 +1750,7 @@ namespace SydeBex.Wpf.ViewModel
             {
                 string currentUserId = VML.UserViewModel.LoggedInUser.Id;
                 var userInProject = VML.ProjectViewModel.CurrentProject.UsersInProject.FirstOrDefault(u => u.Id.Equals(currentUserId));
-                if (userInProject.RoleId == "1" || userInProject.RoleId == "3")
+                if (userInProject?.RoleId == "1" || userInProject?.RoleId == "3")
                 {
                     AreAllColumnsReadOnly = false;
                     return false;
