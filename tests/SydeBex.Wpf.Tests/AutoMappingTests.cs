@@ -15,7 +15,7 @@ namespace SydeBex.Wpf.Tests
             var config = new MapperConfiguration(cfg => cfg.AddProfile(new AutoMapping()));
             config.AssertConfigurationIsValid();
 
-            // F4: an old revision row, mapped from its DTO, serializes under the export's column names.
+            // An old revision row, mapped from its DTO, serializes under the export's column names.
             string row = JsonConvert.SerializeObject(config.CreateMapper().Map<Models.OldRevisionLog>(new OldRevisionLogDto { DoorNo = "D1", ProjectStructureId = "S1", UserId = 7 }));
             Assert.Contains("\"doorNo\":\"D1\"", row);
             Assert.Contains("\"projectStructure_Id\":\"S1\"", row);

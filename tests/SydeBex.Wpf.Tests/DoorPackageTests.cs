@@ -33,7 +33,7 @@ namespace SydeBex.Wpf.Tests
 
         public static IEnumerable<object[]> PackageFields => DoorPackageUtil.doorPackageFields.Select(f => new object[] { f });
 
-        // D2 (package from a door, as DoorPackageViewModel makes it) and D1 (apply to a door, match doors).
+        // A package made from a door, as DoorPackageViewModel makes it, applied to another door, which then matches it.
         [Fact]
         public void PackageFromDoor_AppliesToAnotherDoor()
         {

@@ -9,7 +9,7 @@ namespace SydeBex.Wpf.Tests
 {
     public class ExcelDoorMappingTests
     {
-        // I2: mapped rows update the doors whose number exists and become new doors otherwise.
+        // Mapped rows update the doors whose number exists and become new doors otherwise.
         [Fact]
         public void MappedRows_UpdateExistingDoorsAndAddNewOnes()
         {

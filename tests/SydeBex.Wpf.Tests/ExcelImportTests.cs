@@ -18,7 +18,7 @@ namespace SydeBex.Wpf.Tests
 
         static string Column(IEnumerable<dynamic> rows, string key) => string.Join(",", rows.Select(r => (string)r[key]));
 
-        // I2: read a sheet, pick the header row and ignored rows, check the mapped columns.
+        // Read a sheet, pick the header row and ignored rows, check the mapped columns.
         [Fact]
         public void ImportSheet_ReadsRowsAndValidatesMappedColumns()
         {

@@ -11,7 +11,7 @@ namespace SydeBex.Wpf.Tests
         static string Rows(IEnumerable<HardwareCollection> rows) =>
             string.Join(";", rows.Select(r => $"{r.Header} {r.Content} {r.Surface} {r.LR} {r.D10} {r.Qty} {r.Supplier}"));
 
-        // E1: the hardware of the doors summed for the detailed, surface and standard views, and the producers of a row.
+        // The hardware of the doors summed for the detailed, surface and standard views, and the producers of a row.
         [Fact]
         public void DoorHardware_SummedPerView_WithSuppliersAndProducerKeys()
         {

@@ -17,7 +17,7 @@ namespace SydeBex.Wpf.Tests
         static HardwarePackage Package(params (string field, string content, int? qty, string surf)[] details) =>
             new HardwarePackage { HardwarePackageDetails = details.Select(d => new HardwarePackageDetails { FieldName = d.field, Hardware = new Hardware { Content = d.content, Qty = d.qty, Surf = d.surf } }).ToList() };
 
-        // D4 (package from a door) and D3 (apply it to a door, find doors holding its values).
+        // A package made from a door, applied to another door, and the doors that hold its values.
         [Fact]
         public void PackageFromDoor_AppliesToAnotherDoor()
         {

@@ -29,7 +29,7 @@ ENDSEC;
 END-ISO-10303-21;
 ";
 
-        // J1: a file's door parameters (fixed fields first, then every set#property found), then each door's values.
+        // A file's door parameters (fixed fields first, then every set#property found), then each door's values.
         [Fact]
         public void ReadsDoorParametersAndValues()
         {

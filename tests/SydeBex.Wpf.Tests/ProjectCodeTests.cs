@@ -10,7 +10,7 @@ namespace SydeBex.Wpf.Tests
     {
         static ProjectCodeDetail Code(string field, string name) => new ProjectCodeDetail { Id = field + name, FieldName = field, Name = name };
 
-        // B15: the codes that no door, door package or hardware package holds are the unused ones.
+        // The codes that no door, door package or hardware package holds are the unused ones.
         [Fact]
         public void UnusedCodes_AreThoseNoDoorOrPackageHolds()
         {
@@ -23,7 +23,7 @@ namespace SydeBex.Wpf.Tests
             Assert.Equal(new[] { "B", "Lock" }, unused.Select(c => c.Name));
         }
 
-        // B14 and G5: a system code the project has taken is hidden in the list and no longer missing.
+        // A system code the project has taken is hidden in the list and no longer missing.
         [Fact]
         public void SystemCodeTakenByProject_IsHiddenAndNotMissing()
         {

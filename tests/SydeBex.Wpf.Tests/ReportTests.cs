@@ -11,7 +11,7 @@ namespace SydeBex.Wpf.Tests
     {
         static int PageCount(string file) => PdfReader.Open(file, PdfDocumentOpenMode.Import).PageCount;
 
-        // I3: the report's parts merge into one PDF.
+        // The report's parts merge into one PDF.
         [Fact]
         public void DoorReportParts_MergeIntoOnePdf()
         {
@@ -28,7 +28,7 @@ namespace SydeBex.Wpf.Tests
             foreach (string file in files.Append(target)) File.Delete(file);
         }
 
-        // I4: one label page of the chosen size per door, with the logo.
+        // One label page of the chosen size per door, with the logo.
         [Fact]
         public void Labels_OnePagePerDoor()
         {
