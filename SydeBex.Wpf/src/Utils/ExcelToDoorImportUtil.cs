@@ -107,10 +107,9 @@ namespace SydeBex.Wpf.Utils
         }
 
 
-        private static bool CellIsEmpty(ICell cell)
+        private static bool CellHasContent(ICell cell)
         {
-            // This returns true when the cell has non-whitespace text, the opposite of what the
-            // name says. Callers rely on true meaning the cell has content.
+            // True when the cell has non-whitespace text.
             return Regex.Replace(cell.ToString(), REGEX_WHITESPACES, string.Empty) != string.Empty;
         }
 
@@ -125,7 +124,7 @@ namespace SydeBex.Wpf.Utils
                 string key = i.ToString();
                 var cell = row.GetCell(i);
 
-                if (cell != null && CellIsEmpty(cell))
+                if (cell != null && CellHasContent(cell))
                 {
                     dict.Add(key, cell.ToString());
                     rowIsEmpty = false;

@@ -63,13 +63,12 @@ namespace SydeBex.Wpf.View.DialogForms
 
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
-            // Despite its name, this flag is true when the first input is invalid, that is empty
-            // or whitespace only.
-            bool inputValidated = string.IsNullOrEmpty(InputTextBlock.Text) || string.IsNullOrWhiteSpace(InputTextBlock.Text);
+            // The first input is invalid when it is empty or whitespace only.
+            bool inputInvalid = string.IsNullOrEmpty(InputTextBlock.Text) || string.IsNullOrWhiteSpace(InputTextBlock.Text);
 
             // Only the first input is checked; the second box may be left empty, and
             // RevisionDescriptionError is never filled here.
-            if (inputValidated)
+            if (inputInvalid)
             {
                 RevisionError.Content = Properties.AppStrings.RevisionValueError;
             }
@@ -78,7 +77,7 @@ namespace SydeBex.Wpf.View.DialogForms
                 RevisionError.Content = string.Empty;
             }
 
-            if (!inputValidated)
+            if (!inputInvalid)
             {
                 DialogResult = true;
                 this.Close();
