@@ -1,8 +1,7 @@
 namespace GalroVik.SignalR
 {
     /// <summary>
-    /// Values must match the server's method names exactly; the clients use string literals with
-    /// the same values.
+    /// Values must match the server's method names exactly.
     /// </summary>
     public static class DoorHubMethods
     {

@@ -11,7 +11,7 @@ namespace GalroVik.SignalR.Clients
     {
         public DoorHubClient(ILogger<BaseHubClient> logger,
                              SignalRConfig signalRConfig,
-                             String token) : base(logger, signalRConfig, token, "doorHub") { }
+                             String token) : base(logger, signalRConfig, token, HubEndpoint.DoorHub) { }
 
         /// <summary>
         /// Sent without awaiting; if the connection is not yet started the send fails and the error
@@ -19,12 +19,12 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterForDoorNotifications(string projectId)
         {
-            hubConnection.SendAsync("RegisterToGroup", projectId);
+            hubConnection.SendAsync(DoorHubMethods.RegisterToGroup, projectId);
         }
 
         public void UnregisterFromDoorNotifications(string projectId)
         {
-            hubConnection.SendAsync("UnregisterFromGroup", projectId);
+            hubConnection.SendAsync(DoorHubMethods.UnregisterFromGroup, projectId);
         }
 
         /// <summary>
@@ -33,17 +33,17 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterOnDoorUpdate(Action<List<DoorDto>> handler)
         {
-            hubConnection.On("OnDoorChange", handler);
+            hubConnection.On(DoorHubMethods.OnDoorChange, handler);
         }
 
         public void RegisterOnDoorPackageAdd(Action<DoorPackageDto> handler)
         {
-            hubConnection.On("OnDoorPackageAdd", handler);
+            hubConnection.On(DoorHubMethods.OnDoorPackageAdd, handler);
         }
 
         public void RegisterOnDoorPackageUpdate(Action<DoorPackageDto> handler)
         {
-            hubConnection.On("OnDoorPackageUpdate", handler);
+            hubConnection.On(DoorHubMethods.OnDoorPackageUpdate, handler);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterOnDoorPackageDelete(Action<string> handler)
         {
-            hubConnection.On("OnDoorPackageRemove", handler);
+            hubConnection.On(DoorHubMethods.OnDoorPackageRemove, handler);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace GalroVik.SignalR.Clients
     {
         public ProjectHubClient(ILogger<ProjectHubClient> logger,
                                 SignalRConfig signalRConfig,
-                                String token) : base(logger, signalRConfig, token, "projectHub") { }
+                                String token) : base(logger, signalRConfig, token, HubEndpoint.ProjectHub) { }
 
         /// <summary>
         /// Sent without awaiting, so calling this right after construction can race the connection
@@ -20,27 +20,27 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterForProjectNotifications(string projectId)
         {
-            hubConnection.SendAsync("RegisterToGroup", projectId);
+            hubConnection.SendAsync(ProjectHubMethod.RegisterToGroup, projectId);
         }
 
         public void UnregisterFromProjectNotifications(string projectId)
         {
-            hubConnection.SendAsync("UnregisterFromGroup", projectId);
+            hubConnection.SendAsync(ProjectHubMethod.UnregisterFromGroup, projectId);
         }
 
         public void RegisterOnProjectAdd(Action<ProjectDto> handler)
         {
-            hubConnection.On("OnProjectAdd", handler);
+            hubConnection.On(ProjectHubMethod.OnProjectAdd, handler);
         }
 
         public void RegisterOnProjectUpdate(Action<ProjectDto> handler)
         {
-            hubConnection.On("OnProjectUpdate", handler);
+            hubConnection.On(ProjectHubMethod.OnProjectUpdate, handler);
         }
 
         public void RegisterOnProjectDelete(Action<ProjectDto> handler)
         {
-            hubConnection.On("OnProjectDelete", handler);
+            hubConnection.On(ProjectHubMethod.OnProjectDelete, handler);
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterOnDoorAdd(Action<List<DoorDto>> handler)
         {
-            hubConnection.On("OnDoorAdd", handler);
+            hubConnection.On(ProjectHubMethod.OnDoorAdd, handler);
         }
 
         /// <summary>
@@ -58,22 +58,22 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterOnDoorsUpdate(Action<List<DoorDto>> handler)
         {
-            hubConnection.On("OnDoorsChange", handler);
+            hubConnection.On(ProjectHubMethod.OnDoorsChange, handler);
         }
 
         public void RegisterOnDoorDelete(Action<List<DoorDto>> handler)
         {
-            hubConnection.On("OnDoorDelete", handler);
+            hubConnection.On(ProjectHubMethod.OnDoorDelete, handler);
         }
 
         public void RegisterOnProjectCodeDetailsAdd(Action<List<ProjectCodeDetailDto>> handler)
         {
-            hubConnection.On("OnProjectCodeDetailAdd", handler);
+            hubConnection.On(ProjectHubMethod.OnProjectCodeDetailAdd, handler);
         }
 
         public void RegisterOnProjectCodeUpdate(Action<ProjectCodeDetailDto> handler)
         {
-            hubConnection.On("OnProjectCodeDetailUpdate", handler);
+            hubConnection.On(ProjectHubMethod.OnProjectCodeDetailUpdate, handler);
         }
 
         /// <summary>
@@ -82,12 +82,12 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterOnProjectCodeDelete(Action<string> handler)
         {
-            hubConnection.On("OnProjectCodeDetailDelete", handler);
+            hubConnection.On(ProjectHubMethod.OnProjectCodeDetailDelete, handler);
         }
 
         public void RegisterOnUnusedProjectCodeDelete(Action<List<ProjectCodeDetailDto>> handler)
         {
-            hubConnection.On("NotifyProjectCodeDetailDelete", handler);
+            hubConnection.On(ProjectHubMethod.NotifyProjectCodeDetailDelete, handler);
         }
 
         /// <summary>
@@ -95,17 +95,17 @@ namespace GalroVik.SignalR.Clients
         /// </summary>
         public void RegisterOnHardwareBundleAdd(Action<HardwarePackageDto> handler)
         {
-            hubConnection.On("OnHardwareBundleAdd", handler);
+            hubConnection.On(ProjectHubMethod.OnHardwareBundleAdd, handler);
         }
 
         public void RegisterOnHardwareBundleDelete(Action<string> handler)
         {
-            hubConnection.On("OnHardwareBundleDelete", handler);
+            hubConnection.On(ProjectHubMethod.OnHardwareBundleDelete, handler);
         }
 
         public void RegisterOnHardwareBundleUpdate(Action<HardwarePackageDto> handler)
         {
-            hubConnection.On("OnHardwareBundleChange", handler);
+            hubConnection.On(ProjectHubMethod.OnHardwareBundleChange, handler);
         }
     }
 }
