@@ -142,7 +142,7 @@ namespace SydeBex.WpfControls.MBDataGrid
         [Category("OPDDataGrid")]
         public object SelectedProperty
         {
-            get { return (object)GetValue(SelectedPropertyProperty); }
+            get { return GetValue(SelectedPropertyProperty); }
             set { SetValue(SelectedPropertyProperty, value); }
         }
 
@@ -237,9 +237,9 @@ namespace SydeBex.WpfControls.MBDataGrid
 
                     // Each filter is checked against the row's value for its own Field. A failure
                     // on any field rejects the row, so different fields combine with AND.
-                    foreach (MBFilters col in MBColumnFilters)
+                    foreach (MBFilters filter in MBColumnFilters)
                     {
-                        object _value = Helpers.GetPropertyValue(item, col.Field, propertyCache);
+                        object _value = Helpers.GetPropertyValue(item, filter.Field, propertyCache);
 
                         #region New Logic
                         // Dates are compared as text in two-digit day, two-digit month and
@@ -262,12 +262,12 @@ namespace SydeBex.WpfControls.MBDataGrid
                                     // Any. Several filters on the same column therefore combine
                                     // with OR: filters "A" and "B" on one column keep rows whose
                                     // value is A or B.
-                                    if (ExactMatchForFilter(col.Field, _value.ToString()))
+                                    if (ExactMatchForFilter(filter.Field, _value.ToString()))
                                     {
                                         fColumnStringMatch = true;
                                     }
                                 }
-                                else if (ContainMatchForFilter(col.Field, _value.ToString()))
+                                else if (ContainMatchForFilter(filter.Field, _value.ToString()))
                                 {
                                     fColumnStringMatch = true;
                                 }
@@ -276,12 +276,12 @@ namespace SydeBex.WpfControls.MBDataGrid
                             {
                                 if (IsFilteringExactMatch)
                                 {
-                                    if (ExactMatchForFilter(col.Field, _value.ToString()))
+                                    if (ExactMatchForFilter(filter.Field, _value.ToString()))
                                     {
                                         fColumnStringMatch = true;
                                     }
                                 }
-                                else if (ContainMatchForFilter(col.Field, _value.ToString()))
+                                else if (ContainMatchForFilter(filter.Field, _value.ToString()))
                                 {
                                     fColumnStringMatch = true;
                                 }
@@ -297,7 +297,7 @@ namespace SydeBex.WpfControls.MBDataGrid
                                 fResult = true;
                             }
                         }
-                        else if (ExactMatchForFilter(col.Field, null) || ExactMatchForFilter(col.Field, string.Empty))
+                        else if (ExactMatchForFilter(filter.Field, null) || ExactMatchForFilter(filter.Field, string.Empty))
                         {
                             fResult = true;
                         }
@@ -339,10 +339,10 @@ namespace SydeBex.WpfControls.MBDataGrid
         {
             CollectionView.GroupDescriptions.Clear();
 
-            foreach (GroupDescription _groupDescriptions in MBGroupDescription)
+            foreach (GroupDescription groupDescription in MBGroupDescription)
             {
                 CollectionView.GroupDescriptions.Clear();
-                CollectionView.GroupDescriptions.Add(_groupDescriptions);
+                CollectionView.GroupDescriptions.Add(groupDescription);
             }
         }
 
@@ -425,7 +425,7 @@ namespace SydeBex.WpfControls.MBDataGrid
             // default value simply finds nothing.
             var sortColumn = MBSortDescription.FirstOrDefault(x => x.PropertyName == e.Column.SortMemberPath);
 
-            // The column's displayed arrow, set by AddSortColumn, decides the next direction: none
+            // The column's displayed arrow, set by UpdateSortArrows, decides the next direction: none
             // goes to ascending, ascending to descending, descending back to ascending.
             if (column.SortDirection != null)
             {
@@ -465,7 +465,7 @@ namespace SydeBex.WpfControls.MBDataGrid
             {
                 cv.SortDescriptions.Add(sort);
             }
-            AddSortColumn(this, cv.SortDescriptions);
+            UpdateSortArrows(this, cv.SortDescriptions);
         }
 
         private void ClearDataGridSort()
@@ -473,23 +473,23 @@ namespace SydeBex.WpfControls.MBDataGrid
             var cv = CollectionView;
             cv.SortDescriptions.Clear();
             MBSortDescription.Clear();
-            AddSortColumn(this, cv.SortDescriptions);
+            UpdateSortArrows(this, cv.SortDescriptions);
         }
 
         /// <summary>
         /// All arrows are reset first so columns no longer in the sort lose their indicator. Then
         /// each sort description sets the arrow on the column whose SortMemberPath matches.
         /// </summary>
-        private void AddSortColumn(System.Windows.Controls.DataGrid sender, SortDescriptionCollection _sortDescription)
+        private void UpdateSortArrows(System.Windows.Controls.DataGrid grid, SortDescriptionCollection sortDescriptions)
         {
-            foreach (var items in sender.Columns)
+            foreach (var column in grid.Columns)
             {
-                items.SortDirection = null;
+                column.SortDirection = null;
             }
 
-            foreach (var sort in _sortDescription)
+            foreach (var sort in sortDescriptions)
             {
-                sender.Columns.FirstOrDefault(x =>
+                grid.Columns.FirstOrDefault(x =>
                     x.SortMemberPath == sort.PropertyName).SortDirection = sort.Direction;
             }
         }
@@ -545,7 +545,6 @@ namespace SydeBex.WpfControls.MBDataGrid
             if (CurrentColumn != null)
             {
                 SelectedProperty = CurrentColumn.SortMemberPath;
-                var obj = CurrentItem;
             }
         }
 

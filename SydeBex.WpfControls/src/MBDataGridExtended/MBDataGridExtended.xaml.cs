@@ -123,7 +123,6 @@ public partial class MBDataGridExtended
         if (CurrentColumn != null)
         {
             SelectedProperty = CurrentColumn.SortMemberPath;
-            var _value = CurrentItem;
             this.SetSelectedItems();
 
         }
@@ -200,20 +199,20 @@ public partial class MBDataGridExtended
     /// does. The scan runs off the UI thread, so the path is copied first and no column object is
     /// touched inside the task.
     /// </summary>
-    async void GetHideMap(DataGridColumn column, Button btn)
+    async void ColorHideButton(DataGridColumn column, Button btn)
     {
-        string copyColumn = column.SortMemberPath + string.Empty;
+        string columnPath = column.SortMemberPath + string.Empty;
         bool isEmpty = true;
         await Task.Run(() =>
         {
             try
             {
-                var tm = cView?.SourceCollection.Cast<object>().ToList();
-                if (tm != null)
+                var rows = cView?.SourceCollection.Cast<object>().ToList();
+                if (rows != null)
                 {
-                    foreach (var item in tm)
+                    foreach (var item in rows)
                     {
-                        object _value = GetPropertyInfo(item, copyColumn);
+                        object _value = GetPropertyValue(item, columnPath);
                         // A value counts as data only if it is non-null and its text is not empty,
                         // so a blank string is treated the same as null.
                         if (_value != null && _value.ToString() != string.Empty)
@@ -249,7 +248,7 @@ public partial class MBDataGridExtended
     /// and then its Content. An unknown name or a null link anywhere in the path gives null rather
     /// than an exception.
     /// </summary>
-    private object GetPropertyInfo(object objectWithField, string field)
+    private object GetPropertyValue(object objectWithField, string field)
     {
         string[] propertyNameParts = field.Split('.');
         object nextObject = objectWithField;
@@ -293,7 +292,7 @@ public partial class MBDataGridExtended
 
                 if (selectedColumn != null)
                 {
-                    GetHideMap(selectedColumn, btn);
+                    ColorHideButton(selectedColumn, btn);
                 }
             }
         }
@@ -308,10 +307,10 @@ public partial class MBDataGridExtended
                 if (column.SortMemberPath.Contains(".Content"))
                 {
                     var propertyNameParts = column.SortMemberPath.Split('.');
-                    var AddedQQColumn = GenaraicGrid.Columns.FirstOrDefault(c => c.SortMemberPath.ToString() == propertyNameParts[0] + ".Qty") as DataGridColumn;
-                    if (AddedQQColumn != null)
+                    var qtyColumn = GenaraicGrid.Columns.FirstOrDefault(c => c.SortMemberPath.ToString() == propertyNameParts[0] + ".Qty");
+                    if (qtyColumn != null)
                     {
-                        AddedQQColumn.Visibility = Visibility.Hidden;
+                        qtyColumn.Visibility = Visibility.Hidden;
                     }
                 }
             }
@@ -324,7 +323,6 @@ public partial class MBDataGridExtended
     /// </summary>
     private void HideColumn_ButtonClick(object sender, RoutedEventArgs e)
     {
-        var ddv = cView;
         var btn = (Button)sender;
         var currentColumnHeader = btn.Tag;
         var evArgs = new ScreenColumnDetailEventArgs();
@@ -337,10 +335,10 @@ public partial class MBDataGridExtended
             if (selectedColumn.SortMemberPath.Contains(".Content"))
             {
                 var propertyNameParts = selectedColumn.SortMemberPath.Split('.');
-                var AddedQQColumn = GenaraicGrid.Columns.FirstOrDefault(c => c.SortMemberPath.ToString() == propertyNameParts[0] + ".Qty") as DataGridColumn;
-                if (AddedQQColumn != null)
+                var qtyColumn = GenaraicGrid.Columns.FirstOrDefault(c => c.SortMemberPath.ToString() == propertyNameParts[0] + ".Qty");
+                if (qtyColumn != null)
                 {
-                    AddedQQColumn.Visibility = Visibility.Hidden;
+                    qtyColumn.Visibility = Visibility.Hidden;
                 }
 
                 evArgs.FieldName = selectedColumn.SortMemberPath;
@@ -436,14 +434,14 @@ public partial class MBDataGridExtended
                         // no rows.
                         if (filter.Field.Equals("AttachedProjectDocumentList"))
                         {
-                            var apdc = (ObservableCollection<AttachedProjectDocumentDto>)value;
+                            var documents = (ObservableCollection<AttachedProjectDocumentDto>)value;
                             if (filter.Content.Equals("True") && filter.Field.Equals("AttachedProjectDocumentList"))
                             {
-                                isFound = apdc.Count > 0;
+                                isFound = documents.Count > 0;
                             }
                             else if (filter.Content.Equals("False") && filter.Field.Equals("AttachedProjectDocumentList"))
                             {
-                                isFound = apdc.Count == 0;
+                                isFound = documents.Count == 0;
                             }
                         }
                         else if (IsFilteringCaseSensitive)
@@ -646,14 +644,14 @@ public partial class MBDataGridExtended
         }
         else
         {
-            var header = Columns.FirstOrDefault(x => x.SortMemberPath == e.Column.SortMemberPath);
+            var column = Columns.FirstOrDefault(x => x.SortMemberPath == e.Column.SortMemberPath);
             var sort = MBSortDescription.FirstOrDefault(x => x.PropertyName == e.Column.SortMemberPath);
             // A click on a sorted column flips its direction. The old entry is removed first, and
             // because Remove is ignored by the change handler, the following Add is what re-sorts.
             // The column moves to the end of the list, so it becomes the lowest-priority key.
-            if (header.SortDirection != null)
+            if (column.SortDirection != null)
             {
-                if (header.SortDirection == ListSortDirection.Ascending)
+                if (column.SortDirection == ListSortDirection.Ascending)
                 {
                     MBSortDescription.Remove(sort);
                     var s = new SortDescription(e.Column.SortMemberPath, ListSortDirection.Descending);
@@ -703,7 +701,7 @@ public partial class MBDataGridExtended
 
         // Header arrows are updated from the view, so each sort property has to match some
         // column's SortMemberPath.
-        this.AddSortColumn(this, view.SortDescriptions);
+        this.UpdateSortArrows(this, view.SortDescriptions);
     }
 
     private void ClearDataGridSort()
@@ -711,23 +709,23 @@ public partial class MBDataGridExtended
         var view = CollectionView;
         view.SortDescriptions.Clear();
         MBSortDescription.Clear();
-        this.AddSortColumn(this, view.SortDescriptions);
+        this.UpdateSortArrows(this, view.SortDescriptions);
     }
     /// <summary>
     /// Every arrow is cleared first, so columns that are no longer in the sort show none.
     /// </summary>
-    private void AddSortColumn(DataGrid sender, SortDescriptionCollection _sortDescription)
+    private void UpdateSortArrows(DataGrid grid, SortDescriptionCollection sortDescriptions)
     {
-        foreach (var column in sender.Columns)
+        foreach (var column in grid.Columns)
         {
             column.SortDirection = null;
         }
-        foreach (var sort in _sortDescription)
+        foreach (var sort in sortDescriptions)
         {
             if (sort.PropertyName != null)
             {
-                var header = sender.Columns.FirstOrDefault(x => x.SortMemberPath == sort.PropertyName) as DataGridColumn;
-                header.SortDirection = sort.Direction;
+                var column = grid.Columns.FirstOrDefault(x => x.SortMemberPath == sort.PropertyName);
+                column.SortDirection = sort.Direction;
             }
         }
     }
