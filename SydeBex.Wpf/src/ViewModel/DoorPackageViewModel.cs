@@ -538,16 +538,16 @@ namespace SydeBex.Wpf.ViewModel
 
         #region UIUpdaters
 
-        public void AddDoorPackagesToCurrentList(DoorPackage newPackages)
+        public void AddDoorPackagesToCurrentList(DoorPackage newPackage)
         {
             // An incoming package replaces any local package with the same name, so the list keeps
             // one package per name.
-            DoorPackage toRemove = DoorPackageCollection.FirstOrDefault(p => newPackages.Name.Equals(p.Name));
+            DoorPackage toRemove = DoorPackageCollection.FirstOrDefault(p => newPackage.Name.Equals(p.Name));
             if(toRemove != null)
             {
                 DoorPackageCollection.Remove(toRemove);
             }
-            DoorPackageCollection.Add(newPackages);
+            DoorPackageCollection.Add(newPackage);
             UpdateDoorPackagesView();
         }
 

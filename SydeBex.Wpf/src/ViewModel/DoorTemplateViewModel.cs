@@ -223,16 +223,16 @@ namespace SydeBex.Wpf.ViewModel
 
         /// <summary>
         /// Moves a column and keeps its linked "&lt;base&gt;.Qty" and "&lt;base&gt;.Surf" columns
-        /// right after it. The base is the FieldName text before the first '.'. direction is true
+        /// right after it. The base is the FieldName text before the first '.'. movingLeft is true
         /// when the column moves left.
         /// </summary>
         public void ShiftDoorTemplates(int currentIndex, int newIndex)
         {
-            bool direction = currentIndex > newIndex;
+            bool movingLeft = currentIndex > newIndex;
 
             // When moving right, the target is pushed past the target column's own Qty/Surf
             // columns so the moved column doesn't land between a column and its linked fields.
-            if (!direction)
+            if (!movingLeft)
                 newIndex = GetPossibleMovableIndex(newIndex);
 
             DoorTemplateStructure structure = SelectedStructure[currentIndex];
@@ -248,14 +248,14 @@ namespace SydeBex.Wpf.ViewModel
                 // Moving left, the main column now sits at newIndex, so Qty goes to newIndex+1 and
                 // Surf to newIndex+2. Moving right, removing each column from before the target
                 // shifts the rest left, so the same newIndex puts it right after.
-                newIndex = direction ? newIndex + 1 : newIndex;
+                newIndex = movingLeft ? newIndex + 1 : newIndex;
                 ShiftDoorTemplate(currentIndex, newIndex, movableQtyField);
             }
 
             if (movableSurfField != null)
             {
                 currentIndex = SelectedStructure.IndexOf(movableSurfField);
-                newIndex = direction ? newIndex + 1 : newIndex;
+                newIndex = movingLeft ? newIndex + 1 : newIndex;
                 ShiftDoorTemplate(currentIndex, newIndex, movableSurfField);
             }
         }

@@ -160,28 +160,26 @@ namespace SydeBex.Wpf.ViewModel
                 // Builds a random string 2, 6 or 9 characters long. Even counts give 2, odd
                 // multiples of 3 give 6, and all others give 9. For example, count 0 gives 2,
                 // count 3 gives 6 and count 5 gives 9.
-                int strValue = 9;
+                int randomLength = 9;
                 if (count % 2 == 0)
                 {
-                    strValue = 2;
+                    randomLength = 2;
                 }
                 else if (count % 3 == 0)
                 {
-                    strValue = 6;
+                    randomLength = 6;
                 }
-                var randomStr = new string(Enumerable.Repeat("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", strValue)
+                var randomStr = new string(Enumerable.Repeat("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", randomLength)
                     .Select(s => s[random.Next(s.Length)]).ToArray());
-                Models.Door d = new Models.Door();
-                // d is replaced by the live door, so the edits below change the grid item itself
+                // The edits below are made on the live door, so they change the grid item itself
                 // and not a copy.
-                d = door;
                 CurrentDoor = door;
 
-                d.Building = $"{randomStr}  ________*  " + $"{count}";
-                d.Comment = "Count :   ___  ___*  " + $"{count}";
-                d.Floor = "Count :  _ __ ___ *  " + $"{count}";
+                door.Building = $"{randomStr}  ________*  " + $"{count}";
+                door.Comment = "Count :   ___  ___*  " + $"{count}";
+                door.Floor = "Count :  _ __ ___ *  " + $"{count}";
                 var projectId=VML.ProjectViewModel.CurrentProject.Id;
-                DoorDto dto = VML.Mapper.Map<DoorDto>(d);
+                DoorDto dto = VML.Mapper.Map<DoorDto>(door);
                 await VML.Client.PutAsJsonAsync($"projects/{projectId}/doors/{dto.Id}", dto);
                 Thread.Sleep(1000);
                 count++;
@@ -363,7 +361,7 @@ namespace SydeBex.Wpf.ViewModel
         public async Task<bool> UpdateDoor()
         {
 
-            switch ((Models.PackageFieldType)EditingFieldType)
+            switch (EditingFieldType)
             {
                 case Models.PackageFieldType.GENERAL:
                     HandleDoorUpdate();
@@ -705,7 +703,7 @@ namespace SydeBex.Wpf.ViewModel
 
         public void SetCustomFilter()
         {
-            VML.DoorViewModel.DoorsView.Filter = CustomerFilter;
+            VML.DoorViewModel.DoorsView.Filter = CustomFilter;
         }
         public void RemoveCustomFilter()
         {
@@ -895,7 +893,7 @@ namespace SydeBex.Wpf.ViewModel
         /// Keeps doors whose H1 content is null or contains "OPD". Throws if the item is not a Door
         /// or H1 is null.
         /// </summary>
-        private bool CustomerFilter(object item)
+        private bool CustomFilter(object item)
         {
             Models.Door door = item as Models.Door;
             return (door.H1.Content == null || door.H1.Content.Contains("OPD"));
@@ -1702,16 +1700,16 @@ namespace SydeBex.Wpf.ViewModel
         {
             if (SelectedDoors != null)
             {
-                foreach (var room in SelectedDoors)
+                foreach (var door in SelectedDoors)
                 {
-                    if (!string.IsNullOrWhiteSpace(room.LR) && room.LR.Equals("V"))
+                    if (!string.IsNullOrWhiteSpace(door.LR) && door.LR.Equals("V"))
                     {
                         continue;
                     }
-                    room.LR = "V";
+                    door.LR = "V";
                     SaveUpdates = true;
-                    CurrentDoor = room;
-                    SendDoorUpdate(room.Id, "LR", room.LR);
+                    CurrentDoor = door;
+                    SendDoorUpdate(door.Id, "LR", door.LR);
                     SaveUpdates = false;
                 }
             }
@@ -1724,16 +1722,16 @@ namespace SydeBex.Wpf.ViewModel
         {
             if (SelectedDoors != null)
             {
-                foreach (var room in SelectedDoors)
+                foreach (var door in SelectedDoors)
                 {
-                    if (!string.IsNullOrWhiteSpace(room.LR) && room.LR.Equals("H"))
+                    if (!string.IsNullOrWhiteSpace(door.LR) && door.LR.Equals("H"))
                     {
                         continue;
                     }
-                    room.LR = "H";
+                    door.LR = "H";
                     SaveUpdates = true;
-                    CurrentDoor = room;
-                    SendDoorUpdate(room.Id, "LR", room.LR);
+                    CurrentDoor = door;
+                    SendDoorUpdate(door.Id, "LR", door.LR);
                     SaveUpdates = false;
                 }
             }
@@ -1788,7 +1786,7 @@ namespace SydeBex.Wpf.ViewModel
         {
             if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.DoorPage)
             {
-                if (VML.DoorViewModel.EditingField != null && ((DataGrid)VML.DoorPage.DoorsGrid).Items != null)
+                if (VML.DoorViewModel.EditingField != null && VML.DoorPage.DoorsGrid.Items != null)
                 {
                     SearchFlyout searchFlyout = new SearchFlyout();
                     VML.FlyoutStateViewModel.ValidateAndShowExtendedFlyout(searchFlyout, AppStrings.Search_Box_Help_Text);
@@ -1796,7 +1794,7 @@ namespace SydeBex.Wpf.ViewModel
             }
             else if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.HardwareCollectionPage)
             {
-                if (VML.HardwareCollectionsViewModel.SelectedColumnHeader != null && ((DataGrid)VML.HardwareCollectionPage.HardwareCollectionGrid).Items != null)
+                if (VML.HardwareCollectionsViewModel.SelectedColumnHeader != null && VML.HardwareCollectionPage.HardwareCollectionGrid.Items != null)
                 {
                     HardwareCollectionSearchFlyout HardwareCollectionSearchFlyout = new HardwareCollectionSearchFlyout();
                     VML.FlyoutStateViewModel.ValidateAndShowExtendedFlyout(HardwareCollectionSearchFlyout, AppStrings.Search_Box_Help_Text);

@@ -236,12 +236,12 @@ namespace SydeBex.Wpf.ViewModel
             {
                 // The id combines this type's name with the caller's name, so the Remove call
                 // below clears the same loader entry that Add created.
-                String timeStampId = GetType().Name + "_" + CommonHelper.GetCallerName();
-                VML.LoaderViewModel.Add(timeStampId, ActivityType.Loading, null, ActivitySeverity.Low);
+                String loaderKey = GetType().Name + "_" + CommonHelper.GetCallerName();
+                VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, null, ActivitySeverity.Low);
                 // The loader entry is shown only while the filters are applied synchronously on
                 // this call. SelectedFilters is passed as it stands.
                 _currentDataGridFilter.ApplyFilters(SelectedFilters);
-                VML.LoaderViewModel.Remove(timeStampId);
+                VML.LoaderViewModel.Remove(loaderKey);
             }
         }
         /// <summary>

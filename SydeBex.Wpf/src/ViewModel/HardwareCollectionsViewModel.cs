@@ -199,7 +199,7 @@ namespace SydeBex.Wpf.ViewModel
             var loaderKey = $"{GetType().Name}_{CommonHelper.GetCallerName("AttachProducer")}";
             VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.High);
 
-            await DeleteProducers(_producers.Where(p => p.Name != SelectedProducerName && IsPrototype(p)).ToList());
+            await DeleteProducers(_producers.Where(p => p.Name != SelectedProducerName && MatchesPrototype(p)).ToList());
             var newProducers = _producerPrototypes
                 .Where(k => !_producers.Any(p => HardwareCollectionUtil.IsProducerOf(p, k.FieldName, k.Content, k.Surf)))
                 .Select(k => new HardwareProducer { ProjectId = k.ProjectId, FieldName = k.FieldName, Content = k.Content, Surf = k.Surf, Name = SelectedProducerName })
@@ -229,7 +229,7 @@ namespace SydeBex.Wpf.ViewModel
         {
             var loaderKey = $"{GetType().Name}_{CommonHelper.GetCallerName("DetachProducer")}";
             VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.High);
-            await DeleteProducers(_producers.Where(IsPrototype).ToList());
+            await DeleteProducers(_producers.Where(MatchesPrototype).ToList());
             UpdateSuppliers();
             VML.LoaderViewModel.Remove(loaderKey);
         }
@@ -287,7 +287,7 @@ namespace SydeBex.Wpf.ViewModel
             }
         }
 
-        private bool IsPrototype(HardwareProducer producer)
+        private bool MatchesPrototype(HardwareProducer producer)
         {
             return _producerPrototypes.Any(k => HardwareCollectionUtil.IsProducerOf(producer, k.FieldName, k.Content, k.Surf));
         }

@@ -122,12 +122,12 @@ namespace SydeBex.Wpf.ViewModel
         /// Imports the uploaded doors into the project through the mappings. Doors whose unique key
         /// value another door has are left out and reported over the given window.
         /// </summary>
-        public async Task GetDoorSyncUpdateFromRevit(string projectId, MBWindow window)
+        public async Task GetDoorSyncUpdateFromIfc(string projectId, MBWindow window)
         {
             HttpResponseMessage response = await VML.Client.PostAsync("projects/" + projectId + "/ifc/import", null);
             if (!response.IsSuccessStatusCode)
             {
-                Logger.ServerResponseError(response, nameof(GetDoorSyncUpdateFromRevit));
+                Logger.ServerResponseError(response, nameof(GetDoorSyncUpdateFromIfc));
                 return;
             }
             IfcSyncResultDto result = await response.Content.ReadAsAsync<IfcSyncResultDto>();

@@ -112,7 +112,7 @@ namespace SydeBex.Wpf.ViewModel
                 ApplicationVersion = dto.clientversion;
                 // ClientVersion must have been set by GetClientVersion first; otherwise this line
                 // throws NullReferenceException.
-                return ObjectUtil.CompareVersion(dto.clientversion.ToString(), ClientVersion.ToString());
+                return ObjectUtil.CompareVersion(dto.clientversion, ClientVersion.ToString());
             }
 
             Logger.ServerResponseError(response, "GetVersion");

@@ -245,7 +245,7 @@ namespace SydeBex.Wpf.ViewModel
                     // false.
                     if (item.FieldColumnHeaderName == null && !normalizedFieldName?.Contains(".Content") == true)
                     {
-                        item.FieldColumnHeaderName = item.FieldColumnHeaderName = GetFieldHeaderFromMasterTemplate(masterTemplate, normalizedFieldName + ".Content");
+                        item.FieldColumnHeaderName = GetFieldHeaderFromMasterTemplate(masterTemplate, normalizedFieldName + ".Content");
                     }
                     
                 }
@@ -266,12 +266,12 @@ namespace SydeBex.Wpf.ViewModel
             // one, and a field with no header in that language gives null, just like a field that
             // is absent.
             var languageId = VML.ProjectViewModel.CurrentProject.LanguageId;
-            var header = masterTemplate.FirstOrDefault(f => f.FieldName == fieldName);
-            if (header == null)
+            var field = masterTemplate.FirstOrDefault(f => f.FieldName == fieldName);
+            if (field == null)
             {
                 return null;
             }
-            var result = header.LanguageHeaders.FirstOrDefault(lang => lang.Language == languageId)?.Header;
+            var result = field.LanguageHeaders.FirstOrDefault(lang => lang.Language == languageId)?.Header;
             return result;
         }
 

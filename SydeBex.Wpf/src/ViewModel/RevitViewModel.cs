@@ -95,7 +95,7 @@ namespace SydeBex.Wpf.ViewModel
         /// </summary>
         public void OpenDrawingFile()
         {
-            VML.DoorProjectDocumentFlyoutViewModel.DownloadRevitDWGFromBrowser();
+            VML.DoorProjectDocumentFlyoutViewModel.DownloadRevitDWFFromBrowser();
         }
 
         /// <summary>

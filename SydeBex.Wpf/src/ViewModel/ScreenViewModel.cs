@@ -84,13 +84,13 @@ namespace SydeBex.Wpf.ViewModel
 		public EventRaisedEventHandler RefreshScreenDetailsEvent;
 		public EventRaisedEventHandler ApplyScreenEvent;
 
-		private List<Models.ScreenDetail> _selectedScreens;
+		private List<Models.ScreenDetail> _selectedScreenDetails;
 		public List<Models.ScreenDetail> SelectedScreenDetails
 		{
-			get { return _selectedScreens; }
+			get { return _selectedScreenDetails; }
 			set
 			{
-				_selectedScreens = value;
+				_selectedScreenDetails = value;
 				OnPropertyChanged("SelectedScreenDetails");
 			}
 		}
@@ -518,10 +518,10 @@ namespace SydeBex.Wpf.ViewModel
 					column.Visible = false;
 
 				// Hide child fields
-				if (evArgs.FieldName != null && evArgs.FieldName.ToString().Contains(".Content"))
+				if (evArgs.FieldName != null && evArgs.FieldName.Contains(".Content"))
 				{
 					// Hide the matching .Qty field
-					string[] propertyNameParts = evArgs.FieldName.ToString().Split('.');
+					string[] propertyNameParts = evArgs.FieldName.Split('.');
 					Models.ScreenDetail columnFieldToRemove = CurrentScreen.ScreenDetails.FirstOrDefault(col => col.FieldName.Equals(propertyNameParts[0] + ".Qty"));
 					if (columnFieldToRemove != null)
 						columnFieldToRemove.Visible = false;

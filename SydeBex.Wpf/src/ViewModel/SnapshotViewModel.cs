@@ -22,7 +22,7 @@ namespace SydeBex.Wpf.ViewModel
 
         private HttpClient SnapshotClient { get; set; }
         private Snapshot _selectedSnapshot;
-        private ObservableCollection<Snapshot> _snapshot;
+        private ObservableCollection<Snapshot> _snapshots;
         private CollectionView _snapshotsCollectionView;
         private CollectionView _olderSnapshotsCollectionView;
         private Snapshot _currentSnapshot;
@@ -54,8 +54,8 @@ namespace SydeBex.Wpf.ViewModel
 
         public ObservableCollection<Snapshot> Snapshots
         {
-            get => _snapshot;
-            set => _snapshot = value;
+            get => _snapshots;
+            set => _snapshots = value;
         }
 
         public CollectionView SnapshotsCollectionView
@@ -213,7 +213,7 @@ namespace SydeBex.Wpf.ViewModel
                 var shotDto = await response.Content.ReadAsAsync<List<SnapshotDto>>();
                 // Newest first by CreatedDate; this order carries through to the bound view and to
                 // the older-snapshot list.
-                var snapshotDtoToSnapshot = VML.Mapper.Map<List<Snapshot>>(shotDto).Select(x => { return x; }).OrderByDescending(x => x.CreatedDate);
+                var snapshotDtoToSnapshot = VML.Mapper.Map<List<Snapshot>>(shotDto).OrderByDescending(x => x.CreatedDate);
 
 
                 Snapshots = new ObservableCollection<Snapshot>(snapshotDtoToSnapshot);
@@ -247,8 +247,7 @@ namespace SydeBex.Wpf.ViewModel
                 // Only snapshots created strictly before NewerSnapshot are offered as the older
                 // side, so a snapshot cannot be compared with itself or a later one. NewerSnapshot
                 // must be set first; if it is null, the catch returns false.
-                var olderSnapshots = Snapshots.Where(x => x.CreatedDate < NewerSnapshot.CreatedDate).ToList()
-                    .Select(x => { return x; }).ToList();
+                var olderSnapshots = Snapshots.Where(x => x.CreatedDate < NewerSnapshot.CreatedDate).ToList();
                 // The view is built over a new list, so it does not follow later changes to
                 // Snapshots.
                 OlderSnapshotsCollectionView = (CollectionView)CollectionViewSource.GetDefaultView(olderSnapshots);

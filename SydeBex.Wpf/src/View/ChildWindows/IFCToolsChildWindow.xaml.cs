@@ -164,8 +164,8 @@ namespace SydeBex.Wpf.View.ChildWindows
 
             LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.IFCTools_Mapping_SettingUniqueKey, ActivitySeverity.Low);
 
-            Mappingconfig mp = ((Button)sender).Tag as Mappingconfig;
-            await IFCViewModel.TrySetMappingAsUnique(mp);
+            Mappingconfig mappingConfig = ((Button)sender).Tag as Mappingconfig;
+            await IFCViewModel.TrySetMappingAsUnique(mappingConfig);
             LoaderViewModel.Remove(loaderKey);
         }
 
@@ -181,7 +181,7 @@ namespace SydeBex.Wpf.View.ChildWindows
 
             await IFCViewModel.UploadDoors();
 
-            await IFCViewModel.GetDoorSyncUpdateFromRevit(ProjectViewModel.CurrentProject.Id, this);
+            await IFCViewModel.GetDoorSyncUpdateFromIfc(ProjectViewModel.CurrentProject.Id, this);
             MessageBox.Show("Successfully imported data.", "Success", MessageBoxButton.OK);
             LoaderViewModel.Remove(loaderKey);
             Close();
@@ -197,17 +197,17 @@ namespace SydeBex.Wpf.View.ChildWindows
             string loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-7";
 
             LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.IFCTools_SyncBusyOverlay, ActivitySeverity.Low);
-            UserWrapperForIfc us = ((CheckBox)sender).Tag as UserWrapperForIfc; ;
+            UserWrapperForIfc userWrapperForIfc = ((CheckBox)sender).Tag as UserWrapperForIfc; ;
 
-            if (us != null)
+            if (userWrapperForIfc != null)
             {
-                if (us.IsInIfc == true)
+                if (userWrapperForIfc.IsInIfc == true)
                 {
-                    await IFCViewModel.AddIfcProjectUser(us);
+                    await IFCViewModel.AddIfcProjectUser(userWrapperForIfc);
                 }
                 else
                 {
-                    await IFCViewModel.RemoveIfcProjectUser(us);
+                    await IFCViewModel.RemoveIfcProjectUser(userWrapperForIfc);
                 }
             }
 

@@ -78,7 +78,7 @@ namespace SydeBex.Wpf.View.Flyouts
         {
             string loaderKey = GetType().Name + "_" + CommonHelper.GetCallerName();
             LoaderViewModel.Add(loaderKey, ActivityType.Loading);
-            DoorProjectDocumentFlyoutViewModel.DownloadRevitDWGFromBrowser();
+            DoorProjectDocumentFlyoutViewModel.DownloadRevitDWFFromBrowser();
             LoaderViewModel.Remove(loaderKey);
         }
     }

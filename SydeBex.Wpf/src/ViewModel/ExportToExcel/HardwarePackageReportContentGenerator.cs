@@ -16,14 +16,14 @@ namespace SydeBex.Wpf.ViewModel.ExportToExcel
         {
             var packages = VML.HardwareBundleViewModel.HardwarePackages;
             var dataTables = new List<ExcelSimpleTable>();
-            var countsprojectId = VML.HardwareBundleViewModel.GetDoorCountPerHardwarePackagesByProjectId();
+            var doorCountsByPackage = VML.HardwareBundleViewModel.GetDoorCountPerHardwarePackagesByProjectId();
 
             
             foreach (var package in packages)
             {
                 // The indexer throws KeyNotFoundException if a package has no entry in the count
                 // dictionary, so the counts must cover every package name.
-                var count = countsprojectId[package.Name];
+                var count = doorCountsByPackage[package.Name];
 
                 ExcelSimpleTable table = new ExcelSimpleTable()
                 {

@@ -123,8 +123,7 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
         /// </summary>
         private void RenderProjectDocumentCount(DoorTemplateStructure doorTemplate)
         {
-            int count = 0;
-            count = VML.DoorViewModel.CurrentDoor.AttachedProjectDocumentList?.Count() ?? 0;
+            int count = VML.DoorViewModel.CurrentDoor.AttachedProjectDocumentList?.Count() ?? 0;
             DoorPivotFields.Add(new DoorPivotField()
             {
                 FieldName = doorTemplate.Header,

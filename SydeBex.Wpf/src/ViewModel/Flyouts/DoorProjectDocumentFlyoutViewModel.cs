@@ -99,8 +99,8 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             HttpResponseMessage responseMessage = await VML.Client.GetAsync($"projects/{VML.ProjectViewModel.CurrentProject.Id}/doorProjectDocuments");
             if (responseMessage.IsSuccessStatusCode)
             {
-                ObservableCollection<DoorProjectDocumentDto> doorLeafDtos = await responseMessage.Content.ReadAsAsync<ObservableCollection<DoorProjectDocumentDto>>();
-                ProjectDocumentCollection = VML.Mapper.Map<ObservableCollection<DoorProjectDocument>>(doorLeafDtos);
+                ObservableCollection<DoorProjectDocumentDto> projectDocumentDtos = await responseMessage.Content.ReadAsAsync<ObservableCollection<DoorProjectDocumentDto>>();
+                ProjectDocumentCollection = VML.Mapper.Map<ObservableCollection<DoorProjectDocument>>(projectDocumentDtos);
                 ProjectDocumentCollectionView = (CollectionView)CollectionViewSource.GetDefaultView(ProjectDocumentCollection);
                 return true;
             }
@@ -118,8 +118,8 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             HttpResponseMessage responseMessage = await VML.Client.GetAsync(url);
             if (responseMessage.IsSuccessStatusCode)
             {
-                ObservableCollection<DoorProjectDocumentDto> doorLeafDtos = await responseMessage.Content.ReadAsAsync<ObservableCollection<DoorProjectDocumentDto>>();
-                ProjectDocumentCollection = VML.Mapper.Map<ObservableCollection<DoorProjectDocument>>(doorLeafDtos);
+                ObservableCollection<DoorProjectDocumentDto> projectDocumentDtos = await responseMessage.Content.ReadAsAsync<ObservableCollection<DoorProjectDocumentDto>>();
+                ProjectDocumentCollection = VML.Mapper.Map<ObservableCollection<DoorProjectDocument>>(projectDocumentDtos);
                 ProjectDocumentCollectionView = (CollectionView)CollectionViewSource.GetDefaultView(ProjectDocumentCollection);
                 return true;
             }
@@ -162,7 +162,7 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
         /// Opens the project's DWF document in the default browser, but only when the project has a
         /// Revit id.
         /// </summary>
-        public void DownloadRevitDWGFromBrowser()
+        public void DownloadRevitDWFFromBrowser()
         {
             DoorProjectDocument doorProjectDocument = VML.DoorProjectDocumentFlyoutViewModel.CurrentProjectDocument;
             if (VML.ProjectViewModel.CurrentProject.RevitId != null)

@@ -172,9 +172,9 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             status = status.ToLower();
             // Comparison ignores case, so "Open" and "open" count as the same status; the item
             // being edited is excused by id so keeping its own name is allowed.
-            var existingDoor = DoorStatusList.FirstOrDefault(s => s.Status.ToLower().Equals(status));
+            var existingStatus = DoorStatusList.FirstOrDefault(s => s.Status.ToLower().Equals(status));
 
-            return existingDoor != null && !existingDoor.Id.Equals(currentItemId);
+            return existingStatus != null && !existingStatus.Id.Equals(currentItemId);
         }
 
         public async Task UpdateAllDoors()
@@ -220,9 +220,9 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
         public async Task<bool> RemoveDoorStatusFromProject()
         {
             // Check if status exists in a door already, if so, do not continue
-            var status = VML.DoorViewModel.Doors.Any(x =>
+            var isStatusInUse = VML.DoorViewModel.Doors.Any(x =>
                 VML.DoorStatusViewModel.SelectedStatus.Status.Equals(x.Status));
-            if (!status)
+            if (!isStatusInUse)
             {
                 var response = await VML.Client
                     .DeleteAsync(

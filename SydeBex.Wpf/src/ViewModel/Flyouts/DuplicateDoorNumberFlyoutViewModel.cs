@@ -101,7 +101,7 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             {
                 // Collects the door numbers that occur exactly once. For numbers A, A, B this
                 // yields only B.
-                var duplicates = from doorNo in from x in allDoors
+                var uniqueDoorNumbers = from doorNo in from x in allDoors
                                                 group x by x.DoorNo
                                                 into p
                                                 where p.Count() == 1
@@ -111,13 +111,13 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
                 // These are the doors with a unique number. Taking them away from all doors leaves
                 // every door whose number is shared, with each copy kept. For A, A, B that is both
                 // A doors.
-                var dupsObjects = (from i in allDoors
-                                   where duplicates.Contains(i.DoorNo)
+                var uniqueDoors = (from i in allDoors
+                                   where uniqueDoorNumbers.Contains(i.DoorNo)
                                    select i);
 
-                var result = allDoors.Except(dupsObjects);
+                var duplicateDoors = allDoors.Except(uniqueDoors);
 
-                foreach (var item in result)
+                foreach (var item in duplicateDoors)
                 {
                     DoorDuplicateFilter newDuplicateDoor = new DoorDuplicateFilter();
                     newDuplicateDoor.DoorNumber = item.DoorNo;

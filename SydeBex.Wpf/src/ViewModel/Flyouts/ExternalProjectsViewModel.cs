@@ -62,8 +62,8 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             #region Pivot loading
             // The key joins the class and caller names so Remove clears the same loader entry that
             // Add created.
-            string timerKey = GetType().Name + "_" + CommonHelper.GetCallerName();
-            VML.LoaderViewModel.Add(timerKey, ActivityType.Loading);
+            string loaderKey = GetType().Name + "_" + CommonHelper.GetCallerName();
+            VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading);
             #endregion
 
             // A new flyout is created on each login. GetClassicProjectsWithAuth writes to
@@ -76,7 +76,7 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             dialog.ShowDialog(VML.MainWindow);
 
             #region Pivot loaded
-            VML.LoaderViewModel.Remove(timerKey);
+            VML.LoaderViewModel.Remove(loaderKey);
             #endregion
         }
 

@@ -124,7 +124,6 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
 
             if (VML.RevisionViewModel.SelectedField is not null && items is not null)
             {
-                _ = string.Empty;
                 string selectedField = VML.RevisionViewModel.SelectedField;
 
                 foreach (var item in items)

@@ -32,7 +32,7 @@ namespace SydeBex.Wpf.ViewModel.Templates
         private ObservableCollection<DoorPackageDetail> _packageDetails;
         private ObservableCollection<User> _sharedUsers;
         private CollectionView _sharedUsersCollectionView;
-        private ObservableCollection<DoorPackageTemplate> _doorPackageTemplate;
+        private ObservableCollection<DoorPackageTemplate> _doorPackageTemplateCollection;
 
         #endregion Private declaration
 
@@ -119,21 +119,21 @@ namespace SydeBex.Wpf.ViewModel.Templates
         {
             get
             {
-                return _doorPackageTemplate;
+                return _doorPackageTemplateCollection;
             }
 
             set
             {
-                if (_doorPackageTemplate != value)
+                if (_doorPackageTemplateCollection != value)
                 {
-                    _doorPackageTemplate = value;
+                    _doorPackageTemplateCollection = value;
                     OnPropertyChanged(nameof(DoorPackageTemplateCollection));
 
                     // Assigning a non-empty collection selects its first item, while an empty one
                     // leaves the previous SelectedTemplate in place. The setter also only runs on
                     // a reference change, so reassigning the same instance neither raises the
                     // notification nor reselects.
-                    if (_doorPackageTemplate.Count > 0) SelectedTemplate = _doorPackageTemplate[0];
+                    if (_doorPackageTemplateCollection.Count > 0) SelectedTemplate = _doorPackageTemplateCollection[0];
                 }
             }
         }
@@ -287,14 +287,14 @@ namespace SydeBex.Wpf.ViewModel.Templates
                 // of matches tells whether every selected user already has access. For example,
                 // with 3 selected users of whom 2 are already listed, the count is 2, which
                 // differs from 3, so sharing proceeds.
-                var testDiff = VML.UserViewModel.SelectedUsers.Join(template.Users,
+                var alreadySharedUsers = VML.UserViewModel.SelectedUsers.Join(template.Users,
                 k => k.Id,
                 p => p.UserId,
                 (k, p) => new { TestUser = k }).ToList();
 
                 // When every selected user is already on the template, nothing is sent and the
                 // template name is reported back as an error entry.
-                if (testDiff != null && testDiff.Count != VML.UserViewModel.SelectedUsers.Count)
+                if (alreadySharedUsers != null && alreadySharedUsers.Count != VML.UserViewModel.SelectedUsers.Count)
                 {
                     foreach (User user in VML.UserViewModel.SelectedUsers)
                     {

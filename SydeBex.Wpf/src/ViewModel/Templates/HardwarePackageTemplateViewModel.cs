@@ -46,22 +46,22 @@ namespace SydeBex.Wpf.ViewModel.Templates
             set { _hardwarePackageTemplateDetailCollectionView = value; OnPropertyChanged("HardwarePackageTemplateDetailCollectionView"); }
         }
 
-        private ObservableCollection<HardwarePackageTemplate> _hardwarePackageTemplate;
+        private ObservableCollection<HardwarePackageTemplate> _hardwarePackageTemplateCollection;
 
         public ObservableCollection<HardwarePackageTemplate> HardwarePackageTemplateCollection
         {
-            get { return _hardwarePackageTemplate; }
+            get { return _hardwarePackageTemplateCollection; }
             set
             {
-                if (_hardwarePackageTemplate != value)
+                if (_hardwarePackageTemplateCollection != value)
                 {
-                    _hardwarePackageTemplate = value;
+                    _hardwarePackageTemplateCollection = value;
                     OnPropertyChanged("HardwarePackageTemplateCollection");
 
                     // When the new list is empty, the previous selection and its details are kept.
-                    if (_hardwarePackageTemplate.Count > 0)
+                    if (_hardwarePackageTemplateCollection.Count > 0)
                     {
-                        SelectedHardwarePackageTemplate = _hardwarePackageTemplate[0];
+                        SelectedHardwarePackageTemplate = _hardwarePackageTemplateCollection[0];
                     }
                 }
             }
