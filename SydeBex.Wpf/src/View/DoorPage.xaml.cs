@@ -127,21 +127,21 @@ namespace SydeBex.Wpf.View
             String loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-1";
             try
             {
-                TextInputDialog inputCoordinates = new TextInputDialog(AppStrings.UpdateDoorHeaderValue, AppStrings.EnterNewDoorHeaderValue);
-                var btn = (ScreenColumnDetailEventArgs)_evArgs;
-                inputCoordinates.InputTextBlock.Text = btn.Header;
-                var dialogResult = inputCoordinates.ShowDialog(VML.MainWindow);
+                TextInputDialog headerDialog = new TextInputDialog(AppStrings.UpdateDoorHeaderValue, AppStrings.EnterNewDoorHeaderValue);
+                var columnArgs = (ScreenColumnDetailEventArgs)_evArgs;
+                headerDialog.InputTextBlock.Text = columnArgs.Header;
+                var dialogResult = headerDialog.ShowDialog(VML.MainWindow);
                 if (dialogResult == true)
                 {
-                    var headerValueText = inputCoordinates.InputText;
+                    var headerValueText = headerDialog.InputText;
                     VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.OverlayRenameDoorColumn,ActivitySeverity.High);
 
                     // Takes the first template entry whose header equals the clicked header. When
                     // the save succeeds, the doors page is reopened through the projects page so
                     // the columns are rebuilt with the new header.
-                    var doorTemplateStructure = VML.ProjectViewModel.CurrentProject.ProjectDoorStructure.ToList().Where(x =>  x.Header == btn.Header).FirstOrDefault();
+                    var doorTemplateStructure = VML.ProjectViewModel.CurrentProject.ProjectDoorStructure.ToList().Where(x =>  x.Header == columnArgs.Header).FirstOrDefault();
                     // The new header is read from InputTextBlock.Text.
-                    doorTemplateStructure.Header = inputCoordinates.InputTextBlock.Text;
+                    doorTemplateStructure.Header = headerDialog.InputTextBlock.Text;
 
                     VML.ProjectViewModel.SelectedLanguageId = VML.ProjectViewModel.CurrentProject.LanguageId;
                     var status = await VML.ProjectViewModel.UpdateProjectWithValidations();
@@ -404,7 +404,7 @@ namespace SydeBex.Wpf.View
                 if (txtbox != null)
                 {
 
-                    var editValue = txtbox.Text?.ToString();
+                    var editValue = txtbox.Text;
                     // Empty edits do not create project codes. The source flags are cleared so
                     // that the code creation counts as coming from the door grid, not from a
                     // package or pivot flow.
@@ -477,7 +477,7 @@ namespace SydeBex.Wpf.View
                     {
                         properties.Add("structure", GetPropertyList(structure));
                     }
-                    Logger.InfoWithProps(e.StackTrace.ToString(), properties, "AdjustColumnWidths");
+                    Logger.InfoWithProps(e.StackTrace, properties, "AdjustColumnWidths");
                 }
             }
 
@@ -615,13 +615,13 @@ namespace SydeBex.Wpf.View
                 Visibility = screenDetail.Visible ? Visibility.Visible : Visibility.Hidden,
                 CanUserSort = false
             };
-            var textElementFactory = new FrameworkElementFactory(typeof(Image));
+            var imageFactory = new FrameworkElementFactory(typeof(Image));
             // The converter turns the attached document list into an icon. A null list shows an
             // empty cell.
             var binding = new System.Windows.Data.Binding("AttachedProjectDocumentList") { TargetNullValue = "", Converter = imgConverter };
-            textElementFactory.SetValue(Image.SourceProperty, binding);
+            imageFactory.SetValue(Image.SourceProperty, binding);
             DataTemplate cellTemplate = new DataTemplate();
-            cellTemplate.VisualTree = textElementFactory;
+            cellTemplate.VisualTree = imageFactory;
             col.CellTemplate = cellTemplate;
             DataGridTag.SetTag(col, VML.DoorViewModel.GetFiledType("AttachedProjectDocumentList"));
             DoorsGrid.Columns.Add(col);

@@ -188,10 +188,10 @@ namespace SydeBex.Wpf.View.ChildWindows
             if (dataGrid.SelectedCells != null && dataGrid.SelectedCells.Count > 0)
             {
                 DataGridCellInfo currentCell = dataGrid.SelectedCells[0];
-                var temp = currentCell.Item as Models.DoorTemplateStructure;
-                if (temp != null)
+                var structure = currentCell.Item as Models.DoorTemplateStructure;
+                if (structure != null)
                 {
-                    ExcelImporterViewModel.SetColumnHeaderWrapper(temp);
+                    ExcelImporterViewModel.SetColumnHeaderWrapper(structure);
                 }
             }
         }

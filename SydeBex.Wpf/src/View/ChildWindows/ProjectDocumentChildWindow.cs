@@ -48,9 +48,9 @@ namespace SydeBex.Wpf.View.ChildWindows
         private void UpdateProjectDocumenButtont_Click(object sender, RoutedEventArgs e)
         {
             VML.ProjectDocumentChildWindow.MBFWindow.HideFlyout();
-            ProjectDocumentUpdateFlyout projectDocumentUploadFlyout = new ProjectDocumentUpdateFlyout();
+            ProjectDocumentUpdateFlyout projectDocumentUpdateFlyout = new ProjectDocumentUpdateFlyout();
             FlyoutsViewModel.Header = AppStrings.UpdateProjectDocumentFlyout;
-            FlyoutsViewModel.ShowFlyoutInChildWindow(this, projectDocumentUploadFlyout);
+            FlyoutsViewModel.ShowFlyoutInChildWindow(this, projectDocumentUpdateFlyout);
         }
 
         private async void DeleteProjectDocumentButton_Click(object sender, RoutedEventArgs e)
@@ -96,7 +96,7 @@ namespace SydeBex.Wpf.View.ChildWindows
                 {
                     // Documents whose path falls outside the chosen folder are skipped, and the
                     // loop moves on to the rest.
-                    var localFilePath = GetZipFilePath(folderDialog.SelectedPath, document);
+                    var localFilePath = GetDocumentFilePath(folderDialog.SelectedPath, document);
                     if (localFilePath == null)
                     {
                         continue;
@@ -120,7 +120,7 @@ namespace SydeBex.Wpf.View.ChildWindows
         /// The file name is ProjectDocumentName plus "." plus DocumentType. For example, "Plan"
         /// with type "pdf" becomes "&lt;folder&gt;\Plan.pdf".
         /// </summary>
-        private string GetZipFilePath(string selectedPath, ProjectDocument document) {
+        private string GetDocumentFilePath(string selectedPath, ProjectDocument document) {
 
             var fileName = document.ProjectDocumentName+"."+document.DocumentType;
             var basePath = System.IO.Path.GetFullPath(selectedPath);

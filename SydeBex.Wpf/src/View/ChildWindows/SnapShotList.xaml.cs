@@ -112,7 +112,7 @@ namespace SydeBex.Wpf.View.ChildWindows
             var textBox = e.EditingElement as TextBox;
             if (textBox != null)
             {
-                var editedValue = textBox.Text?.ToString();
+                var editedValue = textBox.Text;
                 if (!string.IsNullOrEmpty(editedValue))
                 {
                     // Runs on the thread pool and blocks until the rename has finished, so the

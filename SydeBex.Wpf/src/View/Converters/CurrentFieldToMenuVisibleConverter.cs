@@ -52,18 +52,16 @@ namespace SydeBex.Wpf.View.Converters
 
 
                 // Fields missing from the project's door structure get no menu.
-                var fieldStr = ProjectViewModel.CurrentProject.ProjectDoorStructure.FirstOrDefault(f => f.FieldName.Equals(editingField));
-                if (fieldStr != null)
+                var fieldStructure = ProjectViewModel.CurrentProject.ProjectDoorStructure.FirstOrDefault(f => f.FieldName.Equals(editingField));
+                if (fieldStructure != null)
                 {
                     // Any structure field whose name contains ".Qty" is treated as a quantity
                     // column and never gets a menu.
-                    if (fieldStr.FieldName.Contains(".Qty"))
+                    if (fieldStructure.FieldName.Contains(".Qty"))
                     {
                         return Visibility.Collapsed;
                     }
-                    bool readOnly = fieldStr.ReadOnly;
-                    bool isDoorPackage = fieldStr.IsDoorPackage;
-                    bool isHardwarePackage = fieldStr.IsHardwarePackage;
+                    bool readOnly = fieldStructure.ReadOnly;
 
                     if (readOnly)
                     {

@@ -55,10 +55,10 @@ namespace SydeBex.Wpf.View.DialogForms
         {
             if (InputText != null && !string.IsNullOrEmpty(InputText))
             {
-                var tmpText = InputText.Trim();
-                if (tmpText != null && !string.IsNullOrEmpty(tmpText))
+                var trimmedText = InputText.Trim();
+                if (trimmedText != null && !string.IsNullOrEmpty(trimmedText))
                 {
-                    InputTextBlock.Text = tmpText;
+                    InputTextBlock.Text = trimmedText;
                     DialogResult = true;
                     this.Close();
                 }

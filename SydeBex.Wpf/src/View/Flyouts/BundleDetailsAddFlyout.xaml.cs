@@ -28,11 +28,11 @@ namespace SydeBex.Wpf.View.Flyouts
             try
             {
                 LoaderViewModel.Add(loaderKey, ActivityType.Loading);
-                var task = await HardwareBundleViewModel.AddHardwareBundleDetails();
+                var added = await HardwareBundleViewModel.AddHardwareBundleDetails();
 
                 // Save follows the last Add result: a failed Add turns it off again even if an
                 // earlier Add had turned it on.
-                if(task)
+                if(added)
                     SaveButton.IsEnabled = true;
                 else
                     SaveButton.IsEnabled = false;
@@ -54,10 +54,10 @@ namespace SydeBex.Wpf.View.Flyouts
                 var loaderKey = this.GetType().Name + "_" + CommonHelper.GetCallerName();
                 LoaderViewModel.Add(loaderKey, ActivityType.Loading);
 
-                var task = await HardwareBundleViewModel.SaveHardwareBundleDetails();
+                var saved = await HardwareBundleViewModel.SaveHardwareBundleDetails();
                 // Save is turned off only after a successful save, so it stays off until the next
                 // successful Add; a false result leaves it as it was.
-                if(task)
+                if(saved)
                     SaveButton.IsEnabled = false;
 
                 LoaderViewModel.Remove(loaderKey);

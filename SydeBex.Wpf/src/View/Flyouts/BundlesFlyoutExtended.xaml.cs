@@ -356,15 +356,15 @@ namespace SydeBex.Wpf.View.Flyouts
             VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayApplyHardwarePackage);
 
 
-            var hw = HardwareBundleViewModel.CurrentHardwarePackageDetails.Hardware;
+            var hardware = HardwareBundleViewModel.CurrentHardwarePackageDetails.Hardware;
             var el = e.EditingElement as TextBox;
 
-            var fieldchange = (BundleDetailsGrid as DataGrid)?.CurrentColumn?.SortMemberPath;
+            var fieldchange = BundleDetailsGrid?.CurrentColumn?.SortMemberPath;
             if (fieldchange != null && (fieldchange.Contains(".Content")))
             {
                 // Content cannot be cleared while a quantity is set. The edit is undone and the
                 // overlay is removed before returning early.
-                if (string.IsNullOrWhiteSpace(el?.Text) && hw.Qty.HasValue)
+                if (string.IsNullOrWhiteSpace(el?.Text) && hardware.Qty.HasValue)
                 {
                     MessageBox.Show(AppStrings.UpdateHardwareErrorContent, AppStrings.UpdateHardwareErrorHeader,
                         MessageBoxButton.OK);
@@ -376,7 +376,7 @@ namespace SydeBex.Wpf.View.Flyouts
             if (fieldchange != null && (fieldchange.Contains(".Qty")))
             {
                 // Works the same way in reverse: Qty cannot be cleared while content is set.
-                if (string.IsNullOrWhiteSpace(el?.Text) && hw.Content != null)
+                if (string.IsNullOrWhiteSpace(el?.Text) && hardware.Content != null)
                 {
                     MessageBox.Show(AppStrings.UpdateHardwareErrorContent, AppStrings.UpdateHardwareErrorHeader,
                         MessageBoxButton.OK);
@@ -389,9 +389,9 @@ namespace SydeBex.Wpf.View.Flyouts
             {
                 // Entering content on a line with no quantity sets the quantity to 1. The check
                 // uses the hardware's current value, not the text being committed.
-                if (hw.Qty.HasValue == false && (string.IsNullOrWhiteSpace(hw.Content) == false))
+                if (hardware.Qty.HasValue == false && (string.IsNullOrWhiteSpace(hardware.Content) == false))
                 {
-                    hw.Qty = 1;
+                    hardware.Qty = 1;
                 }
             }
             
@@ -505,10 +505,10 @@ namespace SydeBex.Wpf.View.Flyouts
             var loaderKey = GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-8";
             try
             {
-                var pb = new TextInputDialog(AppStrings.EnterNewPackageName, AppStrings.NewHardwarePackageName);
-                if (pb.ShowDialog(this.ParentWindow) == true)
+                var dialog = new TextInputDialog(AppStrings.EnterNewPackageName, AppStrings.NewHardwarePackageName);
+                if (dialog.ShowDialog(this.ParentWindow) == true)
                 {
-                    var newName = pb.InputText;
+                    var newName = dialog.InputText;
                     VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayRenameHardwarePackage);
                     await HardwareBundleViewModel.UpdateHardwarePackageName(newName);
                 } 

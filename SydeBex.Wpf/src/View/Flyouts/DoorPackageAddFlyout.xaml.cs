@@ -135,7 +135,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 var textBox = e.EditingElement as TextBox;
                 if (textBox != null)
                 {
-                    var textValue = textBox.Text.ToString();
+                    var textValue = textBox.Text;
                     // Only the door package add flag is set, so the created project code is
                     // applied to this flyout and not to another view that uses the same lookup.
                     DoorViewModel.FromDoor = false;

@@ -82,7 +82,6 @@ namespace SydeBex.Wpf.View.Flyouts
         /// <param name="e"></param>
         private async void OnApplyDoorPackage(object sender, RoutedEventArgs e)
         {
-            string overlayContent = AppStrings.OverlayApplyDoorPackage;
             string loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName("OnApplyDoorPackage") + ")-2";
             try
             {
@@ -272,7 +271,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 TextBox tb = e.EditingElement as TextBox;
                 if (tb != null)
                 {
-                    string newText = tb.Text.ToString();
+                    string newText = tb.Text;
                     // These origin flags are set so that only FromDoorPackage is true. Code
                     // creation below then treats the edit as coming from the door package view,
                     // not from doors, pivots, hardware bundles or package-add.

@@ -88,8 +88,8 @@ namespace SydeBex.Wpf.View.Flyouts
         /// </summary>
         private async void DeleteButton_Click(object sender, RoutedEventArgs e)
         {
-            string title = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "3";
-            VML.LoaderViewModel.Add(title, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.Low, false);
+            string loaderKey = this.GetType().Name + "-(" + CommonHelper.GetCallerName() + ")-" + "3";
+            VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.OverlayPleaseWait, ActivitySeverity.Low, false);
 
             if (VML.ProjectViewModel.IsAnAdminUser())
             {
@@ -99,7 +99,7 @@ namespace SydeBex.Wpf.View.Flyouts
             {
                 VML.ProjectViewModel.ShowAdminPermissionError();
             }
-            VML.LoaderViewModel.Remove(title);
+            VML.LoaderViewModel.Remove(loaderKey);
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace SydeBex.Wpf.View.Flyouts
                 VML.FlyoutsViewModel.PreviousPage = this;
                 TemplateFieldSelectionFlyout panel = new TemplateFieldSelectionFlyout();
                 VML.FlyoutsViewModel.HideFlyout();
-                VML.FlyoutsViewModel.ShowFlyout(panel, 400);
+                VML.FlyoutsViewModel.ShowFlyout(panel);
             }
             else
             {
@@ -192,9 +192,9 @@ namespace SydeBex.Wpf.View.Flyouts
         /// </summary>
         private void FocusOnNewIndex(string uniqueId)
         {
-            DoorTemplateStructure doorTemplatesFieldsSelectionUIViewModel =
+            DoorTemplateStructure movedField =
                 ColumnsSelection.ItemsSource.OfType<DoorTemplateStructure>().First(t => t.FieldName.Equals(uniqueId));
-            ColumnsSelection.SelectedItem = doorTemplatesFieldsSelectionUIViewModel;
+            ColumnsSelection.SelectedItem = movedField;
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace SydeBex.Wpf.View.Flyouts
 
                 // The row is selected before DoDragDrop, so SelectedItem refers to the dragged
                 // item when Drop reads it.
-                ColumnsSelection.SelectedIndex = (int)_previousRowIndex;
+                ColumnsSelection.SelectedIndex = _previousRowIndex;
                 var selectedItem = VML.DoorTemplateViewModel.SelectedStructure[_previousRowIndex];
                 if (selectedItem == null)
                 {
@@ -242,8 +242,8 @@ namespace SydeBex.Wpf.View.Flyouts
 
             if (VML.ProjectViewModel.IsAnAdminUser())
             {
-                var cell = ColumnsSelection.CurrentCell.Column;
-                if (cell != null)
+                var column = ColumnsSelection.CurrentCell.Column;
+                if (column != null)
                 {
                     var currentHeader = ColumnsSelection.CurrentCell.Column.SortMemberPath;
                     if (currentHeader.Equals("Header"))
@@ -252,7 +252,7 @@ namespace SydeBex.Wpf.View.Flyouts
                         // starts with the selected field's values.
                         VML.DoorTemplateFlyoutViewModel.SetTemplateEditableFields();
                         ProjectTemplateInputDialog window = new ProjectTemplateInputDialog();
-                        if (window.ShowDialog((MBWindow)VML.MainWindow) == true)
+                        if (window.ShowDialog(VML.MainWindow) == true)
                         {
                             //loader add
                             string _loaderKey = this.GetType().Name + "_" + CommonHelper.GetCallerName();

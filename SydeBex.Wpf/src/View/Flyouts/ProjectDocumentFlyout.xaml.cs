@@ -48,8 +48,8 @@ namespace SydeBex.Wpf.View.Flyouts
                     long FileSizeInBytes = fi.Length;
                     // The size limit in bytes comes from app settings; long.Parse throws if the
                     // setting is missing or not a number. A file exactly at the limit is accepted.
-                    var FileSize = long.Parse(ConfigurationManager.AppSettings.Get("ProjectDocumentFileSize"));
-                    if (FileSizeInBytes > FileSize)
+                    var maxFileSizeInBytes = long.Parse(ConfigurationManager.AppSettings.Get("ProjectDocumentFileSize"));
+                    if (FileSizeInBytes > maxFileSizeInBytes)
                     {
                         MessageBox.Show(AppStrings.ProjectDocumentUploadFileSizeMessageContent,
                             AppStrings.ProjectDocumentUploadFileSizeMessageHeader, MessageBoxButton.OK);
@@ -73,10 +73,10 @@ namespace SydeBex.Wpf.View.Flyouts
         {
             string loaderKey = $"{GetType().Name}_{CommonHelper.GetCallerName()}";
             LoaderViewModel.Add(loaderKey, ActivityType.Loading);
-            var errorMessage = await ProjectDocumentViewModel.UploadProjectDocument();
-            if (errorMessage != ProjectDocumentErrorEnum.None)
+            var uploadResult = await ProjectDocumentViewModel.UploadProjectDocument();
+            if (uploadResult != ProjectDocumentErrorEnum.None)
             {
-                if (errorMessage == ProjectDocumentErrorEnum.FileAlreadyOpen)
+                if (uploadResult == ProjectDocumentErrorEnum.FileAlreadyOpen)
                     SetFileUploadErrorMessage(AppStrings.FileOpenErrorMessageContent,
                         AppStrings.FileOpenErrorMessageHeader, MessageBoxButton.OK);
             }
@@ -92,10 +92,10 @@ namespace SydeBex.Wpf.View.Flyouts
         /// the user has to pick the file again. FileDialog is only set once a file has been browsed
         /// for.
         /// </summary>
-        private void SetFileUploadErrorMessage(string errorContent, string errorMessage, MessageBoxButton msgOptions)
+        private void SetFileUploadErrorMessage(string errorContent, string errorHeader, MessageBoxButton msgOptions)
         {
             FileDialog.FileName = string.Empty;
-            MessageBox.Show(errorContent, errorMessage, msgOptions);
+            MessageBox.Show(errorContent, errorHeader, msgOptions);
             FileName.Text = string.Empty;
             NameText.Text = string.Empty;
             FileName.Focus();

@@ -68,8 +68,8 @@ namespace SydeBex.Wpf.View.Flyouts
                     long FileSizeInBytes = fi.Length;
                     // The byte limit comes from the same setting as in the upload flyout, so both
                     // flyouts enforce the same size.
-                    var FileSize = long.Parse(ConfigurationManager.AppSettings.Get("ProjectDocumentFileSize"));
-                    if (FileSizeInBytes > FileSize)
+                    var maxFileSizeInBytes = long.Parse(ConfigurationManager.AppSettings.Get("ProjectDocumentFileSize"));
+                    if (FileSizeInBytes > maxFileSizeInBytes)
                     {
                         MessageBox.Show(AppStrings.ProjectDocumentUploadFileSizeMessageContent,
                             AppStrings.ProjectDocumentUploadFileSizeMessageHeader, MessageBoxButton.OK);

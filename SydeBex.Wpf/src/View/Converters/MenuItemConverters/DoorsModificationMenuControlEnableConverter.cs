@@ -31,13 +31,13 @@ namespace SydeBex.Wpf.View.Converters.MenuItemConverters
 
                     if (values[1] != null)
                     {
-                        bool selectedDoorsNotEmpty = values[1] != null;
+                        bool selectedDoorsNotNull = values[1] != null;
                         // Anything other than an ObservableCollection of Door becomes null here
                         // and disables the item.
                         ObservableCollection<Door> selectedDoors = values[1] as ObservableCollection<Door>;
 
                         return currentPage == BreadCrumbEnum.DoorPage &&
-                            selectedDoorsNotEmpty != false && 
+                            selectedDoorsNotNull != false && 
                             selectedDoors != null && 
                             selectedDoors.Count > 0 
                             && isEditing == false;
