@@ -288,8 +288,8 @@ namespace SydeBex.Wpf
         private void btnShortcuts_Click(object sender, RoutedEventArgs e)
         {
             var window = new ShortcutsChildWindow();
-            // The shortcuts window opens as a dialog owned by MainWindow, cast to MBWindow.
-            window.ShowDialog((MBWindow)VML.MainWindow);
+            // The shortcuts window opens as a dialog owned by MainWindow.
+            window.ShowDialog(VML.MainWindow);
         }
     }
 }

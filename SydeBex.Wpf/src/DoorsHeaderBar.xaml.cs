@@ -57,7 +57,7 @@ namespace SydeBex.Wpf
                 } else
                 {
                     // Read before the package and pivot flags are cleared below.
-                    bool codeFlag = VML.ProjectCodeViewModel.IsSelectedFieldHasCode();
+                    bool selectedFieldHasCode = VML.ProjectCodeViewModel.IsSelectedFieldHasCode();
                     // These flags are reset so the project code flyout is not treated as opened
                     // from a package, bundle or pivot view.
                     HardwareBundleViewModel.FromHardwarePackage = false;
@@ -67,7 +67,7 @@ namespace SydeBex.Wpf
                     DoorPackageAddFlyoutViewModel.FromDoorPackageAdd = false;
 
                     //If we are on project code field and clicking on change filter button then show the edit project code flyout
-                    if (codeFlag)
+                    if (selectedFieldHasCode)
                     {
                         ProjectCodesFlyout projectCodesFlyout = new ProjectCodesFlyout();
                         FlyoutStateViewModel.ValidateAndShowExtendedFlyout(projectCodesFlyout, AppStrings.ProjectSystemCodeHeader);

@@ -342,7 +342,6 @@ namespace SydeBex.Wpf
                         // column header, on the door page it does not.
                         if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.DoorPage)
                         {
-                            DataGridCellInfo CellSel = VML.DoorViewModel.CurrentCell;
                             DoorSideBar.BtnFilter_Click(DoorSideBar, new RoutedEventArgs());
                         }
                         else if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.RevisionPage)
@@ -413,7 +412,6 @@ namespace SydeBex.Wpf
                         }
                         if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.DoorPage)
                         {
-                            DataGridCellInfo CellSel = VML.DoorViewModel.CurrentCell;
                             DoorSideBar.SearchButton_Click(MenuControl, new RoutedEventArgs());
                         }
                         if (VML.NavigationViewModel.CurrentPage == BreadCrumbEnum.RevisionPage)
@@ -452,14 +450,12 @@ namespace SydeBex.Wpf
             // to the door and column that were current.
             if (VML.DoorViewModel != null && VML.DoorViewModel.FromDoor == true)
             {
-                var currentCell = VML.DoorViewModel.CurrentCell;
 
                 // Select the item and move to cell selected.
                 var door = VML.DoorViewModel.CurrentDoor;
                 if (door != null)
                 {
                     VML.FlyoutsExtendedViewModel.HideFlyout();
-                    var selectedCellInfo = VML.DoorPage.DoorsGrid.CurrentCell;
                     // The layout is updated first so ScrollIntoView and GetCellContent see
                     // realised rows; a cell not yet generated would give null content.
                     VML.DoorPage.DoorsGrid.UpdateLayout();

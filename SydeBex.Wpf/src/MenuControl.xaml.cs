@@ -290,8 +290,8 @@ namespace SydeBex.Wpf
                 if (folderDlg.ShowDialog() == DialogResult.OK)
                 {
                     string SelectedPath = folderDlg.SelectedPath;
-                string Path1 = GetZipFilePath(SelectedPath);
-                FileStream fileStream = new FileStream(Path1, FileMode.Create, FileAccess.Write);
+                string zipFilePath = GetZipFilePath(SelectedPath);
+                FileStream fileStream = new FileStream(zipFilePath, FileMode.Create, FileAccess.Write);
                 await archiveResult.CopyToAsync(fileStream);
                 fileStream.Dispose();
             }
@@ -426,12 +426,12 @@ namespace SydeBex.Wpf
             VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.LoadingMessageHardwarePackageTemplates, ActivitySeverity.High);
             await VML.HardwarePackageTemplateViewModel.GetHardwarePackageTemplateAsync();
             await VML.UserViewModel.LoadUsersAsync();
-            var screenTemplrateWindow = new HardwarePackageTemplateWindow();
-            screenTemplrateWindow.Title = "Beslagpakke maler";
+            var hardwarePackageTemplateWindow = new HardwarePackageTemplateWindow();
+            hardwarePackageTemplateWindow.Title = "Beslagpakke maler";
             // The loader is removed before ShowDialog because the modal window blocks until it
             // closes.
             VML.LoaderViewModel.Remove(loaderKey);
-            screenTemplrateWindow.ShowDialog(VML.MainWindow);
+            hardwarePackageTemplateWindow.ShowDialog(VML.MainWindow);
         }
         private async void DoorPackageTemplateButton_Click(object sender, RoutedEventArgs e)
         {
@@ -439,11 +439,11 @@ namespace SydeBex.Wpf
             VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.LoadingMessageDoorPackages, ActivitySeverity.High);
             await VML.DoorPackageTemplateViewModel.GetDoorPackageTemplates();
             await VML.UserViewModel.LoadUsersAsync();
-            var screenTemplrateWindow = new DoorPackageTemplateWindow();
-            screenTemplrateWindow.Title = "Dørpakke maler";
+            var doorPackageTemplateWindow = new DoorPackageTemplateWindow();
+            doorPackageTemplateWindow.Title = "Dørpakke maler";
             // The loader is removed before the modal dialog for the same reason.
             VML.LoaderViewModel.Remove(loaderKey);
-            screenTemplrateWindow.ShowDialog(VML.MainWindow);
+            doorPackageTemplateWindow.ShowDialog(VML.MainWindow);
         }
 
         private async void ViewUsersButton_Click(object sender, RoutedEventArgs e)
@@ -690,7 +690,7 @@ namespace SydeBex.Wpf
         /// Follows a dotted property path: "H3.Content" reads door.H3 and then its Content. The
         /// result is null when any step is null or names a property that does not exist.
         /// </summary>
-        private object GetPropertyInfo(object objectWithField, string field)
+        private object GetPropertyValue(object objectWithField, string field)
         {
             var fields = field.Split('.');
             var obj = objectWithField;
@@ -714,7 +714,7 @@ namespace SydeBex.Wpf
                     bool isEmpty = true;
                     // Concatenating with string.Empty turns a null SortMemberPath into "", so the
                     // path passed on is never null.
-                    string copyColumn = column.SortMemberPath + string.Empty ?? string.Empty;
+                    string propertyPath = column.SortMemberPath + string.Empty ?? string.Empty;
                     
                     // The door scan runs off the UI thread, and the column's visibility is changed
                     // only after it is awaited, back on the UI thread. Columns are checked one
@@ -728,7 +728,7 @@ namespace SydeBex.Wpf
                             {
                                 foreach (var door in doorList)
                                 {
-                                    var value = GetPropertyInfo(door, copyColumn);
+                                    var value = GetPropertyValue(door, propertyPath);
                                     // A null value and a value whose text is "" both count as
                                     // empty. One non-empty door is enough to keep the column.
                                     if(value != null && value.ToString() != string.Empty)

@@ -76,8 +76,8 @@ namespace SydeBex.Wpf
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            BundlesFlyoutExtended browser = new BundlesFlyoutExtended(VML.MainWindow);
-            FlyoutStateViewModel.ValidateAndShowExtendedFlyout(browser, AppStrings.Hardware_Bundles_Flyout_Header);
+            BundlesFlyoutExtended bundlesFlyout = new BundlesFlyoutExtended(VML.MainWindow);
+            FlyoutStateViewModel.ValidateAndShowExtendedFlyout(bundlesFlyout, AppStrings.Hardware_Bundles_Flyout_Header);
         }
 
         public async void BtnFilter_Click(object sender, RoutedEventArgs e)
@@ -116,7 +116,7 @@ namespace SydeBex.Wpf
         private void AddProjectButton_Click(object sender, RoutedEventArgs e)
         {
             AddEditProjectsFlyoutViewModel.SetToAddProject();
-            AddEditProjectFlyout projectFlyout = new AddEditProjectFlyout();
+            new AddEditProjectFlyout();
         }
 
         private async void DeleteProjectButton_Click(object sender, RoutedEventArgs e)

@@ -50,7 +50,7 @@ namespace SydeBex.Wpf.MBUserControls
             }
         }
 
-        public static bool result = false;
+        public static bool setupDownloaded = false;
 
         #endregion
 
@@ -118,13 +118,13 @@ namespace SydeBex.Wpf.MBUserControls
             }
             catch (WebException)
             {
-                result = false;
+                setupDownloaded = false;
             }
             finally
             {
                 wc.Dispose();
             }
-            if (result)
+            if (setupDownloaded)
             {
                 Process.Start(filePath);
             }
@@ -138,7 +138,7 @@ namespace SydeBex.Wpf.MBUserControls
         }
         private void DownloadCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            result = true;
+            setupDownloaded = true;
         }
 
         private void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)

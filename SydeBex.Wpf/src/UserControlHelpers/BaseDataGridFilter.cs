@@ -36,7 +36,7 @@ namespace SydeBex.Wpf.UserControlHelpers
         }
         protected List<string> GetGridColumnValues(CollectionView items)
         {
-            List<string> Temp = new List<string>();
+            List<string> values = new List<string>();
             if (!string.IsNullOrWhiteSpace(_selectedColumn))
             {
                 // Only one level of nesting is followed: "A.B" reads property B of property A, and
@@ -67,11 +67,11 @@ namespace SydeBex.Wpf.UserControlHelpers
                             string stringValue = value.ToString();
                             if (!string.IsNullOrEmpty(stringValue))
                             {
-                                Temp.Add(stringValue);
+                                values.Add(stringValue);
                             }
                             else
                             {
-                                Temp.Add(string.Empty);
+                                values.Add(string.Empty);
                             }
 
                         }
@@ -79,7 +79,7 @@ namespace SydeBex.Wpf.UserControlHelpers
                         {
                             // Null and empty values both become string.Empty, so the list offers a
                             // single blank entry for them.
-                            Temp.Add(string.Empty);
+                            values.Add(string.Empty);
                         }
                     }
 
@@ -87,7 +87,7 @@ namespace SydeBex.Wpf.UserControlHelpers
             }
             // Distinct and sorted ordinally by default string comparison, e.g. "10" sorts before
             // "9".
-            return Temp.Distinct().OrderBy(s => s).ToList();
+            return values.Distinct().OrderBy(s => s).ToList();
         }
     }
 }

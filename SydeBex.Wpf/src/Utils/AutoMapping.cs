@@ -48,9 +48,9 @@ namespace SydeBex.Wpf.Utils
             // ChangedDate into UpdatedDate; ReverseMap derives the opposite direction from these
             // same pairs.
             CreateMap<Models.ProjectDocument, Models.DoorProjectDocument>()
-                .ForMember(src => src.ProjectDocumentId,
+                .ForMember(dest => dest.ProjectDocumentId,
                 opt => opt.MapFrom(src => src.Id))
-                .ForMember(src => src.UpdatedDate,
+                .ForMember(dest => dest.UpdatedDate,
                opt => opt.MapFrom(src => src.ChangedDate))
                 .ReverseMap();
             CreateMap<Models.DoorProjectDocument, DoorProjectDocumentDto>()

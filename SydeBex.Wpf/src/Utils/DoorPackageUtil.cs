@@ -276,9 +276,9 @@ namespace SydeBex.Wpf.Utils
         /// </summary>
         public static void UpdateDoorWithThePackage(Door door, DoorPackage package, IEnumerable<DoorTemplateStructure> doorPackageFields)
         {
-            foreach(var packageDetail in doorPackageFields)
+            foreach(var field in doorPackageFields)
             {
-                switch(packageDetail.FieldName)
+                switch(field.FieldName)
                 {
                     case "D2.Content":
                         door.D2.Content = package.D2.Content;
@@ -351,9 +351,9 @@ namespace SydeBex.Wpf.Utils
         public static bool IsMatchingWithPackage(Door door, DoorPackage package, IEnumerable<DoorTemplateStructure> doorPackageFields)
         {
             bool result = true;
-            foreach (var packageDetail in doorPackageFields)
+            foreach (var field in doorPackageFields)
             {
-                switch (packageDetail.FieldName)
+                switch (field.FieldName)
                 {
                     case "D2.Content":
                         result = IsMachingDoorFields(door.D2, package.D2);

@@ -212,7 +212,7 @@ namespace SydeBex.Wpf.Utils
         public static bool IsMatchingColumn(HashSet<string> projColumn, HashSet<string> excelColumn)
         {
             int numberOfIntersection = projColumn.Intersect(excelColumn).Count();
-            int doorCount = projColumn.Count();
+            int projectValueCount = projColumn.Count();
             // At least 3 shared distinct values are needed, so tiny overlaps never count as a
             // match.
             if (numberOfIntersection < 3)
@@ -223,7 +223,7 @@ namespace SydeBex.Wpf.Utils
             {
                 // The ratio uses the distinct project values as the denominator. For example, 4
                 // shared out of 10 gives 40%, which is over 30, so it is a match.
-                if ((Convert.ToDouble(numberOfIntersection) / Convert.ToDouble(doorCount)) * 100 > 30)
+                if ((Convert.ToDouble(numberOfIntersection) / Convert.ToDouble(projectValueCount)) * 100 > 30)
                 {
                     return true;
                 }

@@ -268,22 +268,22 @@ namespace SydeBex.Wpf.Utils
                 {
                     Hardware hardware = (Hardware) packageProperty.GetValue(door) ?? new Hardware();
 
-                    var packageFieldProperty =
+                    var packageDetail =
                         package.HardwarePackageDetails.FirstOrDefault(p => p.FieldName.Equals(packageField));
-                    if (packageFieldProperty == null)
+                    if (packageDetail == null)
                     {
                         // A missing detail is acceptable only when the door's hardware is fully
                         // empty, mirroring how empty details are removed from packages.
-                        if (string.IsNullOrEmpty((hardware as Hardware).Content) &&
-                            string.IsNullOrEmpty((hardware as Hardware).Surf) &&
-                            ((hardware as Hardware).Qty == null))
+                        if (string.IsNullOrEmpty(hardware.Content) &&
+                            string.IsNullOrEmpty(hardware.Surf) &&
+                            (hardware.Qty == null))
                             continue;
 
                         return false;
                     }
                     else
                     {
-                        var detailHardware = packageFieldProperty.Hardware;
+                        var detailHardware = packageDetail.Hardware;
 
                         if (!SimilarHardware(hardware, detailHardware))
                             return false;
@@ -294,9 +294,9 @@ namespace SydeBex.Wpf.Utils
                 else if (packageProperty.PropertyType == typeof(string))
                 {
                     var doorValue = packageProperty.GetValue(door);
-                    var packageFieldProperty =
+                    var packageDetail =
                         package.HardwarePackageDetails.FirstOrDefault(p => p.FieldName.Equals(packageField));
-                    if (packageFieldProperty == null)
+                    if (packageDetail == null)
                     {
                         // A package detail with a null door string is neither a mismatch nor a
                         // match, so it leaves hasValues unchanged.
@@ -309,7 +309,7 @@ namespace SydeBex.Wpf.Utils
                     {
                         if (doorValue != null)
                         {
-                            if (!packageFieldProperty.Hardware.Content.Equals((string) doorValue))
+                            if (!packageDetail.Hardware.Content.Equals((string) doorValue))
                                 return false;
 
                             hasValues = true; //door and package have at least one similarity.
@@ -333,16 +333,16 @@ namespace SydeBex.Wpf.Utils
             //DoorHinge.Qty
             //Normally, the format uses the property itself: DoorHinge; unless required then: DoorHinge.Content
 
-            List<string> hardware = new List<string>();
+            List<string> fieldNames = new List<string>();
             foreach (var structure in packageFields)
             {
                 var fieldIdentifier = structure.FieldName.Split('.')[0];
-                hardware.Add(fieldIdentifier);
+                fieldNames.Add(fieldIdentifier);
             }
 
             // Distinct keeps the first occurrence order, so the result follows the order of
             // packageFields.
-            return hardware.Distinct().ToList();
+            return fieldNames.Distinct().ToList();
         }
     }
 }

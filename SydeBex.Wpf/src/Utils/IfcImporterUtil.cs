@@ -309,12 +309,11 @@ namespace SydeBex.Wpf.Utils
         /// </summary>
         private static void AddDirectPropValueToDoor(IfcMbeDoorDto iDoor, string propVal, IfcDoorParameterDto propPrototype)
         {
-            var propValue = propVal;
-            if (propValue is not null)
+            if (propVal is not null)
             {
                 var item = new IfcDoorPropertyDto
                 {
-                    Content = propValue?.ToString(),
+                    Content = propVal?.ToString(),
                     IsFamily = false,
                     StorageType = StorageType.Door.ToString(),
                     Name = propPrototype.Name

@@ -58,10 +58,10 @@ namespace SydeBex.Wpf.Utils
 
             // Duplicates across doors are removed, and names are sorted so the list order does not
             // depend on door order.
-            var uno = paramsBulk.Distinct().OrderBy(x => x).ToList();
-            var uno1 = familyParamsBulk.Distinct().OrderBy(x => x).ToList();
-            uno.ForEach(p => { uniqueDoorFields.Add(new IfcDoorParameterDto { ProjectId = projectId, Name = p, StorageType = StorageType.Text.ToString(), IsFamily = false}); });
-            uno1.ForEach(p => { uniqueDoorFields.Add(new IfcDoorParameterDto { ProjectId = projectId, Name = p, StorageType = StorageType.Text.ToString(), IsFamily = true }); });
+            var instanceParamNames = paramsBulk.Distinct().OrderBy(x => x).ToList();
+            var typeParamNames = familyParamsBulk.Distinct().OrderBy(x => x).ToList();
+            instanceParamNames.ForEach(p => { uniqueDoorFields.Add(new IfcDoorParameterDto { ProjectId = projectId, Name = p, StorageType = StorageType.Text.ToString(), IsFamily = false}); });
+            typeParamNames.ForEach(p => { uniqueDoorFields.Add(new IfcDoorParameterDto { ProjectId = projectId, Name = p, StorageType = StorageType.Text.ToString(), IsFamily = true }); });
 
             // The "~" prefix marks fixed door attributes rather than property names. ReadAllDoors
             // checks for it on the first character. These entries come first in the returned list,

@@ -55,11 +55,11 @@ namespace SydeBex.Wpf.Utils
         /// </summary>
         public static int GetColumnScreenWidth(DataGridColumn column)
         {
-            int col = Convert.ToInt32(column.ActualWidth);
+            int width = Convert.ToInt32(column.ActualWidth);
 
-            if (col > _minimumColumnWidth)
+            if (width > _minimumColumnWidth)
             {
-                return col;
+                return width;
             }
             else
             {

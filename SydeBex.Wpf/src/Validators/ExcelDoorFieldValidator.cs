@@ -217,15 +217,15 @@ namespace SydeBex.Wpf.Validators
             {
                 if (!ExcelToDoorImportUtil.IsHeaderRow(obj, headerRow))
                 {
-                    var door = obj[ValidationHeader];
+                    var cellValue = obj[ValidationHeader];
 
-                    if (door == null || string.IsNullOrEmpty(door.ToString().Trim()))
+                    if (cellValue == null || string.IsNullOrEmpty(cellValue.ToString().Trim()))
                     {
                         ObjectsWithNoValues.Add(obj);
                         continue;
                     }
 
-                    if (!NumberValidator.IsQty(door.ToString()))
+                    if (!NumberValidator.IsQty(cellValue.ToString()))
                     {
                         HasFailures = true;
                         ObjectsWithErrors.Add(obj);
@@ -249,15 +249,15 @@ namespace SydeBex.Wpf.Validators
                 }
                 else
                 {
-                    var door = obj[ValidationHeader];
+                    var cellValue = obj[ValidationHeader];
 
-                    if (door == null || string.IsNullOrEmpty(door.ToString().Trim()))
+                    if (cellValue == null || string.IsNullOrEmpty(cellValue.ToString().Trim()))
                     {
                         ObjectsWithNoValues.Add(obj);
                         continue;
                     }
 
-                    if (!NumberValidator.IsQty(door.ToString()))
+                    if (!NumberValidator.IsQty(cellValue.ToString()))
                     {
                         HasFailures = true;
                         ObjectsWithErrors.Add(obj);
@@ -281,15 +281,15 @@ namespace SydeBex.Wpf.Validators
                 }
                 else
                 {
-                    var door = obj[ValidationHeader];
+                    var cellValue = obj[ValidationHeader];
 
-                    if (door == null || string.IsNullOrEmpty(door.ToString().Trim()))
+                    if (cellValue == null || string.IsNullOrEmpty(cellValue.ToString().Trim()))
                     {
                         ObjectsWithNoValues.Add(obj);
                         continue;
                     }
 
-                    if (!NumberValidator.IsQty(door.ToString()))
+                    if (!NumberValidator.IsQty(cellValue.ToString()))
                     {
                         HasFailures = true;
                         ObjectsWithErrors.Add(obj);
@@ -360,7 +360,7 @@ namespace SydeBex.Wpf.Validators
                     ValidateIfStringIsEmpty(obj);
                     // This must run before the row is added to checkedObjects, or every row would
                     // match itself and be flagged as a duplicate.
-                    ValidateIfExistingHeader(obj, checkedObjects);
+                    ValidateIfDuplicateDoorNo(obj, checkedObjects);
 
                     checkedObjects.Add(obj);
                 }
@@ -378,17 +378,17 @@ namespace SydeBex.Wpf.Validators
             }
         }
 
-        private void ValidateIfExistingHeader(dynamic obj, List<dynamic> checkedDoors)
+        private void ValidateIfDuplicateDoorNo(dynamic obj, List<dynamic> checkedDoors)
         {
             // Compares with Equals on the raw cell values, so the match depends on the cell type
             // as well as the text.
-            dynamic existingKey = checkedDoors.Find(d => d[ValidationHeader].Equals(obj[ValidationHeader]));
-            if (existingKey != null)
+            dynamic duplicateRow = checkedDoors.Find(d => d[ValidationHeader].Equals(obj[ValidationHeader]));
+            if (duplicateRow != null)
             {
                 HasFailures = true;
                 // The first occurrence is added only once, however many later rows repeat it.
                 // Every later repeat is added on its own.
-                AddIfDoesNotExist(existingKey);
+                AddIfDoesNotExist(duplicateRow);
                 ObjectsWithErrors.Add(obj);
             }
         }
