@@ -376,10 +376,10 @@ namespace SydeBex.Wpf.ViewModel
 
 				if (shiftFieldChildIndex > possibleNewIndex)
 					possibleNewIndex = shiftFieldChildIndex;
-			}
 
-			if (upward && shiftFieldNameParts.Length > 1 && GetLastChildIndex(shiftFieldNameParts[0]) >= 0)
-				possibleNewIndex += 1;
+				if (upward && shiftFieldChildIndex >= 0)
+					possibleNewIndex += 1;
+			}
 
 			return possibleNewIndex;
 		}
