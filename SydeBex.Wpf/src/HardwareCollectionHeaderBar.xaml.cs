@@ -156,11 +156,11 @@ namespace SydeBex.Wpf
 
         private async void SnapShotButton_Clicked(object sender, RoutedEventArgs e)
         {
+            // The loader key is built from the type and caller name so the same key removes this
+            // entry below.
+            string loaderKey = GetType().Name + "_" + CommonHelper.GetCallerName(nameof(SnapShotButton_Clicked));
             try
             {
-                // The loader key is built from the type and caller name so the same key removes
-                // this entry below.
-                string loaderKey = GetType().Name + "_" + CommonHelper.GetCallerName(nameof(SnapShotButton_Clicked));
                 LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.LoadingSnapshots, ActivitySeverity.High);
                 await SnapshotViewModel.GetAllSnapshots();
                 var snapShotListWindow = new SnapShotList()
@@ -168,14 +168,15 @@ namespace SydeBex.Wpf
                     Title = AppStrings.Snapshot_SnapshotListWindow_Title
                 };
                 // The loader is removed before the modal list opens so it does not stay up while
-                // the dialog blocks. If GetAllSnapshots throws, the empty catch skips this line
-                // and the loader entry stays.
+                // the dialog blocks.
                 LoaderViewModel.Remove(loaderKey);
                 snapShotListWindow.ShowDialog(VML.MainWindow);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Logger.Error(ex, nameof(SnapShotButton_Clicked));
+                ErrorViewModel.ProjectLevelError = true;
+                LoaderViewModel.Remove(loaderKey);
             }
         }
 

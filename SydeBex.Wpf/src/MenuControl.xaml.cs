@@ -355,8 +355,14 @@ namespace SydeBex.Wpf
                 {
                     var loaderKey = $"{GetType().Name}_{CommonHelper.GetCallerName("OnDeleteDoors")}";
                     VML.LoaderViewModel.Add(loaderKey, ActivityType.API, AppStrings.Deleting_Doors, ActivitySeverity.High);
-                    await VML.DoorViewModel.DeleteDoors();
-                    VML.LoaderViewModel.Remove(loaderKey);
+                    try
+                    {
+                        await VML.DoorViewModel.DeleteDoors();
+                    }
+                    finally
+                    {
+                        VML.LoaderViewModel.Remove(loaderKey);
+                    }
                 }
             }
             catch (Exception exc)

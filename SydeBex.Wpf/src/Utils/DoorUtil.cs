@@ -7,15 +7,16 @@ namespace SydeBex.Wpf.Utils
     public class DoorUtil
     {
         /// <summary>
-        /// Reads a public property by name through reflection. Only a failed cast to OutType is
-        /// turned into default. For example, reading an int property as string yields null, which
-        /// lets callers retry with int?. Other exceptions reach the caller.
+        /// Reads a public property by name through reflection. A failed cast to OutType, or a name
+        /// the type lacks such as an empty one, is turned into default. For example, reading an int
+        /// property as string yields null, which lets callers retry with int?. Other exceptions
+        /// reach the caller.
         /// </summary>
         public static OutType GetPropertyFromObject<OutType, InType>(InType obj, string subProperty)
         {
             try
             {
-                return (OutType)typeof(InType).GetProperty(subProperty).GetValue(obj);
+                return (OutType)typeof(InType).GetProperty(subProperty)?.GetValue(obj);
             }
             catch (System.InvalidCastException)
             {

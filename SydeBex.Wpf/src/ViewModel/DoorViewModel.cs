@@ -266,13 +266,13 @@ namespace SydeBex.Wpf.ViewModel
         
 
         /// <summary>
-        /// Runs before a hardware Content changes from empty. The quantity is set to 1 without
-        /// raising change events, and the Qty field is queued in DoorUpdates so that it goes out
-        /// with the same request as the content.
+        /// Runs before a hardware Content changes from empty. A quantity not yet set is set to 1
+        /// without raising change events, and the Qty field is queued in DoorUpdates so that it
+        /// goes out with the same request as the content; a quantity already set is kept.
         /// </summary>
         public void BeforeHardwareContentChanged(Hardware source, EventArgs e)
         {
-            if (string.IsNullOrEmpty(source.Content))
+            if (string.IsNullOrEmpty(source.Content) && source.Qty == null)
             {
                 // SetQtyNoTrigger keeps the quantity change from starting its own update request.
                 source.SetQtyNoTrigger(1);
@@ -561,8 +561,8 @@ namespace SydeBex.Wpf.ViewModel
             List<Task> tasks = new List<Task>();
             if (VML.HardwareBundleViewModel.CurrentHardwarePackage.HardwarePackageDetails.Count == 0)
             {
-                // Throws if a door has a null HB, because Equals is called on it.
-                foreach (var door in Doors.Where(x => x.HB.Equals(VML.HardwareBundleViewModel.CurrentHardwarePackage.Name)))
+                // Doors with no HB are skipped.
+                foreach (var door in Doors.Where(x => VML.HardwareBundleViewModel.CurrentHardwarePackage.Name.Equals(x.HB)))
                 {
                     var task = DeleteHardwarePackageValuesAsync(door);
                     tasks.Add(task);
@@ -850,11 +850,11 @@ namespace SydeBex.Wpf.ViewModel
         }
 
         /// <summary>
-        /// Clears DoorBundle on every door; packageName is not used in the filter.
+        /// Clears DoorBundle on every door that carries the named package.
         /// </summary>
         public void RemoveDoorPackage(string packageName)
         {
-            foreach (var door in Doors)
+            foreach (var door in Doors.Where(d => packageName.Equals(d.DoorBundle)))
             {
                 door.DoorBundle = string.Empty;
             }

@@ -204,10 +204,9 @@ namespace SydeBex.Wpf.ViewModel
         /// <returns></returns>
         public async Task GetMappingFieldsAndExisitingMappings()
         {
-            // GetDrofusDoors is async void and is not awaited, so the door list may still be null
-            // when the fields and mappings below arrive. Until it is filled, IsDrofusUniqueField
-            // reports every field as not unique, and a sync posts a null door list.
-            GetDrofusDoors();
+            // The door list is awaited first, so the uniqueness check and the sync see it, and a
+            // failed request reaches the caller.
+            await GetDrofusDoors();
             DrofusViewModel drofusViewModel = VML.DrofusViewModel;
             // These names are used as property names on DrofusDoor through reflection in
             // IsDrofusUniqueField, so each entry must match a property of DrofusDoor exactly.
@@ -238,7 +237,7 @@ namespace SydeBex.Wpf.ViewModel
         /// and handles the response
         /// </summary>
         /// <returns></returns>
-        private async void GetDrofusDoors()
+        private async Task GetDrofusDoors()
         {
             DrofusTokenObject drofusTokenObject = new DrofusTokenObject()
             {
@@ -300,8 +299,7 @@ namespace SydeBex.Wpf.ViewModel
         {
             if (DrofusMappingCollectionView != null)
             {
-                // The collection view is the source of truth for mappings currently shown, because
-                // removals only rebuild the view and do not update drofusMappingList.
+                // The collection view is the source of truth for mappings currently shown.
                 drofusMappingList = DrofusMappingCollectionView.Cast<DrofusMappingConfig>().ToList();
             }
             else

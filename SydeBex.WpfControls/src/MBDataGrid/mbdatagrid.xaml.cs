@@ -276,12 +276,12 @@ namespace SydeBex.WpfControls.MBDataGrid
                             {
                                 if (IsFilteringExactMatch)
                                 {
-                                    if (ExactMatchForFilter(filter.Field, _value.ToString()))
+                                    if (ExactMatchForFilter(filter.Field, _value.ToString(), StringComparison.OrdinalIgnoreCase))
                                     {
                                         fColumnStringMatch = true;
                                     }
                                 }
-                                else if (ContainMatchForFilter(filter.Field, _value.ToString()))
+                                else if (ContainMatchForFilter(filter.Field, _value.ToString(), StringComparison.OrdinalIgnoreCase))
                                 {
                                     fColumnStringMatch = true;
                                 }
@@ -315,18 +315,20 @@ namespace SydeBex.WpfControls.MBDataGrid
             }
         }
 
-        private bool ExactMatchForFilter(string fieldName, string value)
+        private bool ExactMatchForFilter(string fieldName, string value, StringComparison comparison = StringComparison.Ordinal)
         {
             var fFilterColumnMatches = MBColumnFilters.Where(f => f.Field.Equals(fieldName));
-            // string.Equals is ordinal and case-sensitive. Null equals only null.
-            return fFilterColumnMatches != null && fFilterColumnMatches.Any(f => string.Equals(f.Content, value));
+            // string.Equals is ordinal, and case-sensitive unless the comparison ignores case. Null
+            // equals only null.
+            return fFilterColumnMatches != null && fFilterColumnMatches.Any(f => string.Equals(f.Content, value, comparison));
         }
 
-        private bool ContainMatchForFilter(string fieldName, string value)
+        private bool ContainMatchForFilter(string fieldName, string value, StringComparison comparison = StringComparison.Ordinal)
         {
             var fFilterColumnMatches = MBColumnFilters.Where(f => f.Field.Equals(fieldName));
-            // Filters with null Content never match in contain mode.
-            return fFilterColumnMatches != null && fFilterColumnMatches.Any(f => f.Content != null && f.Content.Contains(value));
+            // Matches when the row value contains the filter content. Filters with null Content
+            // never match in contain mode.
+            return fFilterColumnMatches != null && fFilterColumnMatches.Any(f => f.Content != null && value.IndexOf(f.Content, comparison) >= 0);
         }
         #endregion Custom methods
 
@@ -341,7 +343,6 @@ namespace SydeBex.WpfControls.MBDataGrid
 
             foreach (GroupDescription groupDescription in MBGroupDescription)
             {
-                CollectionView.GroupDescriptions.Clear();
                 CollectionView.GroupDescriptions.Add(groupDescription);
             }
         }

@@ -177,7 +177,7 @@ public partial class MBDataGridExtended
         Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background,
            new Action(() =>
            {
-               ResizeColumnFromColumnControls(this, evArgs);
+               ResizeColumnFromColumnControls?.Invoke(this, evArgs);
            }));
     }
     private void EditColumnContent_ButtonClick(object sender, RoutedEventArgs e)
@@ -190,7 +190,7 @@ public partial class MBDataGridExtended
         Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background,
             new Action(() =>
             {
-                this.EditColumnHeader(this, evArgs);
+                this.EditColumnHeader?.Invoke(this, evArgs);
             }));
     }
 
@@ -347,7 +347,7 @@ public partial class MBDataGridExtended
 
         evArgs.Header = currentColumnHeader?.ToString();
         // Unlike the other header events, this one is raised at once and not queued.
-        this.HideColumnFromColumnControls(this, evArgs);
+        this.HideColumnFromColumnControls?.Invoke(this, evArgs);
     }
 
     private void OnResizeColumnManually(object sender, RoutedEventArgs e)
@@ -361,7 +361,7 @@ public partial class MBDataGridExtended
         Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background,
             new Action(() =>
             {
-                this.ResizeColumnManually(this, evArgs);
+                this.ResizeColumnManually?.Invoke(this, evArgs);
             }));
     }
 
@@ -461,12 +461,12 @@ public partial class MBDataGridExtended
                         {
                             if (IsFilteringExactMatch)
                             {
-                                if (ExactMatchForFilter(filter.Field, value.ToString()))
+                                if (ExactMatchForFilter(filter.Field, value.ToString(), StringComparison.OrdinalIgnoreCase))
                                     isFound = true;
                             }
                             else
                             {
-                                if (ContainMatchForFilter(filter.Field, value.ToString()))
+                                if (ContainMatchForFilter(filter.Field, value.ToString(), StringComparison.OrdinalIgnoreCase))
                                     isFound = true;
                             }
                         }
@@ -496,23 +496,23 @@ public partial class MBDataGridExtended
     }
 
     /// <summary>
-    /// Compares the filter content with the cell text using ordinal, case-sensitive string
-    /// equality.
+    /// Compares the filter content with the cell text using ordinal string equality, case-sensitive
+    /// unless the comparison ignores case.
     /// </summary>
-    private bool ExactMatchForFilter(string fieldName, string value)
+    private bool ExactMatchForFilter(string fieldName, string value, StringComparison comparison = StringComparison.Ordinal)
     {
         var search = MBColumnFilters.Where(f => f.Field.Equals(fieldName));
-        return search != null && search.Any(f => f.Content.Equals(value));
+        return search != null && search.Any(f => f.Content.Equals(value, comparison));
     }
 
     /// <summary>
-    /// Matches when the filter content contains the cell text, not the other way round. For
-    /// example, the filter "AB12" matches a cell holding "B1".
+    /// Matches when the cell text contains the filter content. For example, the filter "B1"
+    /// matches a cell holding "AB12".
     /// </summary>
-    private bool ContainMatchForFilter(string fieldName, string value)
+    private bool ContainMatchForFilter(string fieldName, string value, StringComparison comparison = StringComparison.Ordinal)
     {
         var search = MBColumnFilters.Where(f => f.Field.Equals(fieldName));
-        return search != null && search.Any(f => f.Content.Contains(value));
+        return search != null && search.Any(f => value.IndexOf(f.Content, comparison) >= 0);
     }
 
     public List<MBFilters> MBColumnFilters

@@ -92,8 +92,8 @@ namespace SydeBex.Wpf.View.ChildWindows
         }
 
         /// <summary>
-        /// Saves the name without a message box; returns false only for an empty name, even when
-        /// the server update fails.
+        /// Saves the name without a message box; returns false for an empty name or a failed server
+        /// update.
         /// </summary>
         private async Task<bool> SaveUserInfomations()
         {
@@ -110,7 +110,7 @@ namespace SydeBex.Wpf.View.ChildWindows
             }
             userInfoSaveMessageContent = await SaveInfo(userInfoSaveMessageContent);
             LoaderViewModel.Remove(loaderKey);
-            return true;
+            return userInfoSaveMessageContent == AppStrings.UserSettingsUserInformationSuccess;
         }
 
         /// <summary>
@@ -162,8 +162,7 @@ namespace SydeBex.Wpf.View.ChildWindows
         {
             try
             {
-                await CompaniesViewModel.UpdateCompany();
-                return true;
+                return await CompaniesViewModel.UpdateCompany() != null;
             }
             catch (Exception)
             {
@@ -203,9 +202,10 @@ namespace SydeBex.Wpf.View.ChildWindows
         }
 
         /// <summary>
-        /// Ctrl+S runs each save whose button is enabled, then closes the window. It is ignored
-        /// while the spinner shows, so a second save cannot start during one in progress. As in
-        /// "Save all", IsSaving is set first so Window_Closing does not reset the edits.
+        /// Ctrl+S runs each save whose button is enabled, then closes the window; as in "Save all",
+        /// a failed save is shown and the window stays open. It is ignored while the spinner shows,
+        /// so a second save cannot start during one in progress. As in "Save all", IsSaving is set
+        /// first so Window_Closing does not reset the edits.
         /// </summary>
         private async void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -216,19 +216,20 @@ namespace SydeBex.Wpf.View.ChildWindows
                     if (e.Key == Key.S)
                     {
                         UserSettingsViewModel.IsSaving = true;
+                        bool isSaved = true;
                         if (SaveUserInfo.IsEnabled)
                         {
-                            await SaveUserInfomations();
+                            isSaved &= await SaveUserInfomations();
                         }
                         if (SaveUserSettings.IsEnabled)
                         {
-                            SaveUserSettins();
+                            isSaved &= SaveUserSettins();
                         }
                         if (SaveLangaugeSettings.IsEnabled)
                         {
-                            await SaveLngSettings();
+                            isSaved &= await SaveLngSettings() == AppStrings.UserSettingsUserInformationSuccess;
                         }
-                        Close();
+                        CloseIfSaved(isSaved);
                     }
                 }
             }
@@ -237,7 +238,7 @@ namespace SydeBex.Wpf.View.ChildWindows
         /// <summary>
         /// Only the parts that differ from the snapshot are saved: the three load flags, the name,
         /// the language and the logo. IsSaving is set first so Window_Closing does not reset the
-        /// edits.
+        /// edits. A failed save is shown and the window stays open.
         /// </summary>
         private async void BtnSaveAll_SafeClick(object sender, RoutedEventArgs e)
         {
@@ -246,29 +247,45 @@ namespace SydeBex.Wpf.View.ChildWindows
             UserSettingsViewModel.IsSaving = true;
             var originalSettings = UserSettingsViewModel.OriginalUserSettings;
             var currentSettings = UserSettingsViewModel.UserSettings;
+            bool isSaved = true;
             if (originalSettings.LoadScreens != currentSettings.LoadScreens ||
                 originalSettings.LoadFilters != currentSettings.LoadFilters ||
                 originalSettings.LoadSortings != currentSettings.LoadSortings)
             {
-                SaveUserSettins();
+                isSaved &= SaveUserSettins();
             }
             if(UserViewModel.LoggedInUser.Name != UserSettingsViewModel.OriginalLoggedInUser.Name)
             {
-                await SaveUserInfomations();
+                isSaved &= await SaveUserInfomations();
             }
             if(UserViewModel.LoggedInUser.LanguageId != UserSettingsViewModel.OriginalLoggedInUser.LanguageId)
             {
-                await SaveLngSettings();
+                isSaved &= await SaveLngSettings() == AppStrings.UserSettingsUserInformationSuccess;
             }
             // The logo is copied onto the company before the update, because UpdateCompany sends
             // userCompany as it stands.
             if (originalSettings.base64String != currentSettings.base64String)
             {
                 CompaniesViewModel.userCompany.CompanyLogo = UserSettingsViewModel.UserSettings.base64String;
-                await SaveCompanySettings();
+                isSaved &= await SaveCompanySettings();
             }
 
             LoaderViewModel.Remove(loaderKey);
+            CloseIfSaved(isSaved);
+        }
+
+        /// <summary>
+        /// Closes after a full save. After a failed one the user is told and the window stays open;
+        /// IsSaving is cleared so closing it later rolls back the unsaved edits.
+        /// </summary>
+        private void CloseIfSaved(bool isSaved)
+        {
+            if (!isSaved)
+            {
+                UserSettingsViewModel.IsSaving = false;
+                MessageBox.Show(AppStrings.UpdateError, AppStrings.Error, MessageBoxButton.OK);
+                return;
+            }
             Close();
         }
 

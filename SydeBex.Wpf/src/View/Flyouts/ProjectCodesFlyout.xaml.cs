@@ -32,17 +32,27 @@ namespace SydeBex.Wpf.View.Flyouts
 
         /// <summary>
         /// Loaded from the grid's Loaded event; PrepareCodesList runs before LoadData so the list
-        /// is reset before new data fills it.
+        /// is reset before new data fills it. Failures are logged and raise the project-level
+        /// error flag, and the spinner key is removed either way.
         /// </summary>
         public async void ShowCodes()
         {
             string loaderKey = $"{this.GetType().Name}_{CommonHelper.GetCallerName()}";
             LoaderViewModel.Add(loaderKey, ActivityType.Loading);
-            ProjectCodesFlyoutViewModel.PrepareCodesList();
-            await ProjectCodesFlyoutViewModel.LoadData();
-            // The spinner key is only removed after a successful load; an exception from LoadData
-            // leaves it registered.
-            LoaderViewModel.Remove(loaderKey);
+            try
+            {
+                ProjectCodesFlyoutViewModel.PrepareCodesList();
+                await ProjectCodesFlyoutViewModel.LoadData();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                VML.ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                LoaderViewModel.Remove(loaderKey);
+            }
         }
 
         /// <summary>
@@ -51,18 +61,21 @@ namespace SydeBex.Wpf.View.Flyouts
         /// </summary>
         private async void FieldSelection_DropDownClosed(object sender, EventArgs e)
         {
+            string loaderKey = $"{this.GetType().Name}_{CommonHelper.GetCallerName()}";
             try
             {
-                string loaderKey = $"{this.GetType().Name}_{CommonHelper.GetCallerName()}";
                 LoaderViewModel.Add(loaderKey, ActivityType.Loading);
                 ProjectCodesFlyoutViewModel.PrepareCodesList();
                 await ProjectCodesFlyoutViewModel.LoadData();
-                LoaderViewModel.Remove(loaderKey);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex);
                 VML.ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                LoaderViewModel.Remove(loaderKey);
             }
         }
 
@@ -161,10 +174,10 @@ namespace SydeBex.Wpf.View.Flyouts
                 // Marks the apply as coming from doors; OnApplyProjectCode reads this flag
                 // afterwards to decide whether to hide the flyout.
                 DoorViewModel.FromDoor = true;
-                bool addingCodes = await ProjectCodeViewModel.AddCodeDetail();
 
                 try
                 {
+                    bool addingCodes = await ProjectCodeViewModel.AddCodeDetail();
                     if (addingCodes)
                     {
                         FlyoutsExtendedViewModel.HideFlyout();
@@ -276,7 +289,7 @@ namespace SydeBex.Wpf.View.Flyouts
         {
             try
             {
-                // ShowCodes is async void, so its exceptions are not caught by this try block.
+                // ShowCodes is async void and catches its own exceptions.
                 ShowCodes();
             }
             catch (Exception ex)

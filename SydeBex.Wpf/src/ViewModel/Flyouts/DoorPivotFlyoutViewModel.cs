@@ -407,9 +407,10 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             DoorPivotFields?.Clear();
         }
         /// <summary>
-        /// Async void event handler: exceptions from the save cannot be awaited by the raiser. It
-        /// saves CurrentDoorPivotField rather than the sender argument. The loader entry is
-        /// removed even if the save throws.
+        /// Async void event handler: exceptions from the save cannot be awaited by the raiser, so
+        /// they are logged and raise the project-level error flag here. It saves
+        /// CurrentDoorPivotField rather than the sender argument. The loader entry is removed even
+        /// if the save throws.
         /// </summary>
         public async void SetValuesFromDoorPivot(DoorPivotField door, EventArgs e)
         {
@@ -419,6 +420,11 @@ namespace SydeBex.Wpf.ViewModel.Flyouts
             {
                 DoorPivotField doorPivotField = VML.DoorPivotFlyoutViewModel.CurrentDoorPivotField;
                 await VML.DoorViewModel.SetValuesFromDoorPivot(doorPivotField);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                VML.ErrorViewModel.ProjectLevelError = true;
             }
             finally
             {

@@ -324,6 +324,11 @@ namespace SydeBex.Wpf.ViewModel.Templates
                                 VML.DoorPackageTemplateViewModel.TemplatesList.ReplaceItem(e => e.Id.Equals(template.Id), updatedDoorPackageTemplate);
                             }
                         }
+                        else
+                        {
+                            Logger.ServerResponseError(response, nameof(ShareWithUsers));
+                            errorTemplateList.Add(template.Name);
+                        }
                     }
                 }
                 else

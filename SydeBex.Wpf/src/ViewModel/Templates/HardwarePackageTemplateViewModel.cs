@@ -224,7 +224,8 @@ namespace SydeBex.Wpf.ViewModel.Templates
 
         /// <summary>
         /// Shares each selected template with every selected user. Returns the names of templates
-        /// where all selected users already had access, so there was nothing to add.
+        /// where all selected users already had access, so there was nothing to add, and a name
+        /// for each share request the server rejected.
         /// </summary>
         public async Task<List<string>> AssignUsers()
         {
@@ -279,6 +280,11 @@ namespace SydeBex.Wpf.ViewModel.Templates
                             // so the list shows server-side changes.
                             VML.HardwarePackageTemplateViewModel.HardwarePackageTemplateCollection.ReplaceItem(e => e.Id.Equals(template.Id), updatedTemplate);
                         }
+                    }
+                    else
+                    {
+                        Logger.ServerResponseError(response, nameof(AssignUsers));
+                        errorTemplateList.Add(template.Name);
                     }
                 }
 

@@ -174,7 +174,7 @@ namespace SydeBex.Wpf.ViewModel.Templates
         /// <summary>
         /// Adds the users selected in UserViewModel to each template in SelectedTemplates and saves
         /// changed templates. Returns the names of templates that needed no change, with one entry
-        /// per selected user.
+        /// per selected user, and a name for each save the server rejected.
         /// </summary>
         public async Task<List<string>> AssignUsers()
         {
@@ -220,6 +220,11 @@ namespace SydeBex.Wpf.ViewModel.Templates
                                 VML.ScreenTemplateViewModel.TemplatesList.ReplaceItem(e => e.Id.Equals(template.Id),
                                   screenTemplate);
                             }
+                        }
+                        else
+                        {
+                            Logger.ServerResponseError(response, nameof(AssignUsers));
+                            errorTemplateList.Add(template.Name);
                         }
                     }
                     else
