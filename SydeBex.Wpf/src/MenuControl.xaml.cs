@@ -594,15 +594,14 @@ namespace SydeBex.Wpf
 
         public async void CreateDoorPackageFromDoor_Click(object sender, RoutedEventArgs e)
         {
+            var loaderKey = $"{GetType().Name}-({CommonHelper.GetCallerName("CreateDoorPackageFromDoor_Click")})-11";
             try
             {
                 if (!VML.DoorViewModel.DoorViewHasErrors())
                 {
                     string temp = AppStrings.LoadSystemCodes;
-                    var loaderKey = $"{GetType().Name}-({CommonHelper.GetCallerName("CreateDoorPackageFromDoor_Click")})-11";
                     VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, temp, ActivitySeverity.Low);
                     await VML.DoorPackageViewModel.CreateDoorPackageFromSelected(VML.MainWindow);
-                    VML.LoaderViewModel.Remove(loaderKey);
                 }
 
             }
@@ -610,6 +609,10 @@ namespace SydeBex.Wpf
             {
                 Logger.Error(exc, "CreateDoorPackageFromDoor_Click");
                 VML.ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                VML.LoaderViewModel.Remove(loaderKey);
             }
         }
 
@@ -633,10 +636,9 @@ namespace SydeBex.Wpf
 
         private async void BtnRevisionSelected_Click(object sender, RoutedEventArgs e)
         {
-
+            var loaderKey = $"{GetType().Name}-({CommonHelper.GetCallerName("BtnRevisionSelected_Click")})-12";
             try
             {
-                var loaderKey = $"{GetType().Name}-({CommonHelper.GetCallerName("BtnRevisionSelected_Click")})-12";
                 VML.LoaderViewModel.Add(loaderKey, ActivityType.Loading, AppStrings.Revision, ActivitySeverity.High);
                 if (VML.DoorViewModel.SelectedDoors != null)
                 {
@@ -645,13 +647,16 @@ namespace SydeBex.Wpf
                     RevisionPage revisionPage = new RevisionPage();
                     VML.NavigationViewModel.SetMainPage(BreadCrumbEnum.RevisionPage, revisionPage);
                     VML.NavigationViewModel.LoadPage(BreadCrumbEnum.RevisionPage);
-                    VML.LoaderViewModel.Remove(loaderKey);
                 }
             }
             catch (Exception exc)
             {
                 Logger.Error(exc, "BtnRevisionSelected_Click");
                 VML.ErrorViewModel.ProjectLevelError = true;
+            }
+            finally
+            {
+                VML.LoaderViewModel.Remove(loaderKey);
             }
         }
 

@@ -376,7 +376,7 @@ namespace SydeBex.Wpf.ViewModel
                         // FirstOrDefault may find nothing, and the package handler then runs with
                         // a null CurrentHardwarePackage.
                         VML.HardwareBundleViewModel.CurrentHardwarePackage = VML.HardwareBundleViewModel.HardwarePackages.FirstOrDefault(h => h.Name.Equals(CurrentDoor.HB));
-                        HandleHardwarePackageUpdate();
+                        await HandleHardwarePackageUpdate();
                     }
                     break;
                 case Models.PackageFieldType.DOORPACKAGE:

@@ -339,11 +339,11 @@ namespace SydeBex.WpfControls.MBDataGrid
         #region Custom methods
         private void GroupData()
         {
-            CollectionView.GroupDescriptions.Clear();
+            CollectionView?.GroupDescriptions.Clear();
 
             foreach (GroupDescription groupDescription in MBGroupDescription)
             {
-                CollectionView.GroupDescriptions.Add(groupDescription);
+                CollectionView?.GroupDescriptions.Add(groupDescription);
             }
         }
 
@@ -352,7 +352,7 @@ namespace SydeBex.WpfControls.MBDataGrid
         /// </summary>
         public void ClearGrouping()
         {
-            CollectionView.GroupDescriptions.Clear();
+            CollectionView?.GroupDescriptions.Clear();
             IsGrouped = false;
         }
 
@@ -456,11 +456,15 @@ namespace SydeBex.WpfControls.MBDataGrid
 
         /// <summary>
         /// Rebuilds the view's sort from MBSortDescription in list order. The first entry is the
-        /// primary key.
+        /// primary key. Nothing is sorted while ItemsSource is null.
         /// </summary>
         private void SortData()
         {
             var cv = CollectionView;
+            if (cv == null)
+            {
+                return;
+            }
             cv.SortDescriptions.Clear();
             foreach (var sort in MBSortDescription)
             {
@@ -521,17 +525,21 @@ namespace SydeBex.WpfControls.MBDataGrid
         #region Virtual methods
         public override void OnApplyTemplate()
         {
+            base.OnApplyTemplate();
             cView = CollectionViewSource.GetDefaultView(ItemsSource);
 
             // Sorting and grouping react only after the template is applied. Entries added before
-            // this raise no handler.
+            // this raise no handler. A template applied again attaches each handler only once.
+            MBSortDescription.CollectionChanged -= MBSortDescriptionCollectionChanged;
             MBSortDescription.CollectionChanged += MBSortDescriptionCollectionChanged;
+            MBGroupDescription.CollectionChanged -= MBGroupDescriptionCollectionChanged;
             MBGroupDescription.CollectionChanged += MBGroupDescriptionCollectionChanged;
 
             // Cache for reflected property infos
             propertyCache = new Dictionary<string, PropertyInfo>();
 
             // Register an event handler for DataContextChanged event
+            DataContextChanged -= MBDataContextChanged;
             DataContextChanged += MBDataContextChanged;
         }
         #endregion Virtual methods

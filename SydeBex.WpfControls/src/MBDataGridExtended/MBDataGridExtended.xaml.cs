@@ -114,7 +114,9 @@ public partial class MBDataGridExtended
     /// </summary>
     public override void OnApplyTemplate()
     {
+        base.OnApplyTemplate();
         propertyCache = new Dictionary<string, PropertyInfo>();
+        this.DataContextChanged -= MBDataContextChanged;
         this.DataContextChanged += MBDataContextChanged;
     }
 
@@ -196,18 +198,19 @@ public partial class MBDataGridExtended
 
     /// <summary>
     /// Marks the hide button green when no row has a value in this column and red when at least one
-    /// does. The scan runs off the UI thread, so the path is copied first and no column object is
-    /// touched inside the task.
+    /// does. The scan runs off the UI thread, so the path and the current view are read first and
+    /// no column object is touched inside the task.
     /// </summary>
     async void ColorHideButton(DataGridColumn column, Button btn)
     {
         string columnPath = column.SortMemberPath + string.Empty;
+        ICollectionView view = CollectionView;
         bool isEmpty = true;
         await Task.Run(() =>
         {
             try
             {
-                var rows = cView?.SourceCollection.Cast<object>().ToList();
+                var rows = view?.SourceCollection.Cast<object>().ToList();
                 if (rows != null)
                 {
                     foreach (var item in rows)
@@ -297,11 +300,15 @@ public partial class MBDataGridExtended
             }
         }
     }
+    /// <summary>
+    /// Hides each column in which no row has a value, as ColorHideButton counts one, with its
+    /// paired quantity column.
+    /// </summary>
     public void RemoveEmptyColumns()
     {
         foreach (var column in GenaraicGrid.Columns)
         {
-            if (column != null)
+            if (column != null && CollectionView?.SourceCollection.Cast<object>().Any(item => !string.IsNullOrEmpty(GetPropertyValue(item, column.SortMemberPath)?.ToString())) != true)
             {
                 column.Visibility = Visibility.Hidden;
                 if (column.SortMemberPath.Contains(".Content"))

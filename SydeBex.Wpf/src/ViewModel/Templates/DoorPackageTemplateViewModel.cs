@@ -486,8 +486,7 @@ namespace SydeBex.Wpf.ViewModel.Templates
 
         /// <summary>
         /// Lazily yields every known package field that the project's layout lacks. The header is
-        /// taken in the project's language with no fallback, so a matching language header must
-        /// exist.
+        /// taken in the project's language, falling back to the first header the field has.
         /// </summary>
         private IEnumerable<DoorTemplateStructure> GetNonPackageFields()
         {
@@ -502,7 +501,7 @@ namespace SydeBex.Wpf.ViewModel.Templates
                     DoorTemplateStructure doorPackageField1 = new DoorTemplateStructure()
                     {
                         FieldName = masterDoorTemplate.FieldName,
-                        Header = masterDoorTemplate.LanguageHeaders.FirstOrDefault(h => h.Language == VML.ProjectViewModel.CurrentProject.LanguageId).Header
+                        Header = (masterDoorTemplate.LanguageHeaders.FirstOrDefault(h => h.Language == VML.ProjectViewModel.CurrentProject.LanguageId) ?? masterDoorTemplate.LanguageHeaders.First()).Header
                     }
                     ;
                     yield return doorPackageField1;
